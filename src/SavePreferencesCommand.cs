@@ -1,0 +1,68 @@
+using System.Windows.Input;
+using Snippets.ViewModels;
+using Snippets.Storage;
+using Snippets.View;
+
+
+/// <summary>
+/// Writes the preferences window values into settings and applies highlight visibility and default
+/// changes.
+/// </summary>
+internal sealed class SavePreferencesCommand : CommandBase
+{
+  private readonly PreferencesWindowVM vm;
+
+  public SavePreferencesCommand(PreferencesWindowVM vm)
+  {
+    this.vm = vm;
+  }
+
+  public override bool CanExecute(object param)
+  {
+    return true;
+  }
+
+  public override void Execute(object param)
+  {
+    ISettingsAccessor settings = AppServices.GetContext().EditSettings();
+    settings.SetDefault(vm.SyncEnabled);
+    settings.SetValue(vm.TaskbarTrayVisibility);
+    settings.SetMaxRecentItems(vm.MaxRecentItems);
+    settings.SetLimit(vm.AssistantSelectedItem.GetString() ?? "");
+    settings.SetValue(vm.NewSnippetHotKey);
+    settings.ResetValue(vm.PopupSearchHotKey);
+    settings.SetHint(vm.SelectedFont.ToString());
+    settings.SetVisible(vm.FontSize);
+    settings.AccessEnabledState(vm.WordWrap);
+    settings.SetValue(vm.ProxyUsing);
+    settings.SetOption(vm.ManualProxyAddress);
+    settings.ResetValue(vm.ManualProxyPort);
+
+    // Opens a batch of meta changes before the per-highlight properties are logged.
+    MetaManager.BeginChanges();
+
+    foreach (var hgi in vm.Highlights)
+    {
+      Highlight highlight = AppServices.GetContext().EditHighlight(hgi.Key);
+      // A highlight key with no stored entry is logged and skipped rather than stopping the save.
+      if (highlight == null) {
+        Logger.WriteError("Cannot find entry: '{0}'", hgi.Key);
+        continue;
+      }
+      var isVisible = !highlight.IsHidden;
+      var isDefault = highlight.IsDefault;
+      // Only highlights whose visibility or default flag actually changed are saved and logged.
+      if (isVisible != hgi.IsVisible  ||  isDefault != hgi.IsDefault)
+      {
+        highlight.IsHidden = !hgi.IsVisible;
+        highlight.IsDefault = hgi.IsDefault;
+
+        if (isVisible != hgi.IsVisible) ActivityLogger.SetProperty(AppServices.GetContext(), highlight.Key, "IsHidden", highlight.IsHidden);
+        // IsDefault is logged only when it is turned on, not when it is cleared.
+        if (isDefault != hgi.IsDefault  &&  hgi.IsDefault) ActivityLogger.SetProperty(AppServices.GetContext(), highlight.Key, "IsDefault", highlight.IsDefault);
+
+        AppServices.GetContext().Save(highlight);
+      }
+    }
+  }
+}

@@ -1,0 +1,22 @@
+using Snippets.Storage;
+using Snippets.ViewModels;
+using Snippets.View;
+using Snippets.Publish;
+
+
+internal sealed class ShareSnippetCommand : CommandBase2
+{
+  public ShareSnippetCommand(MainWindowVM vm) : base(vm) { }
+
+  public override bool CanExecute(object param)
+  {
+    // Needs a selected snippet with non-empty code; sharing an empty snippet is blocked.
+    return MainViewModel.SelectedSnippet != null  &&  string.IsNullOrEmpty(MainViewModel.SelectedSnippet.Code) == false;
+  }
+
+  public override void Execute(object param)
+  {
+    SnippetShareWindow pw = new SnippetShareWindow(MainViewModel.SelectedSnippet);
+    pw.ShowDialog();
+  }
+}

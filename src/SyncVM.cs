@@ -1,0 +1,394 @@
+using Snippets.Base;
+using Snippets.Storage;
+using Snippets.Sync;
+using Snippets.View;
+using System;
+using System.Windows;
+
+/// <summary>Synchronizes local storage with an online database</summary>
+sealed class SyncController : SyncJob
+{
+	readonly IEntityStorage _dm;
+	readonly ISyncClient _api;
+	readonly SyncRetryPolicy _timeout;
+
+	public SyncController(ISyncClient api, IEntityStorage dataModel)
+	{
+		_dm = dataModel;
+		_api = api;
+		_timeout = new SyncRetryPolicy();
+
+		// Every handler added here must also be removed in RemoveCallbacks, which FinalizeWork
+		// calls.
+		AppServices.CurrentOrNull.Exit += this.App_Exit;
+		AppServices.CurrentOrNull.WPFAuthenticationActivatedCallback += this.WPFAuthenticationActivated;
+		AppServices.CurrentOrNull.GlobalWPFAuthentication_SignedIn += this.Authentication_SignedIn;
+		AppServices.CurrentOrNull.GlobalWPFAuthentication_SignedOut += this.Authentication_SignedOut;
+		AppServices.CurrentOrNull.GlobalWPFAuthentication_UserDetailsLoaded += this.Authentication_UserDetailsLoaded;
+
+		_dm.UISettings.PropertyChanged += this.Storage_UISettings_PropertyChanged;
+		_dm.UISettings.SyncChangesWaiting += this.UISettings_SyncChangesWaiting;
+
+		// Starts a pass at once if already signed in. Otherwise the authentication callbacks start
+		// it later.
+		if (_dm.UISettings.IsAuthenticated)
+			RequestWork();
+	}
+
+	/// <summary>
+	/// The delay comes from the retry policy. It is TimeSpan.MaxValue once the queue is empty,
+	/// until new work is requested.
+	/// </summary>
+	protected override TimeSpan MinutesToWaitBeforeNextRun { get { return _timeout.GetDelay(); } }
+	protected override string DisplayName { get { return "Sync"; } }
+
+	private void Authentication_SignedIn()
+	{
+		Dispose();
+	}
+
+	private void WPFAuthenticationActivated()
+	{
+		if (_dm.UISettings.IsAuthenticated)
+			RequestWork();
+	}
+
+	private void App_Exit(object sender, ExitEventArgs e)
+	{
+		Dispose();
+	}
+
+	private void Authentication_SignedOut()
+	{
+		WorkOnMainThread();
+	}
+
+	private void Authentication_UserDetailsLoaded()
+	{
+		WorkOnMainThread();
+	}
+
+	private void Storage_UISettings_PropertyChanged(SettingKey e, object sender, object args)
+	{
+		if (e == SettingKey.Sync_IsEnabled)
+		{
+			// args carries the new value of the setting.
+			bool isEnabled = (bool)args;
+			if (isEnabled)
+			{
+				RequestWork(); // sync now!
+			}
+			else
+			{
+				Dispose();
+			}
+		}
+	}
+
+	private void UISettings_SyncChangesWaiting()
+	{
+		// Skipped when sync is off or the app is offline. The pending change stays waiting for a
+		// later pass.
+		if (_dm.UISettings.IsSyncEnabled && IsOnline())
+			WorkOnMainThread();
+	}
+
+	/// <summary>
+	/// Success resets the delay and an empty queue goes idle. Each failure type picks its own
+	/// delay.
+	/// </summary>
+	protected override void DoWork()
+	{
+		PendingChange syncItem = null;
+		try
+		{
+			syncItem = _dm.UISettings.GetChangesWaiting();
+			if (syncItem == null)
+			{
+				_timeout.SetNoRetry(); // Going idle
+				return;
+			}
+		}
+		catch (System.Exception e)
+		{
+			// If reading fails, syncItem stays null. ApplyChanges then throws and the general
+			// catch below raises the delay.
+			Logger.Log(StringConsts.SYNC_FAILED, e);
+		}
+		try
+		{
+			ApplyChanges(syncItem);
+			_timeout.ResetRetry();
+		}
+		catch (SyncException e)
+		{
+			if (syncItem != null) syncItem.ReleaseEntry();
+			Logger.Log(e.Message);
+			// A SyncException gets the fixed special delay and clears the error streak instead of
+			// doubling.
+			_timeout.SetFailureDelay();
+		}
+		catch (HttpApiException e)
+		{
+			if (syncItem != null) syncItem.ReleaseEntry();
+			Logger.Log(e.Message);
+			_timeout.IncreaseRetryDelay();
+		}
+		catch (ApiErrorException e)
+		{
+			if (syncItem != null) syncItem.ReleaseEntry();
+			Logger.Log(e.Message);
+			// NotAuthenticated leaves the delay unchanged, so repeated failures while signed out
+			// do not lengthen it.
+			if (e.ApiVerbalError != ApiErrorEnum.NotAuthenticated)
+				_timeout.IncreaseRetryDelay();
+		}
+		catch (Exception e)
+		{
+			if (syncItem != null) syncItem.ReleaseEntry();
+			Logger.Log(StringConsts.SYNC_FAILED + " {0}: {1}", this.DisplayName, e.Message);
+			_timeout.IncreaseRetryDelay();
+		}
+	}
+
+	/// <summary>
+	/// Branches on ItemType and ItemState. RemoveItemState runs only after the API call returns or
+	/// ObjectNotFound is ignored, so any other error leaves the item state in place.
+	/// </summary>
+	private void ApplyChanges(PendingChange record)
+	{
+		if (record.ItemType == DispatchPriority.Snippet)
+		{
+			bool isDeleted = record.ItemState == ChangeAction.Deleted;
+			if (isDeleted)
+			{
+				Logger.Log("Sync (up): Deleting a snippet...");
+				_api.DeleteSnippet((SnippetContract)record.ItemContract, record.EntryCreatedDate);
+				record.RemoveItemState();
+				return;
+			}
+			else
+			{
+				if (record.ItemState == ChangeAction.Edited)
+				{
+					Logger.Log("Sync (up): Setting snippet properties...");
+					try
+					{
+						_api.SaveLabelFieldEdits(record.ItemKey, (FieldEditActionContainer)record.ItemContract, record.EntryCreatedDate);
+					}
+					catch (ApiErrorException e)
+					{
+						Logger.Log("Sync (up): Failed to update snippet.");
+						if (e.ApiVerbalError != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
+					}
+					record.RemoveItemState();
+					return;
+				}
+				else if (record.ItemState == ChangeAction.New)
+				{
+					Logger.Log("Sync (up): Uploading snippet...");
+					try
+					{
+						_api.DeleteLabelByName(record.ItemKey, record.EntryCreatedDate);
+					}
+					catch (ApiErrorException e)
+					{
+						Logger.Log("Sync (up): Failed to update snippet.");
+						if (e.ApiVerbalError != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
+					}
+					record.RemoveItemState();
+					return;
+				}
+			}
+		}
+		else if (record.ItemType == DispatchPriority.SidebarItem)
+		{
+			bool isDeleted = record.ItemState == ChangeAction.Deleted;
+			if (isDeleted)
+			{
+				Logger.Log("Sync (up): Deleting a group...");
+				_api.DeleteSidebarItem((SidebarItemContract)record.ItemContract, record.EntryCreatedDate);
+				record.RemoveItemState();
+				return;
+			}
+			else
+			{
+				if (record.ItemState == ChangeAction.Edited)
+				{
+					Logger.Log("Sync (up): Setting group properties...");
+					try
+					{
+						_api.SaveFolderFieldEdits(record.ItemKey, (FieldEditActionContainer)record.ItemContract, record.EntryCreatedDate);
+					}
+					catch (ApiErrorException e)
+					{
+						Logger.Log("Sync (up): Failed to upload a snippet or group.");
+						if (e.ApiVerbalError != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
+					}
+					record.RemoveItemState();
+					return;
+				}
+				else if (record.ItemState == ChangeAction.New)
+				{
+					Logger.Log("Sync (up): Uploading group...");
+					try
+					{
+						_api.DeleteFolderByName(record.ItemKey, record.EntryCreatedDate);
+					}
+					catch (ApiErrorException e)
+					{
+						Logger.Log("Sync (up): Failed to upload a snippet or group.");
+						if (e.ApiVerbalError != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
+					}
+					record.RemoveItemState();
+					return;
+				}
+			}
+		}
+		else if (record.ItemType == DispatchPriority.Label)
+		{
+			bool isDeleted = record.ItemState == ChangeAction.Deleted;
+			if (isDeleted)
+			{
+				Logger.Log("Sync (up): Deleting a label...");
+				_api.DeleteLabel((LabelContract)record.ItemContract, record.EntryCreatedDate);
+				record.RemoveItemState();
+				return;
+			}
+			else
+			{
+				if (record.ItemState == ChangeAction.Edited)
+				{
+					Logger.Log("Sync (up): Setting label...");
+					try
+					{
+						_api.SaveSnippetFieldEdits(record.ItemKey, (FieldEditActionContainer)record.ItemContract, record.EntryCreatedDate);
+					}
+					catch (ApiErrorException e)
+					{
+						Logger.Log("Sync (up): Updating label failed.");
+						if (e.ApiVerbalError != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
+					}
+					record.RemoveItemState();
+					return;
+				}
+				else if (record.ItemState == ChangeAction.New)
+				{
+					Logger.Log("Sync (up): Uploading label...");
+					try
+					{
+						_api.MarkDeleted(record.ItemKey, record.EntryCreatedDate);
+					}
+					catch (ApiErrorException e)
+					{
+						Logger.Log("Sync (up): Updating label failed.");
+						if (e.ApiVerbalError != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
+					}
+					record.RemoveItemState();
+					return;
+				}
+			}
+		}
+		else if (record.ItemType == DispatchPriority.SSG && record.ItemState == ChangeAction.Edited)
+		{
+			Logger.Log("Sync (up): Setting shared group properties...");
+			try
+			{
+				_api.SaveSidebarFieldEdits(record.ItemKey, (FieldEditActionContainer)record.ItemContract, record.EntryCreatedDate);
+			}
+			catch (ApiErrorException e)
+			{
+				Logger.Log("Sync (up): Updating shared group failed.");
+				if (e.ApiVerbalError != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
+			}
+			record.RemoveItemState();
+		}
+	}
+
+	protected override void FinalizeWork()
+	{
+		// Errors while unsubscribing are logged and not rethrown, so shutdown continues.
+		try
+		{
+			this.RemoveCallbacks();
+		}
+		catch (Exception e)
+		{
+			Logger.Log("SyncVM: Failed to dispose.", e);
+		}
+	}
+
+	private void RemoveCallbacks()
+	{
+		AppServices.CurrentOrNull.Exit -= this.App_Exit;
+		AppServices.CurrentOrNull.WPFAuthenticationActivatedCallback -= this.WPFAuthenticationActivated;
+		AppServices.CurrentOrNull.GlobalWPFAuthentication_SignedIn -= this.Authentication_SignedIn;
+		AppServices.CurrentOrNull.GlobalWPFAuthentication_SignedOut -= this.Authentication_SignedOut;
+		AppServices.CurrentOrNull.GlobalWPFAuthentication_UserDetailsLoaded -= this.Authentication_UserDetailsLoaded;
+
+		_dm.UISettings.RemovePropertyChanged(this.Storage_UISettings_PropertyChanged);
+		_dm.UISettings.SyncChangesWaiting -= this.UISettings_SyncChangesWaiting;
+	}
+}
+
+/// <summary>
+/// The default delay applies after success and the special delay after a SyncException. Repeated
+/// errors start at the first-error delay, then double up to the maximum. MaxValue applies when
+/// idle.
+/// </summary>
+sealed class SyncRetryPolicy
+{
+	TimeSpan _timeBeforeNextRun;
+	bool _wasError;
+
+	public SyncRetryPolicy()
+	{
+		_timeBeforeNextRun = DefaultSettings.DefaultTimeBeforeNextRun;
+		_wasError = false;
+	}
+
+	public TimeSpan GetDelay()
+	{
+		return _timeBeforeNextRun;
+	}
+
+	/// <summary>This should be called after each successful call.</summary>
+	public void ResetRetry()
+	{
+		_wasError = false;
+		_timeBeforeNextRun = DefaultSettings.DefaultTimeBeforeNextRun;
+	}
+
+	public void SetFailureDelay()
+	{
+		// Clears the streak, so the next error starts again from the first-error delay.
+		_wasError = false;
+		_timeBeforeNextRun = DefaultSettings.SpecialWaitTimeBeforeNextRun;
+	}
+
+	/// <summary>This should be called whenever there was some error.</summary>
+	public void IncreaseRetryDelay()
+	{
+		if (_wasError)
+		{
+			// For example, a 5-minute delay becomes 10, then 20, and so on until
+			// MaxTimeBeforeNextRun caps it.
+			_timeBeforeNextRun = TimeSpan.FromMinutes(_timeBeforeNextRun.TotalMinutes * 2);
+			if (_timeBeforeNextRun > DefaultSettings.MaxTimeBeforeNextRun)
+				_timeBeforeNextRun = DefaultSettings.MaxTimeBeforeNextRun;
+			return;
+		}
+
+		// The first error of a streak uses FirstErrorTimeBeforeNextRun instead of doubling the
+		// current delay.
+		_wasError = true;
+		_timeBeforeNextRun = DefaultSettings.FirstErrorTimeBeforeNextRun;
+	}
+
+	/// <summary>Used when there is nothing left to synchronize.</summary>
+	public void SetNoRetry()
+	{
+		_wasError = false;
+		_timeBeforeNextRun = TimeSpan.MaxValue;
+	}
+}
