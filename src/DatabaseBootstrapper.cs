@@ -1,5 +1,5 @@
 using System;
-using System.Data.EntityClient;
+using System.Data.Entity.Core.EntityClient;
 using System.Data.SQLite;
 using System.IO;
 using System.Xml.Serialization;
@@ -162,7 +162,7 @@ internal sealed class DatabaseBootstrapper
         LogMessage(StringResources.DbHighlightsImported);
         // The completion mark is set only after all highlights are imported, so an import that
         // fails leaves it unset.
-        m_Store.Initialize().SetCompleted(true);
+        m_Store.Settings.SetValue(true);
         LogMessage(StringResources.DbFinishedStartup);
     }
 
@@ -172,7 +172,7 @@ internal sealed class DatabaseBootstrapper
     {
         // Matching by name keeps a repeated import from adding duplicates, and a highlight that
         // already exists keeps its current config.
-        var highlight = m_Store.FindHighlight(h => h.Name == source.Name);
+        var highlight = m_Store.GetFirstHighlight(h => h.Name == source.Name);
         if (highlight == null)
         {
             highlight = new Highlight
@@ -210,7 +210,7 @@ internal sealed class DatabaseBootstrapper
     /// <param name="args">Optional message arguments.</param>
     private static void LogMessage(String message, params Object[] args)
     {
-        Logger.Write(StringResources.SetupDatabaseLog, string.Format(message, args));
+        Logger.Log(StringResources.SetupDatabaseLog, string.Format(message, args));
     }
 
     /// <summary>Creates the given directory with all its parent directories that do not yet exist.</summary>
@@ -265,7 +265,7 @@ internal sealed class DatabaseBootstrapper
         catch (Exception ex)
         {
             // A failed cleanup is only logged, so it never stops startup.
-            Logger.Write(StringResources.ErrorCleaningBackup, ex);
+            Logger.Log(StringResources.ErrorCleaningBackup, ex);
         }
     }
 
@@ -290,7 +290,7 @@ internal sealed class DatabaseBootstrapper
             if ((dbVersionObj != null) && (dbVersionObj is String))
             {
                 dbVersion = new Version((String)dbVersionObj);
-                Logger.Write(StringResources.DbDatabaseVersionFound, (String)dbVersionObj);
+                Logger.Log(StringResources.DbDatabaseVersionFound, (String)dbVersionObj);
             }
         }
         finally
@@ -298,13 +298,13 @@ internal sealed class DatabaseBootstrapper
             connection.Dispose();
         }
 
-        var appVersion = new Version(VersionInfo.GetCurrentVersion());
+        var appVersion = new Version(VersionInfo.GetVersion());
         // A database written by a newer application is not changed: an update is started and the
         // process exits before the version is overwritten.
         if (dbVersion > appVersion)
         {
             LogMessage(StringResources.DbDatabseVersionHigher);
-            FileDialogService.GetInstance().UpdateNow();
+            AppServices.GetUpdater().UpdateNow();
             Environment.Exit(0);
         }
 

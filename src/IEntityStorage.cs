@@ -9,6 +9,8 @@ using Snippets.Storage;
 /// </summary>
 internal interface IEntityStorage
 {
+  ISettingsAccessor Settings { get; }
+  IUiDispatcher SyncQueue { get; }
   void Subscribe(EntityAddedHandler handler);
   void Unsubscribe(EntityAddedHandler handler);
   void Subscribe(EntityRemovingHandler handler);

@@ -59,6 +59,38 @@ internal interface ISettingsAccessor
   void SetVisible(double value);
   bool AccessEnabledState();
   void AccessEnabledState(bool value);
+  // Getters and row checks that callers read, under SettingsStore's names.
+  bool ContainsKey(SettingKey key);
+  void DeleteKey(SettingKey key);
+  bool Install_SuppressDefaultSnippetsGenerationWindow { get; }
+  bool App_SuppressCrashDialog { get; }
+  bool Sync_IsEnabled { get; }
+  string Sync_AccessToken { get; }
+  double UI_MainWindow_Left { get; }
+  double MainWindowTop { get; }
+  double UI_MainWindow_Width { get; }
+  double UI_MainWindow_Height { get; }
+  int MainWindowState { get; }
+  double UI_Sidebar_Width { get; }
+  bool SidebarLibraryExpanded { get; }
+  bool UI_Sidebar_Highlights_Expanded { get; }
+  bool SidebarLabelsExpanded { get; }
+  int InspectorViewMode { get; }
+  int UI_SnippetsViewMode { get; }
+  double UI_SnippetsTable_Height { get; }
+  double UI_SnippetsList_Width { get; }
+  int UI_SnippetsTable_Sort_IsLocked { get; }
+  int UI_SnippetsTable_Sort_IsStarred { get; }
+  int UI_SnippetsTable_Sort_Name { get; }
+  int UI_SnippetsTable_Sort_Highlight_Name { get; }
+  int SnippetsTableSortDateAdded { get; }
+  int SnippetsTableSortCodeLength { get; }
+  bool UI_SnippetsTable_Visible_IsLocked { get; }
+  bool UI_SnippetsTable_Visible_IsStarred { get; }
+  bool UI_SnippetsTable_Visible_Name { get; }
+  TaskbarTrayVisibilityEnum UI_TaskbarTrayVisibility { get; }
+  int UI_Assistant_MaxRecentItems { get; }
+  string AssistantRootItemKey { get; }
 }
 
 /// <summary>
@@ -116,6 +148,7 @@ internal enum SettingKey
   UI_CodeEditor_FontName,
   UI_CodeEditor_FontSize,
   UI_CodeEditor_WordWrap,
+  None,
 }
 
 /// <summary>

@@ -10,4 +10,5 @@ internal interface IUiDispatcher
   void Invoke(Action action);
   void InvokeLater(Action action);
   void InvokeIdle(Action action);
+  PendingChange GetNextChange();
 }

@@ -1,5 +1,5 @@
 using System;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -534,4 +534,60 @@ internal sealed class SettingsStore : ISettingsAccessor
         get { return GetBool(SettingKey.UI_CodeEditor_WordWrap, false); }
         set { SetBool(SettingKey.UI_CodeEditor_WordWrap, value); }
     }
+
+    // ISettingsAccessor: after the two handler members, one setter (and for four keys a getter) for
+    // each property above, in SettingKey order.
+    void ISettingsAccessor.SetValue(SettingChangedHandler handler) { CustomPropertyValueChanged += handler; }
+    void ISettingsAccessor.ResetValue(SettingChangedHandler handler) { CustomPropertyValueChanged -= handler; }
+    void ISettingsAccessor.SetValue(bool value) { Install_DatabaseSuccessfullyCreated = value; }
+    void ISettingsAccessor.ResetValue(bool value) { Install_SuppressDefaultSnippetsGenerationWindow = value; }
+    void ISettingsAccessor.SetValue(string value) { AppVersion = value; }
+    void ISettingsAccessor.SetOption(bool value) { App_SuppressCrashDialog = value; }
+    void ISettingsAccessor.SetDefault(bool value) { Sync_IsEnabled = value; }
+    void ISettingsAccessor.SetLimit(bool value) { Sync_IsUserAskedAboutSynchronization = value; }
+    void ISettingsAccessor.ResetValue(string value) { Sync_AccessToken = value; }
+    void ISettingsAccessor.SetHint(bool value) { Sync_IsFirstSynchronizationOccured = value; }
+    void ISettingsAccessor.SetValue(int value) { Sync_LastProcessedUpdateKey = value; }
+    void ISettingsAccessor.SetValue(long value) { Sync_LastSyncTime = value; }
+    void ISettingsAccessor.SetValue(ProxyUsingEnum value) { Sync_ProxyUsing = value; }
+    void ISettingsAccessor.SetOption(string value) { Sync_ManualProxyAddress = value; }
+    void ISettingsAccessor.ResetValue(int value) { Sync_ManualProxyPort = value; }
+    void ISettingsAccessor.SetValue(double value) { UI_MainWindow_Left = value; }
+    void ISettingsAccessor.ResetValue(double value) { MainWindowTop = value; }
+    void ISettingsAccessor.SetOption(double value) { UI_MainWindow_Width = value; }
+    void ISettingsAccessor.SetDefault(double value) { UI_MainWindow_Height = value; }
+    void ISettingsAccessor.SetOption(int value) { MainWindowState = value; }
+    void ISettingsAccessor.SetLimit(double value) { UI_Sidebar_Width = value; }
+    void ISettingsAccessor.SetEnabled(bool value) { SidebarLibraryExpanded = value; }
+    void ISettingsAccessor.SetVisible(bool value) { UI_Sidebar_Highlights_Expanded = value; }
+    void ISettingsAccessor.SetLocked(bool value) { SidebarLabelsExpanded = value; }
+    void ISettingsAccessor.SetDefault(int value) { InspectorViewMode = value; }
+    void ISettingsAccessor.SetLimit(int value) { UI_SnippetsViewMode = value; }
+    void ISettingsAccessor.SetHint(double value) { UI_SnippetsTable_Height = value; }
+    void ISettingsAccessor.SetEnabled(double value) { UI_SnippetsList_Width = value; }
+    void ISettingsAccessor.SetHint(int value) { UI_SnippetsTable_Sort_IsLocked = value; }
+    void ISettingsAccessor.SetEnabled(int value) { UI_SnippetsTable_Sort_IsStarred = value; }
+    void ISettingsAccessor.SetVisible(int value) { UI_SnippetsTable_Sort_Name = value; }
+    void ISettingsAccessor.SetLocked(int value) { UI_SnippetsTable_Sort_Highlight_Name = value; }
+    void ISettingsAccessor.SetIndex(int value) { SnippetsTableSortDateAdded = value; }
+    void ISettingsAccessor.SetAlternate(int value) { SnippetsTableSortCodeLength = value; }
+    void ISettingsAccessor.SetIndex(bool value) { UI_SnippetsTable_Visible_IsLocked = value; }
+    void ISettingsAccessor.SetAlternate(bool value) { UI_SnippetsTable_Visible_IsStarred = value; }
+    void ISettingsAccessor.SetAuxiliary(bool value) { UI_SnippetsTable_Visible_Name = value; }
+    bool ISettingsAccessor.AccessFlag() { return AccessFlag; }
+    void ISettingsAccessor.AccessFlag(bool value) { AccessFlag = value; }
+    bool ISettingsAccessor.AccessHidden() { return AccessHidden; }
+    void ISettingsAccessor.AccessHidden(bool value) { AccessHidden = value; }
+    bool ISettingsAccessor.AccessSecondaryFlag() { return UI_SnippetsTable_Visible_CodeLength; }
+    void ISettingsAccessor.AccessSecondaryFlag(bool value) { UI_SnippetsTable_Visible_CodeLength = value; }
+    void ISettingsAccessor.SetDefault(string value) { UI_SnippetsExportFolder = value; }
+    void ISettingsAccessor.SetValue(TaskbarTrayVisibilityEnum value) { UI_TaskbarTrayVisibility = value; }
+    void ISettingsAccessor.SetAuxiliary(int value) { UI_Assistant_MaxRecentItems = value; }
+    void ISettingsAccessor.SetLimit(string value) { AssistantRootItemKey = value; }
+    void ISettingsAccessor.SetValue(HotKey value) { UI_HotKeys_NewSnippet = value; }
+    void ISettingsAccessor.ResetValue(HotKey value) { UI_HotKeys_PopupSearch = value; }
+    void ISettingsAccessor.SetHint(string value) { CodeEditorFontName = value; }
+    void ISettingsAccessor.SetVisible(double value) { CodeEditorFontSize = value; }
+    bool ISettingsAccessor.AccessEnabledState() { return AccessEnabledState; }
+    void ISettingsAccessor.AccessEnabledState(bool value) { AccessEnabledState = value; }
 }

@@ -2,9 +2,9 @@ using System;
 
 using System.Collections.Generic;
 
-using System.Data;
+using System.Data.Entity;
 
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 
 using System.Data.SQLite;
 
@@ -511,25 +511,49 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     
     private sealed partial class LabelNameFilter {
         public string Name;
+        
+        public bool Matches(Label x) {
+            return x.Name == Name;
+        }
     }
     
     private sealed partial class SnippetKeyFilter {
         public string Key;
+        
+        public bool Matches(Snippet x) {
+            return x.Key == Key;
+        }
     }
     
     private sealed partial class LicenseKeyFilter {
         public string Key;
+        
+        public bool Matches(License x) {
+            return x.Key == Key;
+        }
     }
     
     private sealed partial class LabelKeyFilter {
         public string Key;
+        
+        public bool Matches(Label x) {
+            return x.Key == Key;
+        }
     }
     
     private sealed partial class SidebarKeyFilter {
         public string Key;
+        
+        public bool Matches(SidebarItem x) {
+            return x.Key == Key;
+        }
     }
     
     private sealed partial class HighlightKeyFilter {
         public string Key;
+        
+        public bool Matches(Highlight x) {
+            return x.Key == Key;
+        }
     }
 }

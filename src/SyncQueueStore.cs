@@ -258,7 +258,7 @@ internal sealed class SyncQueueStore : IUiDispatcher
                     }
                     else
                     {
-                        Logger.Write(StringResources.ErrorCannotDeleteRequestedCommand, m_CurrentCommandId);
+                        Logger.Log(StringResources.ErrorCannotDeleteRequestedCommand, m_CurrentCommandId);
                     }
 
                     isEmpty = !context.GetSyncQueues().Any();

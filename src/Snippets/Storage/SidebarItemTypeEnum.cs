@@ -2,6 +2,7 @@ namespace Snippets.Storage {
 	/// <summary>
 	/// Инварианты, помещаемые в БД
 	/// </summary>
+	[System.Data.Entity.Core.Objects.DataClasses.EdmEnumType(NamespaceName = "SnippetsModel")]
 	public enum SidebarItemTypeEnum  {
 		/// <summary>
 		/// Для типа "папка"

@@ -1,0 +1,10 @@
+using System.Xml.Serialization;
+
+/// <summary>
+/// The XML envelope of a queued change's data (SyncQueues.Data); every type it may carry is listed.
+/// </summary>
+[XmlInclude(typeof(string[]))]
+public class ChangesContainer
+{
+    public object Data { get; set; }
+}

@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using System.Windows.Input;
+using Snippets.Storage;
+using Xunit;
+
+[Collection("store")]
+public class SettingsAndQueueTests
+{
+    private readonly StoreFixture _fixture;
+
+    public SettingsAndQueueTests(StoreFixture fixture)
+    {
+        _fixture = fixture;
+    }
+
+    [Fact]
+    public void EachKindOfSettingReadsBackWhatWasWrittenOrItsDefault()
+    {
+        ISettingsAccessor settings = _fixture.Store.Settings;
+        SettingsStore store = (SettingsStore)settings;
+        List<object> notices = new List<object>();
+        settings.SetValue(new SettingChangedHandler((key, oldValue, newValue) => notices.Add(key + "=" + newValue)));
+
+        Assert.True(store.SidebarLibraryExpanded);
+        Assert.Equal(5, store.UI_Assistant_MaxRecentItems);
+        Assert.Equal(0L, store.Sync_LastSyncTime);
+        Assert.Equal(12.0, store.CodeEditorFontSize);
+        Assert.Equal(DefaultSettings.CodeEditorFontName, store.CodeEditorFontName);
+        Assert.Equal(ProxyUsingEnum.NoProxy, store.Sync_ProxyUsing);
+        Assert.Equal(ModifierKeys.Alt, store.UI_HotKeys_PopupSearch.Modifiers);
+        Assert.False(store.ContainsKey(SettingKey.UI_Sidebar_Library_Expanded));
+
+        settings.SetEnabled(false);
+        settings.SetAuxiliary(9);
+        settings.SetValue(1234567890123L);
+        settings.SetVisible(10.5);
+        settings.SetHint("Courier New");
+        settings.SetValue(ProxyUsingEnum.ManualProxySettings);
+        settings.ResetValue(new HotKey(false, Keys.F, ModifierKeys.Control | ModifierKeys.Shift));
+
+        Assert.False(store.SidebarLibraryExpanded);
+        Assert.Equal(9, store.UI_Assistant_MaxRecentItems);
+        Assert.Equal(1234567890123L, store.Sync_LastSyncTime);
+        Assert.Equal(10.5, store.CodeEditorFontSize);
+        Assert.Equal("Courier New", store.CodeEditorFontName);
+        Assert.Equal(ProxyUsingEnum.ManualProxySettings, store.Sync_ProxyUsing);
+        HotKey hotKey = store.UI_HotKeys_PopupSearch;
+        Assert.False(hotKey.IsEnabled);
+        Assert.Equal(Keys.F, hotKey.Key);
+        Assert.Equal(ModifierKeys.Control | ModifierKeys.Shift, hotKey.Modifiers);
+        Assert.Equal(7, notices.Count);
+        Assert.Equal("UI_Sidebar_Library_Expanded=False", notices[0]);
+
+        settings.DeleteKey(SettingKey.UI_Sidebar_Library_Expanded);
+        Assert.True(store.SidebarLibraryExpanded);
+    }
+
+    [Fact]
+    public void SyncQueueHandsOutTheOldestEntryAndDeletesItOnlyOnAck()
+    {
+        IUiDispatcher queue = _fixture.Store.SyncQueue;
+        int changed = 0;
+        queue.BeginInvoke(new Action(() => changed++));
+        queue.BeginInvoke("first", DispatchPriority.Snippet, ChangeAction.New, new[] { "a", "b" });
+        queue.BeginInvoke("second", DispatchPriority.Label, ChangeAction.Deleted, null);
+        Assert.Equal(2, changed);
+
+        PendingChange change = queue.GetNextChange();
+        Assert.Equal("first", change.ItemKey);
+        Assert.Equal(DispatchPriority.Snippet, change.ItemType);
+        Assert.Equal(ChangeAction.New, change.ItemState);
+        Assert.Equal(new[] { "a", "b" }, (string[])change.ItemContract);
+        change.ReleaseEntry();
+
+        change = queue.GetNextChange();
+        Assert.Equal("first", change.ItemKey);
+        change.RemoveItemState();
+
+        bool empty = false;
+        queue.InvokeLater(() => empty = true);
+        change = queue.GetNextChange();
+        Assert.Equal("second", change.ItemKey);
+        Assert.Null(change.ItemContract);
+        change.RemoveItemState();
+        Assert.True(empty);
+        Assert.Null(queue.GetNextChange());
+    }
+
+    [Fact]
+    public void SyncQueueDropsEntriesSupersededByServerChanges()
+    {
+        IUiDispatcher queue = _fixture.Store.SyncQueue;
+        queue.BeginInvoke("both", DispatchPriority.Snippet, ChangeAction.ToServer, null);
+        queue.BeginInvoke("both", DispatchPriority.Snippet, ChangeAction.FromServer, null);
+        queue.BeginInvoke("server", DispatchPriority.Snippet, ChangeAction.Edited, null);
+        queue.BeginInvoke("server", DispatchPriority.Snippet, ChangeAction.FromServer, null);
+        queue.BeginInvoke("local", DispatchPriority.Label, ChangeAction.Edited, null);
+
+        List<string> handedOut = new List<string>();
+        for (PendingChange change = queue.GetNextChange(); change != null; change = queue.GetNextChange()) {
+            handedOut.Add(change.ItemKey + " " + change.ItemState);
+            change.RemoveItemState();
+        }
+        Assert.Equal(new[] { "server FromServer", "local Edited" }, handedOut);
+    }
+}
