@@ -4,6 +4,8 @@ using System.Xml.Serialization;
 /// The XML envelope of a queued change's data (SyncQueues.Data); every type it may carry is listed.
 /// </summary>
 [XmlInclude(typeof(string[]))]
+[XmlInclude(typeof(FieldEditActionContainer))]
+[XmlInclude(typeof(SidebarItemContract))]
 public class ChangesContainer
 {
     public object Data { get; set; }

@@ -1,0 +1,57 @@
+using System;
+using Snippets.Storage;
+
+/// <summary>
+/// Records each local change as one row of the sync queue, which the upload side sends to the
+/// online service; rows wait there while sync is off.
+/// </summary>
+internal static class ActivityLogger
+{
+    /// <summary>
+    /// A field of a snippet was changed.
+    /// </summary>
+    public static void LogChange(IEntityStorage storage, string key, string field, object value, DateTime? date)
+    {
+        storage.SyncQueue.BeginInvoke(key, DispatchPriority.Snippet, ChangeAction.Edited, new FieldEditActionContainer(field, value, date));
+    }
+
+    /// <summary>
+    /// A sidebar item was created.
+    /// </summary>
+    public static void LogChange(IEntityStorage storage, SidebarItem item)
+    {
+        storage.SyncQueue.BeginInvoke(item.Key, DispatchPriority.SidebarItem, ChangeAction.New, new SidebarItemContract(item));
+    }
+
+    /// <summary>
+    /// A sidebar item was deleted.
+    /// </summary>
+    public static void LogDeletion(IEntityStorage storage, string key)
+    {
+        storage.SyncQueue.BeginInvoke(key, DispatchPriority.SidebarItem, ChangeAction.Deleted, null);
+    }
+
+    /// <summary>
+    /// A field of a sidebar item was changed.
+    /// </summary>
+    public static void Trigger(IEntityStorage storage, string key, string field, object value)
+    {
+        storage.SyncQueue.BeginInvoke(key, DispatchPriority.SidebarItem, ChangeAction.Edited, new FieldEditActionContainer(field, value, DateTime.Now));
+    }
+
+    /// <summary>
+    /// A snippet was deleted for good.
+    /// </summary>
+    public static void NewSubtreeMoveActionWithNoHistory(IEntityStorage storage, string key)
+    {
+        storage.SyncQueue.BeginInvoke(key, DispatchPriority.Snippet, ChangeAction.Deleted, null);
+    }
+
+    /// <summary>
+    /// A field of a highlight was changed.
+    /// </summary>
+    public static void SetProperty(IEntityStorage storage, string key, string field, object value)
+    {
+        storage.SyncQueue.BeginInvoke(key, DispatchPriority.SSG, ChangeAction.Edited, new FieldEditActionContainer(field, value, DateTime.Now));
+    }
+}
