@@ -22,7 +22,7 @@ namespace Snippets.View
 		/// </summary>
 		private void OnWindowLoaded( object sender, RoutedEventArgs e )
 		{
-			var resource = Application.GetResourceStream( new Uri( StringResources.Get( -1183902480 ) ) );
+			var resource = Application.GetResourceStream( new Uri( StringResources.GetString( -1183902480 ) ) );
 
 			if( resource != null )
 			{
@@ -30,8 +30,8 @@ namespace Snippets.View
 				IconPicture.Image = image;
 			}
 
-			StatusText.Text = StringResources.Get( -1183903176 );
-			ActionButton.Content = StringResources.Get( -1183902758 );
+			StatusText.Text = StringResources.GetString( -1183903176 );
+			ActionButton.Content = StringResources.GetString( -1183902758 );
 
 			cancelled = false;
 			worker = new BackgroundWorker();
@@ -56,8 +56,8 @@ namespace Snippets.View
 			// throws.
 			if( e.Error != null )
 			{
-				StatusText.Text = string.Format( StringResources.Get( -1183902763 ), e.Error.Message );
-				ActionButton.Content = StringResources.Get( -1183902729 );
+				StatusText.Text = string.Format( StringResources.GetString( -1183902763 ), e.Error.Message );
+				ActionButton.Content = StringResources.GetString( -1183902729 );
 				return;
 			}
 
@@ -65,8 +65,8 @@ namespace Snippets.View
 
 			if( result.GetLatestItem() == null )
 			{
-				StatusText.Text = StringResources.Get( -1183902749 );
-				ActionButton.Content = StringResources.Get( -1183902729 );
+				StatusText.Text = StringResources.GetString( -1183902749 );
+				ActionButton.Content = StringResources.GetString( -1183902729 );
 				return;
 			}
 
@@ -80,8 +80,8 @@ namespace Snippets.View
 			}
 			else
 			{
-				StatusText.Text = string.Format( StringResources.Get( -1183902798 ), VersionInfo.GetVersion() );
-				ActionButton.Content = StringResources.Get( -1183902729 );
+				StatusText.Text = string.Format( StringResources.GetString( -1183902798 ), VersionInfo.GetVersion() );
+				ActionButton.Content = StringResources.GetString( -1183902729 );
 			}
 		}
 
@@ -130,6 +130,11 @@ namespace Snippets.View
 		{
 			private bool updateRequired;
 			private AppLimit.NetSparkle.NetSparkleAppCastItem latestItem;
+
+			public bool IsUpdateRequired() { return updateRequired; }
+			public void SetUpdateRequired( bool value ) { updateRequired = value; }
+			public AppLimit.NetSparkle.NetSparkleAppCastItem GetLatestItem() { return latestItem; }
+			public void SetLatestItem( AppLimit.NetSparkle.NetSparkleAppCastItem value ) { latestItem = value; }
 		}
 		#endregion nested types
 	}
