@@ -32,14 +32,14 @@ namespace Snippets.View
 		{
 			if( DemoDataRadio.IsChecked.GetValueOrDefault() )
 			{
-				Logger.Log( StringResources.Get( -1183903403 ) );
+				Logger.Log( StringResources.GetString( -1183903403 ) );
 
 				try
 				{
-					using( var stream = ResourceLoader.OpenStream( StringResources.Get( -1183903370 ) ) )
+					using( var stream = ResourceLoader.GetStreamFromResourceKey( StringResources.GetString( -1183903370 ) ) )
 					{
 						if( stream == null )
-							throw new InvalidStateException( StringResources.Get( -1183903458 ) );
+							throw new InvalidStateException( StringResources.GetString( -1183903458 ) );
 
 						var serializer = new DataContractJsonSerializer( typeof(Snippets.Storage.Demo_Database.DemoDatabase) );
 						var database = (Snippets.Storage.Demo_Database.DemoDatabase)serializer.ReadObject( stream );
@@ -62,18 +62,18 @@ namespace Snippets.View
 						}
 					}
 
-					AppServices.GetStorage().Subscribe().MarkInitialized( true );
+					AppServices.GetStorage().Settings.ResetValue( true );
 
 					Close();
 				}
 				catch( Exception ex )
 				{
-					Logger.Log( StringResources.Get( -1183903429 ), ex );
+					Logger.Log( StringResources.GetString( -1183903429 ), ex );
 				}
 			}
 			else
 			{
-				AppServices.GetStorage().Subscribe().MarkInitialized( true );
+				AppServices.GetStorage().Settings.ResetValue( true );
 
 				Close();
 			}
@@ -83,7 +83,7 @@ namespace Snippets.View
 		{
 			// Each import matches by name and skips entries that already exist, so running it
 			// again after a partial failure does not create duplicates.
-			var label = AppServices.GetStorage().Subscribe( ( LabelEntity item ) => item.Name == name );
+			var label = AppServices.GetStorage().GetFirstLabel( ( LabelEntity item ) => item.Name == name );
 
 			if( label == null )
 			{
@@ -98,7 +98,7 @@ namespace Snippets.View
 
 		private static void ImportSidebarItem( SidebarItemDTO source )
 		{
-			var item = AppServices.GetStorage().Subscribe( ( SidebarItemEntity existing ) => existing.Name == source.Name );
+			var item = AppServices.GetStorage().GetFirstSidebarItem( ( SidebarItemEntity existing ) => existing.Name == source.Name );
 
 			if( item == null )
 			{
@@ -115,7 +115,7 @@ namespace Snippets.View
 				// parent must come before its children.
 				if( !string.IsNullOrEmpty( source.Parent ) )
 				{
-					item.Parent = AppServices.GetStorage().Subscribe( ( SidebarItemEntity existing ) => existing.Name == source.Parent );
+					item.Parent = AppServices.GetStorage().GetFirstSidebarItem( ( SidebarItemEntity existing ) => existing.Name == source.Parent );
 				}
 
 				AppServices.GetStorage().Subscribe( item );
@@ -124,7 +124,7 @@ namespace Snippets.View
 
 		private static void ImportSnippet( SnippetDTO source )
 		{
-			var snippet = AppServices.GetStorage().Subscribe( ( SnippetEntity existing ) => existing.Name == source.Name );
+			var snippet = AppServices.GetStorage().GetFirstSnippet( ( SnippetEntity existing ) => existing.Name == source.Name );
 
 			if( snippet == null )
 			{
@@ -146,14 +146,14 @@ namespace Snippets.View
 				snippet.DateModified = now;
 
 				if( !string.IsNullOrEmpty( source.Highlight ) )
-				{ snippet.Highlight = AppServices.GetStorage().Subscribe( ( HighlightEntity existing ) => existing.Name == source.Highlight ); }
+				{ snippet.Highlight = AppServices.GetStorage().GetFirstHighlight( ( HighlightEntity existing ) => existing.Name == source.Highlight ); }
 
 				if( source.Labels != null )
 				{
 					foreach( var labelName in source.Labels )
 					{
 						// Label names that resolve to nothing are skipped without an error.
-						var label = AppServices.GetStorage().Unsubscribe( labelName );
+						var label = AppServices.GetStorage().FindLabelByName( labelName );
 
 						if( label != null )
 							snippet.Labels.Add( label );
@@ -169,7 +169,7 @@ namespace Snippets.View
 				{
 					foreach( var groupName in source.Groups )
 					{
-						var group = AppServices.GetStorage().Subscribe( ( SidebarItemEntity existing ) => existing.Name == groupName );
+						var group = AppServices.GetStorage().GetFirstSidebarItem( ( SidebarItemEntity existing ) => existing.Name == groupName );
 
 						if( group != null )
 						{
