@@ -18,7 +18,7 @@ internal sealed class ApiErrorResponse : ResponseBase
         var errorElement = source.XPathSelectElement(Constants.PAPIErrorElementXPath);
         if (errorElement == null)
         {
-            Logger.Error(Resources.XResponseError_XResponseError_ErrorCodeElementMissing);
+            Logger.Log(Resources.XResponseError_XResponseError_ErrorCodeElementMissing);
             return;
         }
 
@@ -31,7 +31,7 @@ internal sealed class ApiErrorResponse : ResponseBase
             // the cast.
             if (!ApiErrorEnum.IsDefined(typeof(ApiErrorEnum), apiCode))
             {
-                Logger.Error(Resources.XResponseError_XResponseError_ErrorCodeUnknown, apiCode);
+                Logger.Log(Resources.XResponseError_XResponseError_ErrorCodeUnknown, apiCode);
 
                 SetErrorCode(ApiErrorEnum.Unknown);
             }
@@ -44,7 +44,7 @@ internal sealed class ApiErrorResponse : ResponseBase
         var messageElement = source.XPathSelectElement(Constants.PAPIErrorMessageElementXPath);
         if (messageElement == null)
         {
-            Logger.Error(Resources.XResponseError_XResponseError_DescriptionElementMissing);
+            Logger.Log(Resources.XResponseError_XResponseError_DescriptionElementMissing);
             return;
         }
 

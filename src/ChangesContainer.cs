@@ -6,6 +6,8 @@ using System.Xml.Serialization;
 [XmlInclude(typeof(string[]))]
 [XmlInclude(typeof(FieldEditActionContainer))]
 [XmlInclude(typeof(SidebarItemContract))]
+[XmlInclude(typeof(SnippetContract))]
+[XmlInclude(typeof(LabelContract))]
 public class ChangesContainer
 {
     public object Data { get; set; }

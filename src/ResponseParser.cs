@@ -59,7 +59,7 @@ internal static class ResponseParser
         var content = jsonResponse.XPathSelectElement(Constants.PContentTypeElementXPath);
         if (content == null)
         {
-            Logger.Error(Resources.XResponse_Parse_UnableToDetermineContent);
+            Logger.Log(Resources.XResponse_Parse_UnableToDetermineContent);
             return null;
         }
 
@@ -73,7 +73,7 @@ internal static class ResponseParser
             return new ApiErrorResponse(jsonResponse);
         }
 
-        Logger.Error(Resources.XResponse_Parse_UnknownContentResponse, content.Value);
+        Logger.Log(Resources.XResponse_Parse_UnknownContentResponse, content.Value);
         return null;
     }
 }

@@ -148,13 +148,13 @@ internal sealed class StorageRepository : ISyncClient
         {
             // A missing object yields an empty result instead of an exception, so the single-item
             // getters see an empty response and return null.
-            if (ex.GetErrorCode() == Snippets.Sync.ApiErrorEnum.ObjectNotFound)
+            if (ex.GetApiErrorCode() == Snippets.Sync.ApiErrorEnum.ObjectNotFound)
             {
                 return new SearchOptions();
             }
             // For this authentication failure the signature base is logged to help compare what
             // was signed with what the service expected; the exception is still rethrown.
-            if (ex.GetErrorCode() == Snippets.Sync.ApiErrorEnum.NotAuthenticated && ex.GetErrorMessage().Contains(StringResources.GetString(-1183893018)))
+            if (ex.GetApiErrorCode() == Snippets.Sync.ApiErrorEnum.NotAuthenticated && ex.GetDetail().Contains(StringResources.GetString(-1183893018)))
             {
                 LogError(StringResources.GetString(-1183893070), signatureBase);
             }
@@ -184,7 +184,7 @@ internal sealed class StorageRepository : ISyncClient
         }
         catch (ApiErrorException ex)
         {
-            if (ex.GetErrorCode() == Snippets.Sync.ApiErrorEnum.NotAuthenticated && ex.GetErrorMessage().Contains(StringResources.GetString(-1183893018)))
+            if (ex.GetApiErrorCode() == Snippets.Sync.ApiErrorEnum.NotAuthenticated && ex.GetDetail().Contains(StringResources.GetString(-1183893018)))
             {
                 LogError(StringResources.GetString(-1183893070), signatureBase);
             }
@@ -213,7 +213,7 @@ internal sealed class StorageRepository : ISyncClient
         }
         catch (ApiErrorException ex)
         {
-            if (ex.GetErrorCode() == Snippets.Sync.ApiErrorEnum.NotAuthenticated && ex.GetErrorMessage().Contains(StringResources.GetString(-1183893018)))
+            if (ex.GetApiErrorCode() == Snippets.Sync.ApiErrorEnum.NotAuthenticated && ex.GetDetail().Contains(StringResources.GetString(-1183893018)))
             {
                 LogError(StringResources.GetString(-1183893070), signatureBase);
             }
@@ -509,7 +509,7 @@ internal sealed class StorageRepository : ISyncClient
         }
         catch (HttpApiException ex)
         {
-            HttpStatusCode? statusCode = ex.GetStatusCode();
+            HttpStatusCode? statusCode = ex.GetHttpStatus();
             // Not Modified means no new change sets and ends the paging loop.
             if (statusCode == HttpStatusCode.NotModified)
             {

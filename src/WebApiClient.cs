@@ -56,7 +56,7 @@ internal sealed class WebApiClient
             var request = WebRequest.Create(uri) as HttpWebRequest;
             if (request == null)
             {
-                throw new HttpApiException(Resources.Http_ExecuteWebRequest__WebRequest_create_failed, innerException: null, httpCode: null);
+                throw new HttpApiException(Resources.Http_ExecuteWebRequest__WebRequest_create_failed, inner: null, statusCode: null);
             }
 
             // The enum member name becomes the HTTP verb, so the members must be spelled as the
@@ -200,26 +200,26 @@ internal sealed class WebApiClient
             var request = WebRequest.Create(uri) as HttpWebRequest;
             if (request == null)
             {
-                throw new HttpApiException(Resources.Http_ExecuteWebRequest__WebRequest_create_failed, innerException: null, httpCode: null);
+                throw new HttpApiException(Resources.Http_ExecuteWebRequest__WebRequest_create_failed, inner: null, statusCode: null);
             }
 
             return request.GetResponse().GetResponseStream();
         }
         catch (WebException ex)
         {
-            Logger.Error(Resources.Http_HttpRequestAsStream_HttpResourceReceiveFailed, ex.Message);
+            Logger.Log(Resources.Http_HttpRequestAsStream_HttpResourceReceiveFailed, ex.Message);
         }
         catch (ProtocolViolationException ex)
         {
-            Logger.Error(Resources.Http_HttpRequestAsStream_HttpResourceReceiveFailed, ex.Message);
+            Logger.Log(Resources.Http_HttpRequestAsStream_HttpResourceReceiveFailed, ex.Message);
         }
         catch (InvalidOperationException ex)
         {
-            Logger.Error(Resources.Http_HttpRequestAsStream_HttpResourceReceiveFailed, ex.Message);
+            Logger.Log(Resources.Http_HttpRequestAsStream_HttpResourceReceiveFailed, ex.Message);
         }
         catch (NotSupportedException ex)
         {
-            Logger.Error(Resources.Http_HttpRequestAsStream_HttpResourceReceiveFailed, ex.Message);
+            Logger.Log(Resources.Http_HttpRequestAsStream_HttpResourceReceiveFailed, ex.Message);
         }
 
         return null;
