@@ -26,12 +26,12 @@ sealed class SyncController : SyncJob
 		AppServices.CurrentOrNull.GlobalWPFAuthentication_SignedOut += this.Authentication_SignedOut;
 		AppServices.CurrentOrNull.GlobalWPFAuthentication_UserDetailsLoaded += this.Authentication_UserDetailsLoaded;
 
-		_dm.UISettings.PropertyChanged += this.Storage_UISettings_PropertyChanged;
-		_dm.UISettings.SyncChangesWaiting += this.UISettings_SyncChangesWaiting;
+		_dm.Settings.SetValue(new SettingChangedHandler(this.Storage_UISettings_PropertyChanged));
+		_dm.SyncQueue.BeginInvoke(this.UISettings_SyncChangesWaiting);
 
 		// Starts a pass at once if already signed in. Otherwise the authentication callbacks start
 		// it later.
-		if (_dm.UISettings.IsAuthenticated)
+		if (!string.IsNullOrEmpty(_dm.Settings.Sync_AccessToken))
 			RequestWork();
 	}
 
@@ -49,7 +49,7 @@ sealed class SyncController : SyncJob
 
 	private void WPFAuthenticationActivated()
 	{
-		if (_dm.UISettings.IsAuthenticated)
+		if (!string.IsNullOrEmpty(_dm.Settings.Sync_AccessToken))
 			RequestWork();
 	}
 
@@ -60,12 +60,12 @@ sealed class SyncController : SyncJob
 
 	private void Authentication_SignedOut()
 	{
-		WorkOnMainThread();
+		RequestWork();
 	}
 
 	private void Authentication_UserDetailsLoaded()
 	{
-		WorkOnMainThread();
+		RequestWork();
 	}
 
 	private void Storage_UISettings_PropertyChanged(SettingKey e, object sender, object args)
@@ -89,8 +89,8 @@ sealed class SyncController : SyncJob
 	{
 		// Skipped when sync is off or the app is offline. The pending change stays waiting for a
 		// later pass.
-		if (_dm.UISettings.IsSyncEnabled && IsOnline())
-			WorkOnMainThread();
+		if (_dm.Settings.Sync_IsEnabled && IsOnline())
+			RequestWork();
 	}
 
 	/// <summary>
@@ -102,7 +102,7 @@ sealed class SyncController : SyncJob
 		PendingChange syncItem = null;
 		try
 		{
-			syncItem = _dm.UISettings.GetChangesWaiting();
+			syncItem = _dm.SyncQueue.GetNextChange();
 			if (syncItem == null)
 			{
 				_timeout.SetNoRetry(); // Going idle
@@ -140,7 +140,7 @@ sealed class SyncController : SyncJob
 			Logger.Log(e.Message);
 			// NotAuthenticated leaves the delay unchanged, so repeated failures while signed out
 			// do not lengthen it.
-			if (e.ApiVerbalError != ApiErrorEnum.NotAuthenticated)
+			if (e.GetApiErrorCode() != ApiErrorEnum.NotAuthenticated)
 				_timeout.IncreaseRetryDelay();
 		}
 		catch (Exception e)
@@ -159,10 +159,10 @@ sealed class SyncController : SyncJob
 	{
 		if (record.ItemType == DispatchPriority.Snippet)
 		{
-			bool isDeleted = record.ItemState == ChangeAction.Deleted;
-			if (isDeleted)
+			bool isNew = record.ItemState == ChangeAction.New;
+			if (isNew)
 			{
-				Logger.Log("Sync (up): Deleting a snippet...");
+				Logger.Log("Sync (up): Uploading snippet...");
 				_api.DeleteSnippet((SnippetContract)record.ItemContract, record.EntryCreatedDate);
 				record.RemoveItemState();
 				return;
@@ -179,14 +179,14 @@ sealed class SyncController : SyncJob
 					catch (ApiErrorException e)
 					{
 						Logger.Log("Sync (up): Failed to update snippet.");
-						if (e.ApiVerbalError != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
+						if (e.GetApiErrorCode() != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
 					}
 					record.RemoveItemState();
 					return;
 				}
-				else if (record.ItemState == ChangeAction.New)
+				else if (record.ItemState == ChangeAction.Deleted)
 				{
-					Logger.Log("Sync (up): Uploading snippet...");
+					Logger.Log("Sync (up): Deleting a snippet...");
 					try
 					{
 						_api.DeleteLabelByName(record.ItemKey, record.EntryCreatedDate);
@@ -194,7 +194,7 @@ sealed class SyncController : SyncJob
 					catch (ApiErrorException e)
 					{
 						Logger.Log("Sync (up): Failed to update snippet.");
-						if (e.ApiVerbalError != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
+						if (e.GetApiErrorCode() != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
 					}
 					record.RemoveItemState();
 					return;
@@ -203,10 +203,10 @@ sealed class SyncController : SyncJob
 		}
 		else if (record.ItemType == DispatchPriority.SidebarItem)
 		{
-			bool isDeleted = record.ItemState == ChangeAction.Deleted;
-			if (isDeleted)
+			bool isNew = record.ItemState == ChangeAction.New;
+			if (isNew)
 			{
-				Logger.Log("Sync (up): Deleting a group...");
+				Logger.Log("Sync (up): Uploading group...");
 				_api.DeleteSidebarItem((SidebarItemContract)record.ItemContract, record.EntryCreatedDate);
 				record.RemoveItemState();
 				return;
@@ -223,14 +223,14 @@ sealed class SyncController : SyncJob
 					catch (ApiErrorException e)
 					{
 						Logger.Log("Sync (up): Failed to upload a snippet or group.");
-						if (e.ApiVerbalError != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
+						if (e.GetApiErrorCode() != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
 					}
 					record.RemoveItemState();
 					return;
 				}
-				else if (record.ItemState == ChangeAction.New)
+				else if (record.ItemState == ChangeAction.Deleted)
 				{
-					Logger.Log("Sync (up): Uploading group...");
+					Logger.Log("Sync (up): Deleting a group...");
 					try
 					{
 						_api.DeleteFolderByName(record.ItemKey, record.EntryCreatedDate);
@@ -238,7 +238,7 @@ sealed class SyncController : SyncJob
 					catch (ApiErrorException e)
 					{
 						Logger.Log("Sync (up): Failed to upload a snippet or group.");
-						if (e.ApiVerbalError != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
+						if (e.GetApiErrorCode() != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
 					}
 					record.RemoveItemState();
 					return;
@@ -247,10 +247,10 @@ sealed class SyncController : SyncJob
 		}
 		else if (record.ItemType == DispatchPriority.Label)
 		{
-			bool isDeleted = record.ItemState == ChangeAction.Deleted;
-			if (isDeleted)
+			bool isNew = record.ItemState == ChangeAction.New;
+			if (isNew)
 			{
-				Logger.Log("Sync (up): Deleting a label...");
+				Logger.Log("Sync (up): Uploading label...");
 				_api.DeleteLabel((LabelContract)record.ItemContract, record.EntryCreatedDate);
 				record.RemoveItemState();
 				return;
@@ -267,14 +267,14 @@ sealed class SyncController : SyncJob
 					catch (ApiErrorException e)
 					{
 						Logger.Log("Sync (up): Updating label failed.");
-						if (e.ApiVerbalError != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
+						if (e.GetApiErrorCode() != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
 					}
 					record.RemoveItemState();
 					return;
 				}
-				else if (record.ItemState == ChangeAction.New)
+				else if (record.ItemState == ChangeAction.Deleted)
 				{
-					Logger.Log("Sync (up): Uploading label...");
+					Logger.Log("Sync (up): Deleting a label...");
 					try
 					{
 						_api.MarkDeleted(record.ItemKey, record.EntryCreatedDate);
@@ -282,7 +282,7 @@ sealed class SyncController : SyncJob
 					catch (ApiErrorException e)
 					{
 						Logger.Log("Sync (up): Updating label failed.");
-						if (e.ApiVerbalError != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
+						if (e.GetApiErrorCode() != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
 					}
 					record.RemoveItemState();
 					return;
@@ -299,7 +299,7 @@ sealed class SyncController : SyncJob
 			catch (ApiErrorException e)
 			{
 				Logger.Log("Sync (up): Updating shared group failed.");
-				if (e.ApiVerbalError != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
+				if (e.GetApiErrorCode() != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
 			}
 			record.RemoveItemState();
 		}
@@ -326,8 +326,8 @@ sealed class SyncController : SyncJob
 		AppServices.CurrentOrNull.GlobalWPFAuthentication_SignedOut -= this.Authentication_SignedOut;
 		AppServices.CurrentOrNull.GlobalWPFAuthentication_UserDetailsLoaded -= this.Authentication_UserDetailsLoaded;
 
-		_dm.UISettings.RemovePropertyChanged(this.Storage_UISettings_PropertyChanged);
-		_dm.UISettings.SyncChangesWaiting -= this.UISettings_SyncChangesWaiting;
+		_dm.Settings.ResetValue(new SettingChangedHandler(this.Storage_UISettings_PropertyChanged));
+		_dm.SyncQueue.Invoke(this.UISettings_SyncChangesWaiting);
 	}
 }
 

@@ -27,17 +27,17 @@ internal sealed class TokenProvider : IModelHolder
         // wait and then get the stored token.
         lock (mLock)
         {
-            if (!string.IsNullOrEmpty(mStorage.GetSettings().GetAccessToken()))
+            if (!string.IsNullOrEmpty(mStorage.Settings.Sync_AccessToken))
             {
-                return Credential.Parse(mStorage.GetSettings().GetAccessToken());
+                return Credential.Parse(mStorage.Settings.Sync_AccessToken);
             }
 
             // A token key that is present but empty counts as an earlier login; if the gate
             // declines to go on, login stops without prompting.
-            if (mStorage.GetSettings().HasValue(SettingKey.Sync_AccessToken) && !mLoginGate.Proceed())
+            if (mStorage.Settings.ContainsKey(SettingKey.Sync_AccessToken) && !mLoginGate.Proceed())
             {
                 mLoginGate.Close();
-                mStorage.GetSettings().SetDefault(false);
+                mStorage.Settings.SetDefault(false);
                 throw new AuthenticationException(StringResources.GetString(-1183892954));
             }
 
@@ -52,28 +52,28 @@ internal sealed class TokenProvider : IModelHolder
                     {
                         // The token is stored before the gate proceeds, so later calls find it on
                         // the fast path.
-                        mStorage.GetSettings().ResetValue(credential.ToString());
+                        mStorage.Settings.ResetValue(credential.ToString());
                         mLoginGate.Proceed();
                         return credential;
                     }
                 }
                 catch (AuthenticationException ex)
                 {
-                    Logger.Error(StringResources.GetString(-1183892496), ex.Message);
+                    Logger.Log(StringResources.GetString(-1183892496), ex.Message);
                     if (!mLoginGate.AskRetry(ex.Message))
                     {
                         mLoginGate.Close();
-                        mStorage.GetSettings().SetDefault(false);
+                        mStorage.Settings.SetDefault(false);
                         throw;
                     }
                 }
                 catch (Exception ex)
                 {
-                    Logger.Error(StringResources.GetString(-1183892590), ex);
+                    Logger.Log(StringResources.GetString(-1183892590), ex);
                     if (!mLoginGate.AskRetry(StringResources.GetString(-1183892554)))
                     {
                         mLoginGate.Close();
-                        mStorage.GetSettings().SetDefault(false);
+                        mStorage.Settings.SetDefault(false);
                         throw;
                     }
                 }
@@ -122,6 +122,6 @@ internal sealed class TokenProvider : IModelHolder
 
     private static void Trace(string format, params object[] args)
     {
-        Logger.Error(StringResources.GetString(-1183893026), string.Format(format, args));
+        Logger.Log(StringResources.GetString(-1183893026), string.Format(format, args));
     }
 }
