@@ -4,6 +4,10 @@ using System.IO;
 using System.Windows;
 
 static class ClipboardReader {
+	internal static bool ContainsFileData(IDataObject dataObject) {
+		return dataObject.GetDataPresent(DataFormats.FileDrop);
+	}
+
 	/// <summary>
 	/// Lazy: nothing is read until enumeration starts, so read errors come up then.
 	/// </summary>
@@ -24,7 +28,7 @@ static class ClipboardReader {
 					text = File.ReadAllText(file);
 				}
 				catch (Exception e) {
-					Logger.lq(StringResources.agf(-1183897062), new object[] { e });
+					Logger.Log(StringResources.GetString(-1183897062), new object[] { e });
 					// An unreadable file is logged and skipped, so the rest of the drop still
 					// imports.
 					continue;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Microsoft.Win32;
 using Snippets.Storage;
 using Snippets.ViewModels;
-using Snippets.Export;
 using Snippets.View;
 
 
@@ -43,10 +42,10 @@ internal sealed class DeleteSnippetsCommand : CommandBase2
     foreach (SnippetVM svm in snippets) {
       Snippet snp = svm.Model;
       snp.DateRemoved = DateTime.Now;
-      AppServices.GetContext().Save(snp);
+      AppServices.GetStorage().Unsubscribe(snp);
       // Records the new DateRemoved together with DateModified so the change is logged per
       // snippet.
-      ActivityLogger.AddMeta(AppServices.GetContext(), snp.Key, "DateRemoved", snp.DateRemoved, snp.DateModified);
+      ActivityLogger.LogChange(AppServices.GetStorage(), snp.Key, "DateRemoved", snp.DateRemoved, snp.DateModified);
     }
 
     // selecting the next item in case someone deleted the currently selected snippets

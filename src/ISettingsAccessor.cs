@@ -149,6 +149,11 @@ internal enum SettingKey
   UI_CodeEditor_FontSize,
   UI_CodeEditor_WordWrap,
   None,
+  // Column paths of the snippets table (SnippetVM property names), not stored settings.
+  Snippet_IsLocked,
+  Snippet_IsStarred,
+  Snippet_Title,
+  Snippet_DateAdded,
 }
 
 /// <summary>

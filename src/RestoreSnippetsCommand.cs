@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using Snippets.Storage;
 using Snippets.ViewModels;
-using Snippets.Export;
 using Snippets.View;
 
 
@@ -25,9 +24,9 @@ internal sealed class RestoreSnippetsCommand : CommandBase2
       Snippet snp = svm.Model;
       // Clearing DateRemoved is what takes the snippet out of the trash.
       snp.DateRemoved = null;
-      AppServices.GetContext().Save(snp);
+      AppServices.GetStorage().Unsubscribe(snp);
       // Logged with a null DateRemoved so the restore appears as a change of the same property.
-      ActivityLogger.AddMeta(AppServices.GetContext(), snp.Key, "DateRemoved", snp.DateRemoved, snp.DateModified);
+      ActivityLogger.LogChange(AppServices.GetStorage(), snp.Key, "DateRemoved", snp.DateRemoved, snp.DateModified);
     }
 
     // selecting the next item in case someone restored the currently selected snippets

@@ -48,22 +48,22 @@ sealed class TrashSnippetsCommand : CommandBase2
             foreach (var group in snippetCopyGroups)
             {
                 group.Snippets.Remove(snippet);
-                AppServices.WorkingDataModel.Unsubscribe(group);
+                AppServices.GetStorage().Unsubscribe(group);
             }
-            AppServices.WorkingDataModel.Unsubscribe(snippet);
+            AppServices.GetStorage().Unsubscribe(snippet);
 
             // Logged after the groups are removed, so the recorded keys reflect the emptied
             // collection.
-            ActivityLogger.NewSingleAction(
-                AppServices.WorkingDataModel,
+            ActivityLogger.LogChange(
+                AppServices.GetStorage(),
                 snippet.Key,
                 FieldEditActionType.UpdateGroupsCollection,
                 snippet.Groups.Select(g => g.Key).ToArray(),
                 snippet.DateModified);
 
-            AppServices.WorkingDataModel.Duplicate(snippet);
+            AppServices.GetStorage().Duplicate(snippet);
 
-            ActivityLogger.NewSubtreeMoveActionWithNoHistory(AppServices.WorkingDataModel, snippet.Key);
+            ActivityLogger.NewSubtreeMoveActionWithNoHistory(AppServices.GetStorage(), snippet.Key);
         }
 
         MainViewModel.ViewFeedback.MoveSelectionToNextSnippet();

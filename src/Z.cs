@@ -35,15 +35,15 @@ internal sealed class RemoveSnippetFromGroupCommand : CommandBase2
             if (group.Snippets.Contains(snippet)) {
                 group.Snippets.Remove(snippet);
 
-                AppServices.GetEntityStorage().Unsubscribe(snippet);
+                AppServices.GetStorage().Unsubscribe(snippet);
                 // The log records the snippet's group keys left after the removal.
-                ActivityLogger.LogChange(AppServices.GetEntityStorage(), snippet.Key, StringResources.GetString(-1183880281), snippet.Groups.Select(item => item.Key).ToArray(),
+                ActivityLogger.LogChange(AppServices.GetStorage(), snippet.Key, StringResources.GetString(-1183880281), snippet.Groups.Select(item => item.Key).ToArray(),
                     snippet.DateModified);
             }
         }
 
         // The group itself is passed to Unsubscribe once, after every snippet has been handled.
-        AppServices.GetEntityStorage().Unsubscribe(group);
+        AppServices.GetStorage().Unsubscribe(group);
     }
 }
 
@@ -68,9 +68,9 @@ internal sealed class RemoveLabelCommand : CommandBase2
         if (label != null && snippet.Labels.Contains(label)) {
             snippet.Labels.Remove(label);
 
-            AppServices.GetEntityStorage().Unsubscribe(snippet);
+            AppServices.GetStorage().Unsubscribe(snippet);
             // The log records the label keys left after the removal.
-            ActivityLogger.LogChange(AppServices.GetEntityStorage(), snippet.Key, StringResources.GetString(-1183880259), snippet.Labels.Select(item => item.Key).ToArray(), snippet.DateModified);
+            ActivityLogger.LogChange(AppServices.GetStorage(), snippet.Key, StringResources.GetString(-1183880259), snippet.Labels.Select(item => item.Key).ToArray(), snippet.DateModified);
         }
     }
 }

@@ -46,10 +46,10 @@ namespace Snippets.View
 
 			// The handler registered here is removed again in OnWindow_Closed, so the settings
 			// object does not keep calling a closed window.
-			AppServices.Current.Settings.SetValue(new SettingChangedHandler(this.OnSettings_PropertyChanged));
+			AppServices.GetStorage().Settings.SetValue(new SettingChangedHandler(this.OnSettings_PropertyChanged));
 			// Applies the saved visibility once at startup; later changes arrive through
 			// OnSettings_PropertyChanged.
-			this.UpdateTaskbarTrayVisibility(AppServices.Current.Settings.UI_TaskbarTrayVisibility);
+			this.UpdateTaskbarTrayVisibility(AppServices.GetStorage().Settings.UI_TaskbarTrayVisibility);
 		}
 
 
@@ -150,7 +150,7 @@ namespace Snippets.View
             {
                 // Unregistered first, so no settings change can reach a window that is being torn
                 // down.
-                AppServices.Current.Settings.ResetValue(new SettingChangedHandler(this.OnSettings_PropertyChanged));
+                AppServices.GetStorage().Settings.ResetValue(new SettingChangedHandler(this.OnSettings_PropertyChanged));
 
                 this.StoreWindowSettings();
 
@@ -161,7 +161,7 @@ namespace Snippets.View
             catch(Exception ex)
             {
                 // Any failure while closing is only logged, so closing itself never throws.
-                Logger.Error(Properties.Resources.Error_MainWindow_UnexpectedError, ex);
+                Logger.Log(Properties.Resources.Error_MainWindow_UnexpectedError, ex);
             }
         }
 
@@ -457,24 +457,24 @@ namespace Snippets.View
 
 		private void RestoreWindowSettings()
 		{
-			ISettingsAccessor currentSettings = AppServices.Current.Settings;
+			ISettingsAccessor currentSettings = AppServices.GetStorage().Settings;
 
-			this.Left					= PosSet(currentSettings.UI_Window_Position_X,		this.Left);
-			this.Top					= PosSet(currentSettings.UI_Window_Position_Y,		this.Top);
-			this.Width					= PosSet(currentSettings.UI_Window_Width,			this.Width);
-			this.Height					= PosSet(currentSettings.UI_Window_Height,			this.Height);
-			this.WindowState			= (WindowState)currentSettings.UI_Window_State;
+			this.Left					= PosSet(currentSettings.UI_MainWindow_Left,		this.Left);
+			this.Top					= PosSet(currentSettings.MainWindowTop,		this.Top);
+			this.Width					= PosSet(currentSettings.UI_MainWindow_Width,			this.Width);
+			this.Height					= PosSet(currentSettings.UI_MainWindow_Height,			this.Height);
+			this.WindowState			= (WindowState)currentSettings.MainWindowState;
 			// The sidebar width falls back to the current column width when nothing was saved.
-			mainGrid.ColumnDefinitions[0].Width = new GridLength(PosSet(currentSettings.UI_Splitter_Width_Sidebar, mainGrid.ColumnDefinitions[0].Width.Value));
+			mainGrid.ColumnDefinitions[0].Width = new GridLength(PosSet(currentSettings.UI_Sidebar_Width, mainGrid.ColumnDefinitions[0].Width.Value));
 
-			viewModel.DetailedView		= (ViewModels.DetailedViewEnum)currentSettings.UI_Window_DetailedView;
-			viewModel.SnippetsView		= (ViewModels.SnippetsViewEnum)currentSettings.UI_Window_SnippetsView;
+			viewModel.DetailedView		= (ViewModels.DetailedViewEnum)currentSettings.InspectorViewMode;
+			viewModel.SnippetsView		= (ViewModels.SnippetsViewEnum)currentSettings.UI_SnippetsViewMode;
 
 			if(viewModel.SnippetsView == ViewModels.SnippetsViewEnum.Table)
 			{
 				// Table view: the table row gets the saved height, or 120 pixels when none is
 				// saved, and at least 90 pixels.
-				snippetsTableGrid.RowDefinitions[0].Height		= new GridLength(PosSet(currentSettings.UI_Splitter_Height_Details, 120), GridUnitType.Pixel);
+				snippetsTableGrid.RowDefinitions[0].Height		= new GridLength(PosSet(currentSettings.UI_SnippetsTable_Height, 120), GridUnitType.Pixel);
 				snippetsTableGrid.RowDefinitions[0].MinHeight	= 90;
 			}
 
@@ -483,42 +483,42 @@ namespace Snippets.View
 			{
 				// List view: the list column gets the saved width, or 240 pixels when none is
 				// saved, and at least 150 pixels.
-				mainGrid.ColumnDefinitions[2].Width		= new GridLength(PosSet(currentSettings.UI_Splitter_Width_Details, 240), GridUnitType.Pixel);
+				mainGrid.ColumnDefinitions[2].Width		= new GridLength(PosSet(currentSettings.UI_SnippetsList_Width, 240), GridUnitType.Pixel);
 				mainGrid.ColumnDefinitions[2].MinWidth	= 150;
 			}
 			
-			viewModel.Sidebar.LibraryElement.IsExpanded		= currentSettings.UI_SidebarTreeView_LibraryIsExpanded;
-			viewModel.Sidebar.HighlightsElement.IsExpanded	= currentSettings.UI_SidebarTreeView_HighlightsIsExpanded;
-			viewModel.Sidebar.LabelsElement.IsExpanded		= currentSettings.UI_SidebarTreeView_LabelsIsExpanded;
+			viewModel.Sidebar.LibraryElement.IsExpanded		= currentSettings.SidebarLibraryExpanded;
+			viewModel.Sidebar.HighlightsElement.IsExpanded	= currentSettings.UI_Sidebar_Highlights_Expanded;
+			viewModel.Sidebar.LabelsElement.IsExpanded		= currentSettings.SidebarLabelsExpanded;
 
             //Sortings and visibilities of the snippets data table
             SortAndColumnState    newSorting  = new SortAndColumnState();
 
-            if(currentSettings.IsSet(SettingKey.UI_SnippetsTable_Sort_IsLocked))
+            if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Sort_IsLocked))
                 newSorting.LockedSort = currentSettings.UI_SnippetsTable_Sort_IsLocked;
-            if(currentSettings.IsSet(SettingKey.UI_SnippetsTable_Sort_IsStarred))
+            if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Sort_IsStarred))
                 newSorting.StarredSort = currentSettings.UI_SnippetsTable_Sort_IsStarred;
-            if(currentSettings.IsSet(SettingKey.UI_SnippetsTable_Sort_Name))
+            if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Sort_Name))
                 newSorting.NameSort = currentSettings.UI_SnippetsTable_Sort_Name;
-            if(currentSettings.IsSet(SettingKey.UI_SnippetsTable_Sort_Highlight_Name))
+            if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Sort_Highlight_Name))
                 newSorting.HighlightSort = currentSettings.UI_SnippetsTable_Sort_Highlight_Name;
-            if(currentSettings.IsSet(SettingKey.UI_SnippetsTable_Sort_DateAdded))
-                newSorting.DateSort = currentSettings.UI_SnippetsTable_Sort_DateAdded;
-            if(currentSettings.IsSet(SettingKey.UI_SnippetsTable_Sort_CodeLength))
-                newSorting.CodeLengthSort = currentSettings.UI_SnippetsTable_Sort_CodeLength;
+            if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Sort_DateAdded))
+                newSorting.DateSort = currentSettings.SnippetsTableSortDateAdded;
+            if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Sort_CodeLength))
+                newSorting.CodeLengthSort = currentSettings.SnippetsTableSortCodeLength;
 
-            if(currentSettings.IsSet(SettingKey.UI_SnippetsTable_Visible_IsLocked))
+            if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Visible_IsLocked))
                 newSorting.LockedColumnVisible = currentSettings.UI_SnippetsTable_Visible_IsLocked;
-            if(currentSettings.IsSet(SettingKey.UI_SnippetsTable_Visible_IsStarred))
+            if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Visible_IsStarred))
                 newSorting.StarredColumnVisible = currentSettings.UI_SnippetsTable_Visible_IsStarred;
-            if(currentSettings.IsSet(SettingKey.UI_SnippetsTable_Visible_Name))
+            if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Visible_Name))
                 newSorting.NameColumnVisible = currentSettings.UI_SnippetsTable_Visible_Name;
-            if(currentSettings.IsSet(SettingKey.UI_SnippetsTable_Visible_Highlight_Name))
+            if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Visible_Highlight_Name))
                 newSorting.HighlightColumnVisible = currentSettings.AccessFlag();
-            if(currentSettings.IsSet(SettingKey.UI_SnippetsTable_Visible_DateAdded))
+            if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Visible_DateAdded))
                 newSorting.DateColumnVisible = currentSettings.AccessHidden();
-            if(currentSettings.IsSet(SettingKey.UI_SnippetsTable_Visible_CodeLength))
-                newSorting.CodeLengthColumnVisible = currentSettings.UI_SnippetsTable_Visible_CodeLength;
+            if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Visible_CodeLength))
+                newSorting.CodeLengthColumnVisible = currentSettings.AccessSecondaryFlag();
 
             this.ApplySortings(newSorting);
 		}
@@ -673,7 +673,7 @@ namespace Snippets.View
 
         private void StoreWindowSettings()
 		{
-            ISettingsAccessor    settingsToStore = AppServices.Current.Settings;
+            ISettingsAccessor    settingsToStore = AppServices.GetStorage().Settings;
 
 			settingsToStore.SetValue(this.Left);
 			settingsToStore.ResetValue(this.Top);
@@ -703,12 +703,12 @@ namespace Snippets.View
 
 			// The sort keys are cleared first, so a column that is no longer sorted is not
 			// restored from an older value.
-			settingsToStore.Clear(SettingKey.UI_SnippetsTable_Sort_IsLocked);
-			settingsToStore.Clear(SettingKey.UI_SnippetsTable_Sort_IsStarred);
-			settingsToStore.Clear(SettingKey.UI_SnippetsTable_Sort_Name);
-			settingsToStore.Clear(SettingKey.UI_SnippetsTable_Sort_Highlight_Name);
-			settingsToStore.Clear(SettingKey.UI_SnippetsTable_Sort_DateAdded);
-			settingsToStore.Clear(SettingKey.UI_SnippetsTable_Sort_CodeLength);
+			settingsToStore.DeleteKey(SettingKey.UI_SnippetsTable_Sort_IsLocked);
+			settingsToStore.DeleteKey(SettingKey.UI_SnippetsTable_Sort_IsStarred);
+			settingsToStore.DeleteKey(SettingKey.UI_SnippetsTable_Sort_Name);
+			settingsToStore.DeleteKey(SettingKey.UI_SnippetsTable_Sort_Highlight_Name);
+			settingsToStore.DeleteKey(SettingKey.UI_SnippetsTable_Sort_DateAdded);
+			settingsToStore.DeleteKey(SettingKey.UI_SnippetsTable_Sort_CodeLength);
 
 			//Store sorting and visibility settings for the current snippets table view
 			SortAndColumnState	currentSortings = this.GetCurrentSortings();
@@ -732,13 +732,13 @@ namespace Snippets.View
 			if(currentSortings.StarredColumnVisible.HasValue)
 				settingsToStore.SetAlternate(currentSortings.StarredColumnVisible.Value);
 			if(currentSortings.NameColumnVisible.HasValue)
-				settingsToStore.UI_SnippetsTable_Visible_Name = currentSortings.NameColumnVisible.Value;
+				settingsToStore.SetAuxiliary(currentSortings.NameColumnVisible.Value);
 			if(currentSortings.HighlightColumnVisible.HasValue)
                 settingsToStore.AccessFlag(currentSortings.HighlightColumnVisible.Value);
 			if(currentSortings.DateColumnVisible.HasValue)
 				settingsToStore.AccessHidden(currentSortings.DateColumnVisible.Value);
 			if(currentSortings.CodeLengthColumnVisible.HasValue)
-				settingsToStore.UI_SnippetsTable_Visible_CodeLength = currentSortings.CodeLengthColumnVisible.Value;
+				settingsToStore.AccessSecondaryFlag(currentSortings.CodeLengthColumnVisible.Value);
 		}
 		#endregion
 		
@@ -903,7 +903,7 @@ namespace Snippets.View
 
 		public void PrepareSnippetsListShow()
 		{
-            ISettingsAccessor settingsToStore = AppServices.Current.Settings;
+            ISettingsAccessor settingsToStore = AppServices.GetStorage().Settings;
 
 			if(viewModel.SnippetsView == ViewModels.SnippetsViewEnum.Table)
 			{
@@ -913,14 +913,14 @@ namespace Snippets.View
 				snippetsTableGrid.RowDefinitions[0].Height									= new GridLength(1, GridUnitType.Auto);
 				snippetsTableGrid.RowDefinitions[0].MinHeight								= 0;
 				// The list column takes the saved width, or 240 pixels, with a minimum of 150.
-				mainGrid.ColumnDefinitions[2].Width											= new GridLength(PosSet(settingsToStore.UI_Splitter_Width_Details, 240), GridUnitType.Pixel);
+				mainGrid.ColumnDefinitions[2].Width											= new GridLength(PosSet(settingsToStore.UI_SnippetsList_Width, 240), GridUnitType.Pixel);
 				mainGrid.ColumnDefinitions[2].MinWidth										= 150;
 			}
 		}
 
 		public void PrepareSnippetsTableShow()
 		{
-            ISettingsAccessor settingsToStore = AppServices.Current.Settings;
+            ISettingsAccessor settingsToStore = AppServices.GetStorage().Settings;
 
 			if(viewModel.SnippetsView == ViewModels.SnippetsViewEnum.List)
 			{
@@ -930,7 +930,7 @@ namespace Snippets.View
 				settingsToStore.SetEnabled(mainGrid.ColumnDefinitions[2].Width.Value);
 				mainGrid.ColumnDefinitions[2].Width											= new GridLength(1, GridUnitType.Auto);
 				mainGrid.ColumnDefinitions[2].MinWidth										= 0;
-				snippetsTableGrid.RowDefinitions[0].Height									= new GridLength(PosSet(settingsToStore.UI_Splitter_Height_Details, 120), GridUnitType.Pixel);
+				snippetsTableGrid.RowDefinitions[0].Height									= new GridLength(PosSet(settingsToStore.UI_SnippetsTable_Height, 120), GridUnitType.Pixel);
 				snippetsTableGrid.RowDefinitions[0].MinHeight								= 90;
 			}
 		}
@@ -953,7 +953,7 @@ namespace Snippets.View
         {
             if(ClipboardReader.ContainsFileData(e.Data))
             {
-                IEnumerable<string> fileNames = ClipboardReader.GetFileData(e.Data);
+                IEnumerable<string> fileNames = ClipboardReader.GetDataFromDataObj(e.Data);
 
                 // Each dropped file is passed to NewSnippetCommand one by one, so several files
                 // give several snippets.
@@ -972,7 +972,7 @@ namespace Snippets.View
         private void OnWindow_StateChanged(object sender, EventArgs e)
         {
             // Only in TrayOnly mode does minimizing hide the window completely.
-            if(this.WindowState == WindowState.Minimized && AppServices.Current.Settings.UI_TaskbarTrayVisibility == TaskbarTrayVisibilityEnum.TrayOnly)
+            if(this.WindowState == WindowState.Minimized && AppServices.GetStorage().Settings.UI_TaskbarTrayVisibility == TaskbarTrayVisibilityEnum.TrayOnly)
                 this.Hide();
         }
 

@@ -44,13 +44,13 @@ namespace Snippets.ViewModels
 
 			// These subscriptions keep the storage holding a reference to this object until
 			// Dispose removes them.
-			AppServices.GetStorage().EntityAdded += new EntityAddedHandler(Storage_EntityAdded);
-			AppServices.GetStorage().EntityChanged += new EntityChangedHandler(Storage_EntityChanged);
-			AppServices.GetStorage().EntityRemoving += new EntityRemovingHandler(Storage_EntityRemoving);
+			AppServices.GetStorage().Subscribe(new EntityAddedHandler(Storage_EntityAdded));
+			AppServices.GetStorage().Subscribe(new EntityChangedHandler(Storage_EntityChanged));
+			AppServices.GetStorage().Subscribe(new EntityRemovingHandler(Storage_EntityRemoving));
 
 			// Snippets already stored are loaded after subscribing, so changes that arrive during
 			// the load go through the handlers.
-			foreach (Snippet snippet in AppServices.GetStorage().Snippets.Where(IsSnippetAccepted))
+			foreach (Snippet snippet in AppServices.GetStorage().GetAllSnippets().Where(IsSnippetAccepted))
 			{
 				AddSnippetToInternalSet(snippet.Key, snippet);
 			}
@@ -212,9 +212,9 @@ namespace Snippets.ViewModels
 		{
 			// Each new delegate is equal to the one added in the constructor because it wraps the
 			// same target and method, so unsubscribing works.
-			AppServices.GetStorage().EntityAdded -= new EntityAddedHandler(Storage_EntityAdded);
-			AppServices.GetStorage().EntityChanged -= new EntityChangedHandler(Storage_EntityChanged);
-			AppServices.GetStorage().EntityRemoving -= new EntityRemovingHandler(Storage_EntityRemoving);
+			AppServices.GetStorage().Unsubscribe(new EntityAddedHandler(Storage_EntityAdded));
+			AppServices.GetStorage().Unsubscribe(new EntityChangedHandler(Storage_EntityChanged));
+			AppServices.GetStorage().Unsubscribe(new EntityRemovingHandler(Storage_EntityRemoving));
 		}
 
 		#endregion

@@ -48,9 +48,9 @@ namespace Snippets.ViewModels
         CreateViewModelFor(model);
       }
 
-      AppServices.GetStorage().EntityAdded += Storage_EntityAdded;
-      AppServices.GetStorage().EntityChanged += Storage_EntityChanged;
-      AppServices.GetStorage().EntityRemoving += Storage_EntityRemoving;
+      AppServices.GetStorage().Subscribe(new EntityAddedHandler(Storage_EntityAdded));
+      AppServices.GetStorage().Subscribe(new EntityChangedHandler(Storage_EntityChanged));
+      AppServices.GetStorage().Subscribe(new EntityRemovingHandler(Storage_EntityRemoving));
     }
 
     void Storage_EntityAdded(Type entitytype, string entitykey, object entity)
@@ -69,7 +69,7 @@ namespace Snippets.ViewModels
       if (_nodesMap.ContainsKey(entitykey))
       {
 
-        Logger.Warn("Library VM added twice: {0}", entitykey);
+        Logger.Log("Library VM added twice: {0}", entitykey);
         return;
       }
 
@@ -260,9 +260,9 @@ namespace Snippets.ViewModels
 
     public override void Dispose()
     {
-      AppServices.GetStorage().EntityAdded -= Storage_EntityAdded;
-      AppServices.GetStorage().EntityChanged -= Storage_EntityChanged;
-      AppServices.GetStorage().EntityRemoving -= Storage_EntityRemoving;
+      AppServices.GetStorage().Unsubscribe(new EntityAddedHandler(Storage_EntityAdded));
+      AppServices.GetStorage().Unsubscribe(new EntityChangedHandler(Storage_EntityChanged));
+      AppServices.GetStorage().Unsubscribe(new EntityRemovingHandler(Storage_EntityRemoving));
       // Disposing every node here is why the removal handler drops entries from the map before
       // disposing, so none is disposed twice.
       foreach (var keyValuePair in _nodesMap)

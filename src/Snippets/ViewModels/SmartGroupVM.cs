@@ -31,9 +31,9 @@ namespace Snippets.ViewModels
 
             // Handlers stay attached until Dispose; without that call the storage keeps this view
             // model alive and updating.
-            Storage.EntityAdded += Storage_EntityAdded;
-            Storage.EntityChanged += Storage_EntityChanged;
-            Storage.EntityRemoving += Storage_EntityRemoving;
+            AppServices.GetStorage().Subscribe(new EntityAddedHandler(Storage_EntityAdded));
+            AppServices.GetStorage().Subscribe(new EntityChangedHandler(Storage_EntityChanged));
+            AppServices.GetStorage().Subscribe(new EntityRemovingHandler(Storage_EntityRemoving));
 
             // Runs after subscribing, so the initial load and live events both feed the same key
             // set; the key check prevents a double add.
@@ -140,7 +140,7 @@ namespace Snippets.ViewModels
             // Only adds and removes by comparing against the current key set, so running it again
             // never duplicates entries. Snippets that left storage without a removal event are not
             // dropped here.
-            foreach (var snippet in Storage.GetEntities<Snippet>())
+            foreach (var snippet in AppServices.GetStorage().GetAllSnippets())
             {
                 if (IsSnippetMatches(snippet))
                 {
@@ -191,9 +191,9 @@ namespace Snippets.ViewModels
 
         public override void Dispose()
         {
-            Storage.EntityAdded -= Storage_EntityAdded;
-            Storage.EntityChanged -= Storage_EntityChanged;
-            Storage.EntityRemoving -= Storage_EntityRemoving;
+            AppServices.GetStorage().Unsubscribe(new EntityAddedHandler(Storage_EntityAdded));
+            AppServices.GetStorage().Unsubscribe(new EntityChangedHandler(Storage_EntityChanged));
+            AppServices.GetStorage().Unsubscribe(new EntityRemovingHandler(Storage_EntityRemoving));
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Snippets.ViewModels
       AppServices.GetStorage().Subscribe(new EntityRemovingHandler(Storage_EntityRemoving));
 
       // заполняем начальное состояние
-      foreach (var snippet in AppServices.GetStorage().GetSnippets().Where(IsSnippetAccepted))
+      foreach (var snippet in AppServices.GetStorage().GetAllSnippets().Where(IsSnippetAccepted))
       {
         AddSnippetToInternalSet(snippet.Key, snippet);
       }

@@ -125,7 +125,7 @@ namespace Snippets.View.UI_Helpers
 			{
 				// While snippets are dragged, the hint is shown only when the drag effect allows a
 				// drop.
-				droppingType = (e.Effects == DragDropEffects.None ? SidebarItemDroppingTypeEnum.None : SidebarItemDroppingTypeEnum.OnItem);
+				droppingType = (e.Effects == DragDropEffects.None ? SidebarItemDroppingTypeEnum.None : SidebarItemDroppingTypeEnum.PutInto);
 			}
 			else if (_dragDropBehavior.SidebarItemIsDragging)
 			{

@@ -1,0 +1,42 @@
+using System;
+using Snippets.Storage;
+using Snippets.ViewModels;
+
+/// <summary>
+/// Creates a snippet whose code is the parameter text (empty from the menu, a file's text when
+/// files are dropped). A selected group takes the new snippet in; when the selected entry lists it,
+/// it is selected and the code editor gets the focus.
+/// </summary>
+internal sealed class NewSnippetCommand : CommandBase2
+{
+    public NewSnippetCommand(MainWindowVM vm)
+        : base(vm)
+    {
+    }
+
+    public override bool CanExecute(object parameter)
+    {
+        return true;
+    }
+
+    public override void Execute(object parameter)
+    {
+        Snippet snippet = new Snippet();
+        snippet.SourceCode = parameter as string;
+        snippet.DateAdded = DateTime.Now;
+        snippet.DateModified = snippet.DateAdded;
+        snippet.Highlight = AppServices.GetStorage().GetDefaultHighlight();
+        GroupVM group = MainViewModel.Sidebar.SelectedNode as GroupVM;
+        if (group != null) {
+            snippet.Groups.Add(group.Model);
+        }
+        AppServices.GetStorage().Subscribe(snippet);
+
+        SnippetVM viewModel = SnippetVM.CreateFor(snippet);
+        SidebarItemVM node = MainViewModel.Sidebar.SelectedNode;
+        if (node != null && node.Snippets != null && node.Snippets.Contains(viewModel)) {
+            MainViewModel.ViewFeedback.SelectSnippet(viewModel);
+            MainViewModel.ViewFeedback.FocusCodeEditor();
+        }
+    }
+}

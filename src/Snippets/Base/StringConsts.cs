@@ -1,0 +1,26 @@
+using Snippets.Storage;
+
+namespace Snippets.Base
+{
+    /// <summary>
+    /// Names of the fixed sidebar entries and other short texts.
+    /// </summary>
+    public static class StringConsts
+    {
+        public const string SystemSidebarItem_TrashKey = "Trash";
+        public const string THOSE_FILES = "those snippets ";
+
+        /// <summary>
+        /// The keys of the fixed entries are their English names, so the key is the shown name.
+        /// </summary>
+        public static string GetSystemSidebarItemName(string key)
+        {
+            return key;
+        }
+
+        public static string GetTypeName(SidebarItemTypeEnum type)
+        {
+            return type.ToString();
+        }
+    }
+}

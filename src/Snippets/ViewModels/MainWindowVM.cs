@@ -1,0 +1,127 @@
+namespace Snippets.ViewModels
+{
+  using System;
+  using System.Collections.Generic;
+  using System.ComponentModel;
+  using System.Linq;
+  using System.Windows.Input;
+
+  /// <summary>
+  /// The main window's view model: the sidebar, the selection the window reports through
+  /// IViewFeedback, the layout and the commands the window offers.
+  /// </summary>
+  public class MainWindowVM : INotifyPropertyChanged, IDisposable
+  {
+    private SnippetsViewEnum _snippetsView;
+    private DetailedViewEnum _detailedView;
+
+    public event PropertyChangedEventHandler PropertyChanged;
+
+    public MainWindowVM(IViewFeedback viewFeedback)
+    {
+      ViewFeedback = viewFeedback;
+      Sidebar = new SidebarVM();
+      NewSnippetCommand = new NewSnippetCommand(this);
+      AddLabelCommand = new AddLabelCommand(this);
+      RemoveLabelCommand = new RemoveLabelCommand(this);
+      RemoveSnippetCommand = new RemoveSnippetFromGroupCommand(this);
+      DeleteSnippetCommand = new DeleteSnippetsCommand(this);
+      RestoreCommand = new RestoreSnippetsCommand(this);
+      TrashCommand = new TrashSnippetsCommand(this);
+      ApplicationExitCommand = new ApplicationExitCommand();
+    }
+
+    public IViewFeedback ViewFeedback { get; private set; }
+
+    public SidebarVM Sidebar { get; private set; }
+
+    /// <summary>
+    /// Empty when the window reports no selection.
+    /// </summary>
+    public IEnumerable<SnippetVM> SelectedSnippets
+    {
+      get { return ViewFeedback.SelectedSnippets() ?? Enumerable.Empty<SnippetVM>(); }
+    }
+
+    /// <summary>
+    /// The first selected snippet; the details panel shows it.
+    /// </summary>
+    public SnippetVM SelectedSnippet
+    {
+      get { return SelectedSnippets.FirstOrDefault(); }
+    }
+
+    /// <summary>
+    /// The window prepares its layout for the new view while the old one is still set.
+    /// </summary>
+    public SnippetsViewEnum SnippetsView
+    {
+      get { return _snippetsView; }
+      set
+      {
+        if (value == SnippetsViewEnum.List)
+          ViewFeedback.PrepareSnippetsListShow();
+        else
+          ViewFeedback.PrepareSnippetsTableShow();
+        _snippetsView = value;
+        OnPropertyChanged("SnippetsView");
+      }
+    }
+
+    public DetailedViewEnum DetailedView
+    {
+      get { return _detailedView; }
+      set
+      {
+        _detailedView = value;
+        OnPropertyChanged("DetailedView");
+      }
+    }
+
+    public ICommand NewSnippetCommand { get; private set; }
+
+    public ICommand AddLabelCommand { get; private set; }
+
+    public ICommand RemoveLabelCommand { get; private set; }
+
+    public ICommand RemoveSnippetCommand { get; private set; }
+
+    /// <summary>
+    /// Moves the selected snippets to the trash.
+    /// </summary>
+    public ICommand DeleteSnippetCommand { get; private set; }
+
+    public ICommand RestoreCommand { get; private set; }
+
+    /// <summary>
+    /// Deletes the selected snippets in the trash for good.
+    /// </summary>
+    public ICommand TrashCommand { get; private set; }
+
+    public ICommand ApplicationExitCommand { get; private set; }
+
+    /// <summary>
+    /// Called by the window when its table or list selection changes.
+    /// </summary>
+    public void RaiseSelectionChanged()
+    {
+      OnPropertyChanged("SelectedSnippets");
+      OnPropertyChanged("SelectedSnippet");
+      CommandManager.InvalidateRequerySuggested();
+    }
+
+    private void OnPropertyChanged(string propertyName)
+    {
+      PropertyChangedEventHandler handler = PropertyChanged;
+      if (handler != null)
+      {
+        handler(this, new PropertyChangedEventArgs(propertyName));
+      }
+    }
+
+    public void Dispose()
+    {
+      Sidebar.Dispose();
+    }
+  }
+}

@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Snippets.Storage;
+using Snippets.ViewModels;
+using Xunit;
+
+/// <summary>
+/// The sidebar jobs through their commands and view models. No library view model stays alive
+/// while a sidebar item is saved: its change handler refreshes a WPF collection view. Each test
+/// starts and ends with an empty sync queue.
+/// </summary>
+[Collection("store")]
+public class SidebarTests : IDisposable
+{
+    private readonly SnippetStore _store;
+
+    public SidebarTests(StoreFixture fixture)
+    {
+        _store = fixture.Store;
+        Queued();
+    }
+
+    public void Dispose()
+    {
+        Queued();
+    }
+
+    private List<string> Queued()
+    {
+        List<string> rows = new List<string>();
+        for (PendingChange change = _store.SyncQueue.GetNextChange(); change != null; change = _store.SyncQueue.GetNextChange()) {
+            rows.Add(change.ItemType + " " + change.ItemState + " " + change.ItemKey);
+            change.RemoveItemState();
+        }
+        return rows;
+    }
+
+    private SidebarItem NewItem(string name, SidebarItemTypeEnum type, SidebarItem parent)
+    {
+        SidebarItem item = new SidebarItem { Name = name, Type = type, Parent = parent };
+        _store.Subscribe(item);
+        return item;
+    }
+
+    private Snippet NewSnippet()
+    {
+        Snippet snippet = new Snippet { Name = "Snippet", DateAdded = DateTime.Now, DateModified = DateTime.Now };
+        _store.Subscribe(snippet);
+        return snippet;
+    }
+
+    [Fact]
+    public void NewFolderUnderTheLibraryIsStoredLastAndSelected()
+    {
+        // Root items already in order, so creating the folder saves no other item.
+        SidebarHelper2.ReindexChildren(null);
+        long next = SidebarHelper2.GetNextIndex(null);
+        LibraryElementVM library = new LibraryElementVM(null, null);
+        try {
+            library.CreateFolderCommand.Execute(null);
+            FolderVM folder = library.Children.OfType<FolderVM>().Single(f => f.IsSelected);
+            Assert.Equal(SidebarItemTypeEnum.Folder, folder.Type);
+            Assert.Equal(next, folder.Index);
+            Assert.True(folder.IsExpanded);
+            Assert.Equal(new[] { "SidebarItem New " + folder.Key }, Queued());
+            _store.Unsubscribe();
+            Assert.Null(_store.GetSidebarItemByKey(folder.Key).Parent);
+        } finally {
+            library.Dispose();
+        }
+    }
+
+    [Fact]
+    public void GroupIsRenamedThroughItsViewModel()
+    {
+        SidebarItem item = NewItem("Group", SidebarItemTypeEnum.Group, null);
+        GroupVM group = new GroupVM(item, null, null);
+        group.Name = "Renamed";
+        group.Name = "";
+        Assert.Equal(new[] { "SidebarItem Edited " + item.Key }, Queued());
+        _store.Unsubscribe();
+        Assert.Equal("Renamed", _store.GetSidebarItemByKey(item.Key).Name);
+    }
+
+    [Fact]
+    public void DeletingAGroupKeepsItsSnippets()
+    {
+        SidebarItem item = NewItem("Group", SidebarItemTypeEnum.Group, null);
+        Snippet snippet = NewSnippet();
+        snippet.Groups.Add(item);
+        _store.Unsubscribe(snippet);
+        GroupVM group = new GroupVM(item, null, null);
+        Assert.Single(group.Snippets);
+
+        group.DeleteCommand.Execute(null);
+        Assert.Empty(group.Snippets);
+        group.Dispose();
+        Assert.Contains("Snippet Edited " + snippet.Key, Queued());
+        _store.Unsubscribe();
+        Assert.Null(_store.GetSidebarItemByKey(item.Key));
+        Assert.Empty(_store.GetSnippetByKey(snippet.Key).Groups);
+    }
+
+    [Fact]
+    public void DeletingAFolderDeletesItsChildren()
+    {
+        SidebarItem folder = NewItem("Folder", SidebarItemTypeEnum.Folder, null);
+        SidebarItem inner = NewItem("Inner", SidebarItemTypeEnum.Folder, folder);
+        SidebarItem group = NewItem("Group", SidebarItemTypeEnum.Group, inner);
+
+        new FolderVM(folder, null, null).DeleteCommand.Execute(null);
+        _store.Unsubscribe();
+        Assert.Null(_store.GetSidebarItemByKey(folder.Key));
+        Assert.Null(_store.GetSidebarItemByKey(inner.Key));
+        Assert.Null(_store.GetSidebarItemByKey(group.Key));
+    }
+
+    [Fact]
+    public void HiddenHighlightLeavesTheHighlightsEntry()
+    {
+        HighlightsElementVM highlights = new HighlightsElementVM();
+        HighlightVM highlight = highlights.Children.Cast<HighlightVM>().First();
+        highlight.HideCommand.Execute(null);
+        Assert.DoesNotContain(highlight, highlights.Children);
+        highlights.Dispose();
+        _store.Unsubscribe();
+        Assert.True(_store.GetHighlightByKey(highlight.Key).IsHidden);
+    }
+
+    [Fact]
+    public void LabelIsRenamedThroughItsViewModel()
+    {
+        Label label = new Label { Name = "Label" };
+        _store.Subscribe(label);
+        LabelsElementVM labels = new LabelsElementVM();
+        labels.Children.Single(l => l.Key == label.Key).Name = "Renamed";
+        labels.Dispose();
+        _store.Unsubscribe();
+        Assert.Equal("Renamed", _store.Unsubscribe(label.Key).Name);
+    }
+
+    [Fact]
+    public void DeletingALabelKeepsItsSnippets()
+    {
+        LabelsElementVM labels = new LabelsElementVM();
+        Label label = new Label { Name = "Label" };
+        _store.Subscribe(label);
+        Snippet snippet = NewSnippet();
+        snippet.Labels.Add(label);
+        _store.Unsubscribe(snippet);
+        LabelVM vm = labels.Children.Cast<LabelVM>().Single(l => l.Key == label.Key);
+
+        vm.DeleteCommand.Execute(null);
+        Assert.DoesNotContain(vm, labels.Children);
+        labels.Dispose();
+        _store.Unsubscribe();
+        Assert.Null(_store.Unsubscribe(label.Key));
+        Assert.Empty(_store.GetSnippetByKey(snippet.Key).Labels);
+    }
+
+    [Fact]
+    public void SnippetDetailEditIsSavedAndQueued()
+    {
+        Snippet snippet = NewSnippet();
+        SnippetVM.CreateFor(snippet).Snippet_Title = "Edited";
+        _store.Unsubscribe();
+        Assert.Equal("Edited", _store.GetSnippetByKey(snippet.Key).Name);
+    }
+}
