@@ -1,25 +1,93 @@
+using System;
 using System.Windows;
+using System.Windows.Threading;
+using Snippets.Base.HotKeys;
+using Snippets.View;
+using Snippets.ViewModels;
 
 namespace Snippets
 {
     /// <summary>
-    /// The program's start. The store is initialized first, because the main window builds its view
-    /// models from it; the program ends when the main window closes.
+    /// The program's start. The store is initialized first, because the first-run window and the
+    /// main window build on it; then come the tray, the upload side and the global hot keys. The
+    /// program ends when the main window closes.
     /// </summary>
     public partial class App : Application
     {
+        private TrayIconManager _tray;
+        private SyncController _sync;
+        private GlobalHotKeys _hotKeys;
+
+        // Raised by a sign-in user interface; the sync job and the tray listen to them.
+        public event Action WPFAuthenticationActivatedCallback;
+        public event Action GlobalWPFAuthentication_SignedIn;
+        public event Action GlobalWPFAuthentication_SignedOut;
+        public event Action GlobalWPFAuthentication_UserDetailsLoaded;
+        public event Action GlobalWPFAuthentication_UserDetails_PropertyChanged;
+
         private void OnStartup(object sender, StartupEventArgs e)
         {
-            SnippetStore.GetInstance().Initialize();
+            AppDomain.CurrentDomain.UnhandledException += (s, args) => Dispatcher.Invoke(() => ReportCrash(args.ExceptionObject));
+            DispatcherUnhandledException += OnDispatcherUnhandledException;
+
+            SnippetStore store = SnippetStore.GetInstance();
+            store.Initialize();
+
+            if (!store.Settings.Install_SuppressDefaultSnippetsGenerationWindow)
+            {
+                new StartUpWindow().ShowDialog();
+            }
 
             View.MainWindow window = new View.MainWindow();
             MainWindow = window;
             ShutdownMode = ShutdownMode.OnMainWindowClose;
             window.Show();
+
+            _tray = new TrayIconManager();
+
+            StorageRepository repository = new StorageRepository(SignatureMethod.HmacSha1, store.Settings);
+            repository.ApplyPendingChanges(new TokenProvider(store, repository, new LoginGate()));
+            _sync = new SyncController(repository, store);
+
+            _hotKeys = new GlobalHotKeys(window, OnHotKey);
+            _hotKeys.Register(store.Settings.UI_HotKeys_NewSnippet, HotKeyUIActionEnum.NewSnippet);
+            _hotKeys.Register(store.Settings.UI_HotKeys_PopupSearch, HotKeyUIActionEnum.ShowPopupSearch);
+        }
+
+        private void OnHotKey(HotKeyUIActionEnum action)
+        {
+            if (action == HotKeyUIActionEnum.ShowPopupSearch)
+            {
+                new PopupSearchWindow().Show();
+                return;
+            }
+            MainWindowActions.DisplayWindow_OnMainThread();
+            ((MainWindowVM)MainWindow.DataContext).NewSnippetCommand.Execute(string.Empty);
+        }
+
+        private void OnDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
+        {
+            e.Handled = true;
+            ReportCrash(e.Exception);
+            Shutdown();
+        }
+
+        /// <summary>
+        /// The crash dialog offers to send the log, unless the settings suppress it.
+        /// </summary>
+        private void ReportCrash(object exception)
+        {
+            Logger.Log(exception);
+            if (!SnippetStore.GetInstance().Settings.App_SuppressCrashDialog)
+            {
+                new CrashDialog().ShowDialog();
+            }
         }
 
         private void OnExit(object sender, ExitEventArgs e)
         {
+            if (_hotKeys != null) _hotKeys.Dispose();
+            if (_tray != null) _tray.Dispose();
             SnippetStore.GetInstance().Dispose();
         }
     }

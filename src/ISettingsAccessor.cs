@@ -91,6 +91,13 @@ internal interface ISettingsAccessor
   TaskbarTrayVisibilityEnum UI_TaskbarTrayVisibility { get; }
   int UI_Assistant_MaxRecentItems { get; }
   string AssistantRootItemKey { get; }
+  HotKey UI_HotKeys_NewSnippet { get; }
+  HotKey UI_HotKeys_PopupSearch { get; }
+  string CodeEditorFontName { get; }
+  double CodeEditorFontSize { get; }
+  ProxyUsingEnum Sync_ProxyUsing { get; }
+  string Sync_ManualProxyAddress { get; }
+  int Sync_ManualProxyPort { get; }
 }
 
 /// <summary>

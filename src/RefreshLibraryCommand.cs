@@ -6,10 +6,10 @@ internal sealed class RefreshLibraryCommand : CommandBase2 {
     }
     
     /// <summary>
-    /// Enabled only when the stored settings report the inspector view mode.
+    /// Enabled only while the stored inspector view mode shows more than the code.
     /// </summary>
     public override bool CanExecute(object parameter) {
-        return AppServices.GetStorage().Settings.InspectorViewMode();
+        return AppServices.GetStorage().Settings.InspectorViewMode != (int)DetailedViewEnum.OnlyCode;
     }
     
     public override void Execute(object parameter) {

@@ -24,10 +24,10 @@ internal sealed class SavePreferencesCommand : CommandBase
 
   public override void Execute(object param)
   {
-    ISettingsAccessor settings = AppServices.GetContext().EditSettings();
+    ISettingsAccessor settings = AppServices.GetStorage().Settings;
     settings.SetDefault(vm.SyncEnabled);
     settings.SetValue(vm.TaskbarTrayVisibility);
-    settings.SetMaxRecentItems(vm.MaxRecentItems);
+    settings.SetAuxiliary(vm.MaxRecentItems);
     settings.SetLimit(vm.AssistantSelectedItem.GetString() ?? "");
     settings.SetValue(vm.NewSnippetHotKey);
     settings.ResetValue(vm.PopupSearchHotKey);
@@ -43,10 +43,10 @@ internal sealed class SavePreferencesCommand : CommandBase
 
     foreach (var hgi in vm.Highlights)
     {
-      Highlight highlight = AppServices.GetContext().EditHighlight(hgi.Key);
+      Highlight highlight = AppServices.GetStorage().GetHighlightByKey(hgi.Key);
       // A highlight key with no stored entry is logged and skipped rather than stopping the save.
       if (highlight == null) {
-        Logger.WriteError("Cannot find entry: '{0}'", hgi.Key);
+        Logger.Log("Cannot find entry: '{0}'", hgi.Key);
         continue;
       }
       var isVisible = !highlight.IsHidden;
@@ -57,11 +57,11 @@ internal sealed class SavePreferencesCommand : CommandBase
         highlight.IsHidden = !hgi.IsVisible;
         highlight.IsDefault = hgi.IsDefault;
 
-        if (isVisible != hgi.IsVisible) ActivityLogger.SetProperty(AppServices.GetContext(), highlight.Key, "IsHidden", highlight.IsHidden);
+        if (isVisible != hgi.IsVisible) ActivityLogger.SetProperty(AppServices.GetStorage(), highlight.Key, "IsHidden", highlight.IsHidden);
         // IsDefault is logged only when it is turned on, not when it is cleared.
-        if (isDefault != hgi.IsDefault  &&  hgi.IsDefault) ActivityLogger.SetProperty(AppServices.GetContext(), highlight.Key, "IsDefault", highlight.IsDefault);
+        if (isDefault != hgi.IsDefault  &&  hgi.IsDefault) ActivityLogger.SetProperty(AppServices.GetStorage(), highlight.Key, "IsDefault", highlight.IsDefault);
 
-        AppServices.GetContext().Save(highlight);
+        AppServices.GetStorage().Unsubscribe(highlight);
       }
     }
   }

@@ -1,7 +1,6 @@
 using Snippets.Storage;
 using Snippets.ViewModels;
 using Snippets.View;
-using Snippets.Publish;
 
 
 internal sealed class ShareSnippetCommand : CommandBase2

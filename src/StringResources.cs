@@ -55,4 +55,10 @@ internal static class StringResources
     public const string SetupErrorHighlightsResourceNotFound = "The default highlights resource is missing.";
     public const string SetupErrorResourceNotFound = "The database setup script resource is missing.";
     public const string SetupErrorNoLocalAppdataDirectory = "The local application data folder is not available.";
+
+    // Crash report texts.
+    public const string Object_Sending = "Sending...";
+    public const string Object_ErrorUploadingLog = "Uploading the crash report failed: {0}";
+    public const string Report_UploadingError = "Crash report";
+    public const string Report_TroubleAccessingTheSite2 = "The crash report could not be sent: {0}";
 }

@@ -36,9 +36,9 @@ sealed class TrayIconManager : IDisposable
 		// change.
 		this.TaskbarTrayVisibility_PropertyChanged();
 		// Applies the stored visibility once. Later changes arrive through PropertyChanged.
-		this.DataModel_TaskbarTrayVisibility_PropertyChanged(AppServices.WorkingDataModel.UISettings.TaskbarTrayVisibility);
+		this.DataModel_TaskbarTrayVisibility_PropertyChanged(AppServices.GetStorage().Settings.UI_TaskbarTrayVisibility);
 		AppServices.CurrentOrNull.GlobalWPFAuthentication_UserDetails_PropertyChanged += this.TaskbarTrayVisibility_PropertyChanged;
-		AppServices.WorkingDataModel.UISettings.PropertyChanged += this.DataModel_TaskbarTrayVisibility_PropertyChanged;
+		AppServices.GetStorage().Settings.SetValue(new SettingChangedHandler(this.DataModel_TaskbarTrayVisibility_PropertyChanged));
 	}
 
 	private void TaskbarTrayVisibility_PropertyChanged()
@@ -133,7 +133,7 @@ sealed class TrayIconManager : IDisposable
 		MenuItem row = new MenuItem();
 		row.Header = Localization.Menus.LAST_USED_SNIPPET;
 		row.Icon = NewMenuImage(@"/Resources/contextMenu/snippets.png");
-		foreach (var s in AppServices.WorkingDataModel.GetSnippets(x => x.IsStarred))
+		foreach (var s in AppServices.GetStorage().GetAllSnippets(x => x.IsStarred))
 		{
 			row.Items.Add(NewNotifyIcon_Snippet(s));
 		}
@@ -153,8 +153,8 @@ sealed class TrayIconManager : IDisposable
 		MenuItem mi = new MenuItem();
 		mi.Header = Localization.Menus.RECENT_SNIPPETS;
 		mi.Icon = NewMenuImage(@"/Resources/contextMenu/time.png");
-		var count = AppServices.WorkingDataModel.UISettings.RecentlyEditedCount;
-		var items = AppServices.WorkingDataModel.GetSnippets(x => x.DateLastUsed != null)
+		var count = AppServices.GetStorage().Settings.UI_Assistant_MaxRecentItems;
+		var items = AppServices.GetStorage().GetAllSnippets(x => x.DateLastUsed != null)
 			.OrderByDescending(s => s.DateLastUsed)
 			.Take(count);
 		foreach (var s in items)
@@ -174,8 +174,8 @@ sealed class TrayIconManager : IDisposable
 	/// </summary>
 	private List<MenuItem> GetNewNotifyIcon_FileMenu()
 	{
-		var starredFolderId = AppServices.WorkingDataModel.UISettings.StarredFolderKey;
-		var sidebarItem = AppServices.WorkingDataModel.GetSidebarItem(starredFolderId);
+		var starredFolderId = AppServices.GetStorage().Settings.AssistantRootItemKey;
+		var sidebarItem = AppServices.GetStorage().GetSidebarItemByKey(starredFolderId);
 		if (sidebarItem != null && sidebarItem.Type == SidebarItemTypeEnum.Group)
 		{
 			return (from snippet in sidebarItem.Snippets select NewNotifyIcon_Snippet(snippet)).ToList();
@@ -224,7 +224,7 @@ sealed class TrayIconManager : IDisposable
 		var children = new List<MenuItem>();
 		var items =
 			folder != null ? folder.Children :
-			AppServices.WorkingDataModel.GetSidebarItems(x => x.Parent == null);
+			AppServices.GetStorage().GetAllSidebarItems(x => x.Parent == null);
 		foreach (var s in items.OrderBy(i => i.Index))
 		{
 			if (s.Type == SidebarItemTypeEnum.Group)
@@ -302,9 +302,9 @@ sealed class TrayIconManager : IDisposable
 		// IgnoreFilewatcher is set around the write so the file watcher skips this change.
 		AppServices.IgnoreFilewatcher = true;
 		snippet.DateLastUsed = DateTime.Now;
-		AppServices.WorkingDataModel.Delete(snippet);
-		ActivityLogger.NewSingleAction(
-			AppServices.WorkingDataModel,
+		AppServices.GetStorage().Delete(snippet);
+		ActivityLogger.LogChange(
+			AppServices.GetStorage(),
 			snippet.Key,
 			Localization.Synchronization.ACTION_SNIPPET_SET_LAST_USED,
 			snippet.DateLastUsed,
@@ -317,7 +317,7 @@ sealed class TrayIconManager : IDisposable
 	/// </summary>
 	public void Dispose()
 	{
-		AppServices.WorkingDataModel.UISettings.RemovePropertyChanged(this.DataModel_TaskbarTrayVisibility_PropertyChanged);
+		AppServices.GetStorage().Settings.ResetValue(new SettingChangedHandler(this.DataModel_TaskbarTrayVisibility_PropertyChanged));
 		_notifyIcon.Visible = false;
 	}
 }

@@ -9,6 +9,8 @@ namespace Snippets.Base
     {
         public const string SystemSidebarItem_TrashKey = "Trash";
         public const string THOSE_FILES = "those snippets ";
+        public const string NAMELESS_SNIPPET = "(no name)";
+        public const string SYNC_FAILED = "Sync failed";
 
         /// <summary>
         /// The keys of the fixed entries are their English names, so the key is the shown name.

@@ -40,7 +40,7 @@ namespace Snippets.View
             {
                 // Any failure reading or saving options is swallowed so that closing or sending
                 // still goes ahead.
-                AppServices.GetOptions().Ui.CrashDialogRememberCheck = sendReportCheck.IsChecked.GetValueOrDefault();
+                AppServices.GetStorage().Settings.SetOption(sendReportCheck.IsChecked.GetValueOrDefault());
             }
             catch {}
         }
@@ -86,7 +86,7 @@ namespace Snippets.View
 
             if (e.Error != null)
             {
-                Logger.Write(StringResources.Object_ErrorUploadingLog, e.Error);
+                Logger.Log(StringResources.Object_ErrorUploadingLog, e.Error);
                 var dialog = new CustomDialogWindow();
                 dialog.SetIconResource("App_32_32");
                 dialog.Title = StringResources.Report_UploadingError;

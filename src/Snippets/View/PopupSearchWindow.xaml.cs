@@ -35,8 +35,8 @@ namespace Snippets.View
         {
             // Only snippets without a removal date are offered.
             searchBox.ItemsSource =
-                AppServices.GetStorage().Subscribe(s => s.DateRemoved == null).
-                    Select(SnippetVM.GetByModel);
+                AppServices.GetStorage().GetAllSnippets(s => s.DateRemoved == null).
+                    Select(SnippetVM.CreateFor);
             searchBox.FilterMode = AutoCompleteFilterMode.Custom;
             // Filtering is left entirely to SnippetVM.Matches instead of the box's built-in text
             // modes.

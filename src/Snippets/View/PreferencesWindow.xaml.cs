@@ -37,7 +37,7 @@ namespace Snippets.View
 
             var fontSizeBinding = new Binding();
             fontSizeBinding.ElementName = "EditorFontSizeLabel";
-            fontSizeBinding.Path = new PropertyPath("FontFamily");
+            fontSizeBinding.Path = new PropertyPath("FontSize");
             previewText.SetBinding(TextBlock.FontSizeProperty, fontSizeBinding);
         }
 

@@ -186,6 +186,26 @@ namespace Snippets.ViewModels
       vm.Dispose();
     }
 
+    /// <summary>
+    /// Builds the folders and groups again from the store.
+    /// </summary>
+    public void Refresh()
+    {
+      foreach (var vm in _nodesMap.Values)
+      {
+        _children.Remove(vm);
+        vm.Dispose();
+      }
+      _nodesMap.Clear();
+
+      var models = AppServices.GetStorage().GetAllSidebarItems().ToList();
+      SidebarHelper3.SortByParents(models);
+      foreach (var model in models)
+      {
+        CreateViewModelFor(model);
+      }
+    }
+
     public UserSidebarItemVM GetViewModel(SidebarItem model)
     {
       UserSidebarItemVM vm;

@@ -29,6 +29,12 @@ namespace Snippets.ViewModels
       RestoreCommand = new RestoreSnippetsCommand(this);
       TrashCommand = new TrashSnippetsCommand(this);
       ApplicationExitCommand = new ApplicationExitCommand();
+      ExportCommand = new ExportSnippetCommand(this);
+      ShareCommand = new ShareSnippetCommand(this);
+      AboutCommand = new ShowAboutCommand(this);
+      UpdatesCheckCommand = new OpenManualUpdatesCheckCommand(this);
+      RefreshCommand = new RefreshLibraryCommand(this);
+      PreferencesCommand = new OpenPreferencesCommand();
     }
 
     public IViewFeedback ViewFeedback { get; private set; }
@@ -99,6 +105,18 @@ namespace Snippets.ViewModels
     public ICommand TrashCommand { get; private set; }
 
     public ICommand ApplicationExitCommand { get; private set; }
+
+    public ICommand ExportCommand { get; private set; }
+
+    public ICommand ShareCommand { get; private set; }
+
+    public ICommand AboutCommand { get; private set; }
+
+    public ICommand UpdatesCheckCommand { get; private set; }
+
+    public ICommand RefreshCommand { get; private set; }
+
+    public ICommand PreferencesCommand { get; private set; }
 
     /// <summary>
     /// Called by the window when its table or list selection changes.

@@ -53,6 +53,24 @@ namespace Snippets.ViewModels
       get { return _model.IsLocked; }
     }
 
+    public string ExportFileName
+    {
+      get { return _model.ExportFileName; }
+    }
+
+    /// <summary>
+    /// True when the title or the code contains the keyword, in any case.
+    /// </summary>
+    public bool Matches(string keyword)
+    {
+      return Contains(_model.Name, keyword) || Contains(_model.SourceCode, keyword);
+    }
+
+    private static bool Contains(string text, string keyword)
+    {
+      return text != null && text.IndexOf(keyword ?? string.Empty, StringComparison.CurrentCultureIgnoreCase) >= 0;
+    }
+
     public bool Snippet_IsLocked
     {
       get { return _model.IsLocked; }
