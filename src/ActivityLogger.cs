@@ -24,6 +24,38 @@ internal static class ActivityLogger
     }
 
     /// <summary>
+    /// A snippet was created.
+    /// </summary>
+    public static void LogChange(IEntityStorage storage, Snippet snippet)
+    {
+        storage.SyncQueue.BeginInvoke(snippet.Key, DispatchPriority.Snippet, ChangeAction.New, new SnippetContract(snippet));
+    }
+
+    /// <summary>
+    /// A label was created.
+    /// </summary>
+    public static void LogChange(IEntityStorage storage, Label label)
+    {
+        storage.SyncQueue.BeginInvoke(label.Key, DispatchPriority.Label, ChangeAction.New, new LabelContract(label));
+    }
+
+    /// <summary>
+    /// A field of a label was changed.
+    /// </summary>
+    public static void LogChange(IEntityStorage storage, Label label, string field, object value)
+    {
+        storage.SyncQueue.BeginInvoke(label.Key, DispatchPriority.Label, ChangeAction.Edited, new FieldEditActionContainer(field, value, DateTime.Now));
+    }
+
+    /// <summary>
+    /// A label was deleted.
+    /// </summary>
+    public static void LogDeletion(IEntityStorage storage, Label label)
+    {
+        storage.SyncQueue.BeginInvoke(label.Key, DispatchPriority.Label, ChangeAction.Deleted, null);
+    }
+
+    /// <summary>
     /// A sidebar item was deleted.
     /// </summary>
     public static void LogDeletion(IEntityStorage storage, string key)

@@ -29,6 +29,7 @@ internal sealed class AddLabelCommand : CommandBase2
             label = new Label();
             label.Name = name;
             AppServices.GetStorage().Subscribe(label);
+            ActivityLogger.LogChange(AppServices.GetStorage(), label);
         }
 
         if (!snippet.Labels.Contains(label)) {

@@ -15,6 +15,7 @@ namespace Snippets
     public partial class App : Application
     {
         private TrayIconManager _tray;
+        private StorageRepository _repository;
         private SyncController _sync;
         private GlobalHotKeys _hotKeys;
 
@@ -45,13 +46,25 @@ namespace Snippets
 
             _tray = new TrayIconManager();
 
-            StorageRepository repository = new StorageRepository(SignatureMethod.HmacSha1, store.Settings);
-            repository.ApplyPendingChanges(new TokenProvider(store, repository, new LoginGate()));
-            _sync = new SyncController(repository, store);
+            _repository = new StorageRepository(SignatureMethod.HmacSha1, store.Settings);
+            _repository.ApplyPendingChanges(new TokenProvider(store, _repository, new LoginGate()));
+            _sync = new SyncController(_repository, store);
+            store.Settings.SetValue(new SettingChangedHandler(OnSettingChanged));
 
             _hotKeys = new GlobalHotKeys(window, OnHotKey);
             _hotKeys.Register(store.Settings.UI_HotKeys_NewSnippet, HotKeyUIActionEnum.NewSnippet);
             _hotKeys.Register(store.Settings.UI_HotKeys_PopupSearch, HotKeyUIActionEnum.ShowPopupSearch);
+        }
+
+        /// <summary>
+        /// The sync controller disposes itself when uploads are turned off; turning them on again
+        /// starts a new one.
+        /// </summary>
+        private void OnSettingChanged(SettingKey key, object oldValue, object newValue)
+        {
+            if (key != SettingKey.Sync_IsEnabled) return;
+            if (!(bool)newValue) _sync = null;
+            else if (_sync == null) _sync = new SyncController(_repository, SnippetStore.GetInstance());
         }
 
         private void OnHotKey(HotKeyUIActionEnum action)

@@ -285,6 +285,7 @@ internal sealed class DatabaseBootstrapper
             var getVersionCommand     = new SQLiteCommand(getVersionCommandText, connection);
 
             var dbVersionObj = getVersionCommand.ExecuteScalar();
+            getVersionCommand.Dispose();
             // A value that is not a string is ignored; a string that is not a valid version makes
             // the Version constructor throw.
             if ((dbVersionObj != null) && (dbVersionObj is String))
@@ -319,6 +320,7 @@ internal sealed class DatabaseBootstrapper
             var updateVersionCommand     = new SQLiteCommand(updateVersionCommandText, connection2);
 
             updateVersionCommand.ExecuteNonQuery();
+            updateVersionCommand.Dispose();
         }
         finally
         {
@@ -340,6 +342,7 @@ internal sealed class DatabaseBootstrapper
                 // connecting to the database succeeded, we assume the database is ok for now
                 var tableCountCommand = new SQLiteCommand(StringResources.GetCountOfTablesCommand, connection);
                 var tableCountResult  = tableCountCommand.ExecuteScalar();
+                tableCountCommand.Dispose();
                 // A database must have at least one table and a stored creation flag that parses
                 // to true; any other result counts as invalid.
                 if ((tableCountResult != null) && (tableCountResult is Int64) && ((Int64)tableCountResult >= 1))
@@ -348,6 +351,7 @@ internal sealed class DatabaseBootstrapper
                     var successfulCreationCommand     = new SQLiteCommand(successfulCreationCommandText, connection);
 
                     var successfulCreationResult = successfulCreationCommand.ExecuteScalar();
+                    successfulCreationCommand.Dispose();
                     if (successfulCreationResult != null)
                     {
                         Boolean isDatabaseCreated;

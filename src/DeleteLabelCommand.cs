@@ -20,5 +20,6 @@ internal sealed class DeleteLabelCommand : CommandBase
     public override void Execute(object parameter)
     {
         AppServices.GetStorage().Delete(_label.Model);
+        ActivityLogger.LogDeletion(AppServices.GetStorage(), _label.Model);
     }
 }

@@ -7,6 +7,16 @@ using Snippets.Storage;
 [DataContract]
 public class LabelContract
 {
+    public LabelContract()
+    {
+    }
+
+    public LabelContract(Label label)
+    {
+        Key = label.Key;
+        Name = label.Name;
+    }
+
     [DataMember] public string Key { get; set; }
     [DataMember] public string Name { get; set; }
 

@@ -22,7 +22,7 @@ internal sealed class NewSnippetCommand : CommandBase2
     public override void Execute(object parameter)
     {
         Snippet snippet = new Snippet();
-        snippet.SourceCode = parameter as string;
+        snippet.SourceCode = parameter as string ?? string.Empty;
         snippet.DateAdded = DateTime.Now;
         snippet.DateModified = snippet.DateAdded;
         snippet.Highlight = AppServices.GetStorage().GetDefaultHighlight();
@@ -31,6 +31,7 @@ internal sealed class NewSnippetCommand : CommandBase2
             snippet.Groups.Add(group.Model);
         }
         AppServices.GetStorage().Subscribe(snippet);
+        ActivityLogger.LogChange(AppServices.GetStorage(), snippet);
 
         SnippetVM viewModel = SnippetVM.CreateFor(snippet);
         SidebarItemVM node = MainViewModel.Sidebar.SelectedNode;

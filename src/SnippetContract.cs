@@ -9,6 +9,29 @@ using Snippets.Storage;
 [DataContract]
 public class SnippetContract
 {
+    public SnippetContract()
+    {
+    }
+
+    public SnippetContract(Snippet snippet)
+    {
+        Key = snippet.Key;
+        Name = snippet.Name;
+        Comment = snippet.Comment;
+        Author = snippet.Author;
+        SourceCode = snippet.SourceCode;
+        DateAdded = snippet.DateAdded;
+        DateModified = snippet.DateModified;
+        DateLastUsed = snippet.DateLastUsed;
+        DateRemoved = snippet.DateRemoved;
+        ExpanderTrigger = snippet.ExpanderTrigger;
+        ExportFileName = snippet.ExportFileName;
+        IsLocked = snippet.IsLocked;
+        IsStarred = snippet.IsStarred;
+        RelatedUrl = snippet.RelatedUrl;
+        CopyWithLicense = snippet.CopyWithLicense;
+    }
+
     [DataMember] public string Key { get; set; }
     [DataMember] public string Name { get; set; }
     [DataMember] public string Comment { get; set; }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 using Snippets.Storage;
 using Snippets.ViewModels;
 using Xunit;
@@ -166,5 +167,58 @@ public class SidebarTests : IDisposable
         SnippetVM.CreateFor(snippet).Snippet_Title = "Edited";
         _store.Unsubscribe();
         Assert.Equal("Edited", _store.GetSnippetByKey(snippet.Key).Name);
+    }
+
+    /// <summary>
+    /// The main window's view model lists every snippet when it is built, which the hidden
+    /// Include paths stop here; the commands get one with only the parts they read.
+    /// </summary>
+    private static MainWindowVM MainViewModel(IViewFeedback feedback)
+    {
+        MainWindowVM main = (MainWindowVM)FormatterServices.GetUninitializedObject(typeof(MainWindowVM));
+        typeof(MainWindowVM).GetProperty("ViewFeedback").SetValue(main, feedback);
+        typeof(MainWindowVM).GetProperty("Sidebar").SetValue(main, FormatterServices.GetUninitializedObject(typeof(SidebarVM)));
+        return main;
+    }
+
+    [Fact]
+    public void NewSnippetAndLabelChangesAreQueued()
+    {
+        Feedback feedback = new Feedback();
+        MainWindowVM main = MainViewModel(feedback);
+        new NewSnippetCommand(main).Execute(null);
+        PendingChange change = _store.SyncQueue.GetNextChange();
+        SnippetContract created = Assert.IsType<SnippetContract>(change.ItemContract);
+        Assert.Equal("Snippet New " + created.Key, change.ItemType + " " + change.ItemState + " " + change.ItemKey);
+        Assert.Equal(string.Empty, created.SourceCode);
+        change.RemoveItemState();
+
+        feedback.Selected = SnippetVM.CreateFor(_store.GetSnippetByKey(created.Key));
+        new AddLabelCommand(main).Execute("Label");
+        Label label = _store.FindLabelByName("Label");
+        Assert.Equal(new[] { "Label New " + label.Key, "Snippet Edited " + created.Key }, Queued());
+        LabelVM vm = new LabelVM(label);
+        vm.Name = "Renamed";
+        Assert.Equal(new[] { "Label Edited " + label.Key }, Queued());
+        vm.DeleteCommand.Execute(null);
+        Assert.Equal(new[] { "Label Deleted " + label.Key }, Queued());
+    }
+
+    private sealed class Feedback : IViewFeedback
+    {
+        public SnippetVM Selected;
+
+        public IEnumerable<SnippetVM> SelectedSnippets() { return Selected == null ? null : new[] { Selected }; }
+        public void RememberSortings() { }
+        public void ApplySortings() { }
+        public void SelectFirstSnippet() { }
+        public void FocusCodeEditor() { }
+        public void MoveSelectionToNextSnippet() { }
+        public void ScrollToSelectedSnippet() { }
+        public void PrepareSnippetsListShow() { }
+        public void PrepareSnippetsTableShow() { }
+        public void SelectSnippet(SnippetVM snippet) { }
+        public void UnSelectSnippet(SnippetVM snippet) { }
+        public void SelectSnippets(IEnumerable<SnippetVM> snippets) { }
     }
 }

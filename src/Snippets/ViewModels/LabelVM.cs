@@ -43,6 +43,7 @@ namespace Snippets.ViewModels
         {
           _model.Name = value;
           AppServices.GetStorage().Unsubscribe(_model);
+          ActivityLogger.LogChange(AppServices.GetStorage(), _model, "Name", value);
         }
         OnPropertyChanged("Name");
       }
