@@ -51,17 +51,29 @@ namespace Snippets
             _sync = new SyncController(_repository, store);
             store.Settings.SetValue(new SettingChangedHandler(OnSettingChanged));
 
-            _hotKeys = new GlobalHotKeys(window, OnHotKey);
-            _hotKeys.Register(store.Settings.UI_HotKeys_NewSnippet, HotKeyUIActionEnum.NewSnippet);
-            _hotKeys.Register(store.Settings.UI_HotKeys_PopupSearch, HotKeyUIActionEnum.ShowPopupSearch);
+            RegisterHotKeys();
+        }
+
+        /// <summary>
+        /// Preferences may change the hot keys at any time; they are registered anew.
+        /// </summary>
+        private void RegisterHotKeys()
+        {
+            ISettingsAccessor settings = SnippetStore.GetInstance().Settings;
+            if (_hotKeys != null) _hotKeys.Dispose();
+            _hotKeys = new GlobalHotKeys(MainWindow, OnHotKey);
+            _hotKeys.Register(settings.UI_HotKeys_NewSnippet, HotKeyUIActionEnum.NewSnippet);
+            _hotKeys.Register(settings.UI_HotKeys_PopupSearch, HotKeyUIActionEnum.ShowPopupSearch);
         }
 
         /// <summary>
         /// The sync controller disposes itself when uploads are turned off; turning them on again
-        /// starts a new one.
+        /// starts a new one. A changed hot key is registered at once.
         /// </summary>
         private void OnSettingChanged(SettingKey key, object oldValue, object newValue)
         {
+            if (key == SettingKey.UI_HotKeys_NewSnippet || key == SettingKey.UI_HotKeys_PopupSearch)
+                RegisterHotKeys();
             if (key != SettingKey.Sync_IsEnabled) return;
             if (!(bool)newValue) _sync = null;
             else if (_sync == null) _sync = new SyncController(_repository, SnippetStore.GetInstance());

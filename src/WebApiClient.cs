@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Text;
 using Snippets.Core.Utils;
+using Snippets.Storage;
 using Snippets.Sync;
 using System.Xml.XPath;
 
@@ -58,6 +59,7 @@ internal sealed class WebApiClient
             {
                 throw new HttpApiException(Resources.Http_ExecuteWebRequest__WebRequest_create_failed, inner: null, statusCode: null);
             }
+            SetProxy(request);
 
             // The enum member name becomes the HTTP verb, so the members must be spelled as the
             // verbs the server accepts.
@@ -187,6 +189,18 @@ internal sealed class WebApiClient
 
 
     /// <summary>
+    /// The proxy chosen in the preferences: none, the system's, or the manual address and port.
+    /// </summary>
+    private static void SetProxy(HttpWebRequest request)
+    {
+        ISettingsAccessor settings = AppServices.GetStorage().Settings;
+        if (settings.Sync_ProxyUsing == ProxyUsingEnum.NoProxy)
+            request.Proxy = null;
+        else if (settings.Sync_ProxyUsing == ProxyUsingEnum.ManualProxySettings)
+            request.Proxy = new WebProxy(settings.Sync_ManualProxyAddress, settings.Sync_ManualProxyPort);
+    }
+
+    /// <summary>
     /// Выполняет Http запрос
     /// </summary>
     /// <param name="uri">Адрес ресурса</param>
@@ -202,6 +216,7 @@ internal sealed class WebApiClient
             {
                 throw new HttpApiException(Resources.Http_ExecuteWebRequest__WebRequest_create_failed, inner: null, statusCode: null);
             }
+            SetProxy(request);
 
             return request.GetResponse().GetResponseStream();
         }

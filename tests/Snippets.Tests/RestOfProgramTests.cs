@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text;
 using Snippets.Storage;
 using Snippets.ViewModels;
 using Xunit;
@@ -79,7 +81,7 @@ public class RestOfProgramTests : IDisposable
         PreferencesHighlightItem oldDefault = vm.Highlights.Single(h => h.IsDefault);
         shown.IsVisible = false;
         shown.IsDefault = true;
-        oldDefault.IsDefault = false;
+        Assert.False(oldDefault.IsDefault);
         vm.SaveCommand.Execute(null);
 
         SettingsStore settings = (SettingsStore)_store.Settings;
@@ -96,6 +98,18 @@ public class RestOfProgramTests : IDisposable
         Assert.False(_store.GetHighlightByKey(oldDefault.Key).IsDefault);
         // A cleared default is saved but not queued.
         Assert.Equal(new[] { "SSG Edited IsHidden", "SSG Edited IsDefault" }, Queued());
+    }
+
+    [Fact]
+    public void ExportedFileIsTheCodeByteForByte()
+    {
+        string file = Path.GetTempFileName();
+        try {
+            Snippets.SnippetExporter.ExportSnippet(new Snippet { SourceCode = "#!/bin/sh\necho \u00e9" }, file);
+            Assert.Equal(Encoding.UTF8.GetBytes("#!/bin/sh\necho \u00e9"), File.ReadAllBytes(file));
+        } finally {
+            File.Delete(file);
+        }
     }
 
     [Fact]

@@ -164,9 +164,24 @@ public class SidebarTests : IDisposable
     public void SnippetDetailEditIsSavedAndQueued()
     {
         Snippet snippet = NewSnippet();
-        SnippetVM.CreateFor(snippet).Snippet_Title = "Edited";
+        SnippetVM vm = SnippetVM.CreateFor(snippet);
+        vm.Snippet_Title = "Edited";
+        vm.Snippet_IsLocked = true;
+        Assert.Equal(new[] { "Snippet Edited " + snippet.Key, "Snippet Edited " + snippet.Key }, Queued());
         _store.Unsubscribe();
-        Assert.Equal("Edited", _store.GetSnippetByKey(snippet.Key).Name);
+        Snippet saved = _store.GetSnippetByKey(snippet.Key);
+        Assert.Equal("Edited", saved.Name);
+        Assert.True(saved.IsLocked);
+    }
+
+    [Fact]
+    public void BlankSnippetTitleIsRefused()
+    {
+        Snippet snippet = NewSnippet();
+        Assert.Throws<ArgumentException>(() => SnippetVM.CreateFor(snippet).Snippet_Title = " ");
+        Assert.Empty(Queued());
+        _store.Unsubscribe();
+        Assert.Equal("Snippet", _store.GetSnippetByKey(snippet.Key).Name);
     }
 
     /// <summary>

@@ -6,6 +6,7 @@ namespace Snippets.Properties
     public static class Resources
     {
         public const string Error_MainWindow_UnexpectedError = "Unexpected error while closing the main window: {0}";
+        public const string Error_SnippetTitle_Empty = "A snippet needs a title.";
         public const string SnippetsTable_Header_IsLocked = "Locked";
         public const string SnippetsTable_Header_IsStarred = "Starred";
         public const string SnippetsTable_Header_Name = "Name";

@@ -80,6 +80,11 @@ namespace Snippets.View
 			Process.Start(Settings.Default.FeatureRequestUrl);
 		}
 
+		private void OnMenuSnippetsView_Click(object sender, RoutedEventArgs e)
+		{
+			viewModel.SnippetsView = (ViewModels.SnippetsViewEnum)((MenuItem)sender).Tag;
+		}
+
 		private void OnMenuCopySnippetCode_Click(object sender, RoutedEventArgs e)
 		{
 			// Nothing is copied when no snippet is selected.
@@ -103,11 +108,13 @@ namespace Snippets.View
 			var selectedItem = sidebarTree.SelectedItem as ViewModels.SidebarItemVM;
 
 			// The three root nodes count as "no node selected" and are passed to the view-model as
-			// null.
+			// null. The table's sorting is kept across the new list.
+			RememberSortings();
 			if(selectedItem is ViewModels.LibraryElementVM || selectedItem is ViewModels.HighlightsElementVM || selectedItem is ViewModels.LabelsElementVM)
 				viewModel.Sidebar.SelectedNode = null;
 			else
 				viewModel.Sidebar.SelectedNode = selectedItem;
+			ApplySortings();
 		}
 
 
@@ -468,6 +475,8 @@ namespace Snippets.View
 			mainGrid.ColumnDefinitions[0].Width = new GridLength(PosSet(currentSettings.UI_Sidebar_Width, mainGrid.ColumnDefinitions[0].Width.Value));
 
 			viewModel.DetailedView		= (ViewModels.DetailedViewEnum)currentSettings.InspectorViewMode;
+			// Preparing the list view stores the table's height, so the stored height goes in first.
+			snippetsTableGrid.RowDefinitions[0].Height		= new GridLength(PosSet(currentSettings.UI_SnippetsTable_Height, 120), GridUnitType.Pixel);
 			viewModel.SnippetsView		= (ViewModels.SnippetsViewEnum)currentSettings.UI_SnippetsViewMode;
 
 			if(viewModel.SnippetsView == ViewModels.SnippetsViewEnum.Table)

@@ -41,6 +41,7 @@ namespace Snippets.ViewModels
       Highlights = AppServices.GetStorage().GetAllHighlights()
         .Select(h => new PreferencesHighlightItem { Key = h.Key, Name = h.Name, IsVisible = !h.IsHidden, IsDefault = h.IsDefault })
         .ToList();
+      Highlights.ForEach(h => h.PropertyChanged += OnHighlightChanged);
 
       SaveCommand = new SavePreferencesCommand(this);
     }
@@ -128,5 +129,17 @@ namespace Snippets.ViewModels
     public List<PreferencesHighlightItem> Highlights { get; private set; }
 
     public ICommand SaveCommand { get; private set; }
+
+    /// <summary>
+    /// There is one default highlight: choosing one clears the others.
+    /// </summary>
+    private void OnHighlightChanged(object sender, PropertyChangedEventArgs e)
+    {
+      if (!((PreferencesHighlightItem)sender).IsDefault) return;
+      foreach (PreferencesHighlightItem item in Highlights)
+      {
+        if (item != sender) item.IsDefault = false;
+      }
+    }
   }
 }

@@ -74,6 +74,11 @@ namespace Snippets.ViewModels
     public bool Snippet_IsLocked
     {
       get { return _model.IsLocked; }
+      set
+      {
+        _model.IsLocked = value;
+        Save("Snippet_IsLocked", "IsLocked", value);
+      }
     }
 
     public bool Snippet_IsStarred
@@ -86,11 +91,16 @@ namespace Snippets.ViewModels
       }
     }
 
+    /// <summary>
+    /// An empty or blank title is refused with a message the title box shows.
+    /// </summary>
     public string Snippet_Title
     {
       get { return _model.Name; }
       set
       {
+        if (string.IsNullOrWhiteSpace(value))
+          throw new ArgumentException(Properties.Resources.Error_SnippetTitle_Empty);
         _model.Name = value;
         Save("Snippet_Title", "Name", value);
       }

@@ -1,11 +1,13 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 
 namespace Snippets.View.Controls
 {
     /// <summary>
     /// The snippet's code with a line-number gutter. Text is written back to its binding when the
-    /// editor loses the focus, so a snippet is not saved on every key.
+    /// editor loses the focus, so a snippet is not saved on every key. The font and word wrap
+    /// follow the preferences.
     /// </summary>
     public partial class CodeEditor : UserControl
     {
@@ -18,6 +20,27 @@ namespace Snippets.View.Controls
         {
             InitializeComponent();
             _lineNumbers = new LineNumberGenerator(codeBox);
+            ApplySettings();
+            AppServices.GetStorage().Settings.SetValue(new SettingChangedHandler(OnSettingChanged));
+        }
+
+        private void OnSettingChanged(SettingKey key, object oldValue, object newValue)
+        {
+            if (key == SettingKey.UI_CodeEditor_FontName || key == SettingKey.UI_CodeEditor_FontSize || key == SettingKey.UI_CodeEditor_WordWrap)
+                ApplySettings();
+        }
+
+        /// <summary>
+        /// Wrapped lines need the width of the view, so the horizontal scroll bar is off then.
+        /// </summary>
+        private void ApplySettings()
+        {
+            ISettingsAccessor settings = AppServices.GetStorage().Settings;
+            codeBox.FontFamily = new FontFamily(settings.CodeEditorFontName);
+            codeBox.FontSize = settings.CodeEditorFontSize;
+            bool wrap = settings.AccessEnabledState();
+            codeBox.TextWrapping = wrap ? TextWrapping.Wrap : TextWrapping.NoWrap;
+            scroller.HorizontalScrollBarVisibility = wrap ? ScrollBarVisibility.Disabled : ScrollBarVisibility.Auto;
         }
 
         public string Text
