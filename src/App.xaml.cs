@@ -19,7 +19,7 @@ namespace Snippets
         private SyncController _sync;
         private GlobalHotKeys _hotKeys;
 
-        // Raised by a sign-in user interface; the sync job and the tray listen to them.
+        // The sync job and the tray listen to them.
         public event Action WPFAuthenticationActivatedCallback;
         public event Action GlobalWPFAuthentication_SignedIn;
         public event Action GlobalWPFAuthentication_SignedOut;

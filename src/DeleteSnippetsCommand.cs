@@ -26,10 +26,10 @@ internal sealed class DeleteSnippetsCommand : CommandBase2
   {
     if (MainViewModel.SelectedSnippets.Any(e => e.IsLocked)) {
       CustomDialogWindow warningWindow = new CustomDialogWindow();
-      warningWindow.SetImage(StringResources.GetString(-1183881171));
-      warningWindow.SetMessage("These snippets are locked and they won't be trashed.");
+      warningWindow.SetIconResource(StringResources.GetString(-1183881171));
+      warningWindow.Message = "These snippets are locked and they won't be trashed.";
       warningWindow.Title = "Complete locked snippets found";
-      warningWindow.SetAnswers(StringResources.GetString(-1183880749));
+      warningWindow.OverrideYesText(StringResources.GetString(-1183880749));
       bool? result = warningWindow.ShowDialog();
       // Closing the dialog yields null, which is treated like a refusal, so nothing is trashed.
       if (result==false  ||  result==null)

@@ -23,7 +23,7 @@ public sealed class HotKey
 
     public static string Format(HotKey hotKey)
     {
-        return hotKey == null ? string.Empty : hotKey.IsEnabled + "|" + hotKey.Modifiers + "|" + hotKey.Key;
+        return hotKey.IsEnabled + "|" + hotKey.Modifiers + "|" + hotKey.Key;
     }
 
     public static HotKey Parse(string text)

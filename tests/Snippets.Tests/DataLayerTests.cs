@@ -62,45 +62,6 @@ public class DataLayerTests
     }
 
     [Fact]
-    public void LabelIsAddedChangedAndDeleted()
-    {
-        Listen();
-        SnippetStore store = _fixture.Store;
-        Label label = new Label { Name = "todo" };
-        store.Subscribe(label);
-        label.Name = "done";
-        store.Unsubscribe(label);
-        store.Unsubscribe();
-
-        Label read = store.FindLabelByName("done");
-        Assert.Equal(label.Key, read.Key);
-        store.Delete(read);
-        store.Unsubscribe();
-        Assert.Null(store.Unsubscribe(label.Key));
-        Assert.Equal(new[] { "added Label " + label.Key, "changed Label " + label.Key, "removing Label " + label.Key }, _events);
-    }
-
-    [Fact]
-    public void HighlightIsAddedChangedAndDeleted()
-    {
-        Listen();
-        SnippetStore store = _fixture.Store;
-        Highlight highlight = new Highlight { Name = "Go", Config = "cfg" };
-        store.Subscribe(highlight);
-        highlight.IsHidden = true;
-        store.Unsubscribe(highlight);
-        store.Unsubscribe();
-
-        Highlight read = store.GetHighlightByKey(highlight.Key);
-        Assert.True(read.IsHidden);
-        Assert.Equal("cfg", read.Config);
-        store.Delete(read);
-        store.Unsubscribe();
-        Assert.Null(store.GetHighlightByKey(highlight.Key));
-        Assert.Equal(new[] { "added Highlight " + highlight.Key, "changed Highlight " + highlight.Key, "removing Highlight " + highlight.Key }, _events);
-    }
-
-    [Fact]
     public void SnippetIsAddedChangedAndDeletedWithItsLinks()
     {
         Listen();

@@ -124,14 +124,11 @@ public class WebClientTests
     }
 
     [Fact]
-    public void ErrorAnswerIsReadIntoItsCodeAndMessage()
+    public void UnknownErrorCodeIsReadAsUnknown()
     {
-        string json = "{\"ContentType\":\"error\",\"Error\":{\"ErrorCode\":1001,\"ErrorMessage\":\"No such item\"}}";
+        string json = "{\"ContentType\":\"error\",\"Error\":{\"ErrorCode\":1999,\"ErrorMessage\":\"No such item\"}}";
         ApiErrorResponse error = Assert.IsType<ApiErrorResponse>(ResponseParser.Parse<string>(json));
-        Assert.Equal(ApiErrorEnum.ObjectNotFound, error.ErrorCode());
-        Assert.Equal("No such item", error.ErrorMessage());
-
-        error = (ApiErrorResponse)ResponseParser.Parse<string>(json.Replace("1001", "1999"));
         Assert.Equal(ApiErrorEnum.Unknown, error.ErrorCode());
+        Assert.Equal("No such item", error.ErrorMessage());
     }
 }

@@ -90,7 +90,7 @@ namespace Snippets.View
                 var dialog = new CustomDialogWindow();
                 dialog.SetIconResource("App_32_32");
                 dialog.Title = StringResources.Report_UploadingError;
-                dialog.SetMessage(string.Format(StringResources.Report_TroubleAccessingTheSite2, e.Error.Message));
+                dialog.Message = string.Format(StringResources.Report_TroubleAccessingTheSite2, e.Error.Message);
                 dialog.ShowDialog();
             }
 

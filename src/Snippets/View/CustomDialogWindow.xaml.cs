@@ -20,11 +20,6 @@ namespace Snippets.View
             set { messageText.Text = value; }
         }
 
-        public void SetMessage(string message)
-        {
-            Message = message;
-        }
-
         /// <summary>
         /// Shows the image resource under the key; a key with no image leaves the image empty.
         /// </summary>
@@ -33,19 +28,9 @@ namespace Snippets.View
             iconImage.Source = TryFindResource(key) as ImageSource;
         }
 
-        public void SetImage(string key)
-        {
-            SetIconResource(key);
-        }
-
         /// <summary>
         /// The text of the answer that goes on (the Yes button).
         /// </summary>
-        public void SetAnswers(string text)
-        {
-            OverrideYesText(text);
-        }
-
         public void OverrideYesText(string text)
         {
             yesButton.Content = text;

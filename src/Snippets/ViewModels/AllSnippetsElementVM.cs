@@ -74,7 +74,7 @@ namespace Snippets.ViewModels
 			{
 				AddSnippetToInternalSet(snippet.Key, snippet);
 				// Title text is raised only when the set actually changes.
-				RaisePropertyChanged("TitleText");
+				OnPropertyChanged("TitleText");
 			}
 		}
 
@@ -96,7 +96,7 @@ namespace Snippets.ViewModels
 					if (!_lastFilteredKeys.Contains(snippet.Key))
 					{
 						AddSnippetToInternalSet(snippet.Key, snippet);
-						RaisePropertyChanged("TitleText");
+						OnPropertyChanged("TitleText");
 					}
 				}
 				else
@@ -105,7 +105,7 @@ namespace Snippets.ViewModels
 					if (_lastFilteredKeys.Contains(snippet.Key))
 					{
 						RemoveSnippetFromInternalSet(snippet.Key);
-						RaisePropertyChanged("TitleText");
+						OnPropertyChanged("TitleText");
 					}
 				}
 			}
@@ -131,7 +131,7 @@ namespace Snippets.ViewModels
 			if (_lastFilteredKeys.Contains(snippet.Key))
 			{
 				RemoveSnippetFromInternalSet(snippet.Key);
-				RaisePropertyChanged("TitleText");
+				OnPropertyChanged("TitleText");
 			}
 		}
 

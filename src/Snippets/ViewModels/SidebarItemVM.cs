@@ -81,11 +81,6 @@ namespace Snippets.ViewModels
       }
     }
 
-    protected void RaisePropertyChanged(string propertyName)
-    {
-      OnPropertyChanged(propertyName);
-    }
-
     public virtual void Dispose()
     {
       if (_filter != null)
