@@ -401,6 +401,7 @@ internal sealed class DatabaseBootstrapper
                 connection.Open();
                 var setupScriptQuery = new SQLiteCommand(setupScript, connection);
                 setupScriptQuery.ExecuteNonQuery();
+                setupScriptQuery.Dispose();
             }
             finally
             {
