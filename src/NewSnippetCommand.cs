@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Snippets.Storage;
 using Snippets.ViewModels;
 
@@ -32,6 +33,9 @@ internal sealed class NewSnippetCommand : CommandBase2
         }
         AppServices.GetStorage().Subscribe(snippet);
         ActivityLogger.LogChange(AppServices.GetStorage(), snippet);
+        if (group != null) {
+            ActivityLogger.LogChange(AppServices.GetStorage(), snippet.Key, StringResources.GetString(-1183880281), snippet.Groups.Select(item => item.Key).ToArray(), snippet.DateModified);
+        }
 
         SnippetVM viewModel = SnippetVM.CreateFor(snippet);
         SidebarItemVM node = MainViewModel.Sidebar.SelectedNode;

@@ -202,10 +202,21 @@ public class SidebarTests : IDisposable
         Feedback feedback = new Feedback();
         MainWindowVM main = MainViewModel(feedback);
         new NewSnippetCommand(main).Execute(null);
+        Assert.Equal(new[] { "Snippet New" }, Queued().Select(row => row.Remove(row.LastIndexOf(' '))));
+
+        SidebarItem item = NewItem("Group", SidebarItemTypeEnum.Group, null);
+        GroupVM group = new GroupVM(item, null, null);
+        main.Sidebar.SelectedNode = group;
+        new NewSnippetCommand(main).Execute(null);
+        group.Dispose();
         PendingChange change = _store.SyncQueue.GetNextChange();
         SnippetContract created = Assert.IsType<SnippetContract>(change.ItemContract);
         Assert.Equal("Snippet New " + created.Key, change.ItemType + " " + change.ItemState + " " + change.ItemKey);
         Assert.Equal(string.Empty, created.SourceCode);
+        change.RemoveItemState();
+        change = _store.SyncQueue.GetNextChange();
+        Assert.Equal("Snippet Edited " + created.Key, change.ItemType + " " + change.ItemState + " " + change.ItemKey);
+        Assert.Equal(new[] { item.Key }, Assert.IsType<FieldEditActionContainer>(change.ItemContract).Actions.Single().Value);
         change.RemoveItemState();
 
         feedback.Selected = SnippetVM.CreateFor(_store.GetSnippetByKey(created.Key));
