@@ -37,8 +37,9 @@ internal sealed class DeleteSnippetsCommand : CommandBase2
     }
 
 
-    // Copied to a list first because saving can change the selection while the loop runs.
-    List<SnippetVM> snippets = MainViewModel.SelectedSnippets.ToList();
+    // Copied to a list first because saving can change the selection while the loop runs. Locked
+    // snippets are left out, as the warning says.
+    List<SnippetVM> snippets = MainViewModel.SelectedSnippets.Where(e => !e.IsLocked).ToList();
     foreach (SnippetVM svm in snippets) {
       Snippet snp = svm.Model;
       snp.DateRemoved = DateTime.Now;

@@ -318,6 +318,8 @@ sealed class TrayIconManager : IDisposable
 	public void Dispose()
 	{
 		AppServices.GetStorage().Settings.ResetValue(new SettingChangedHandler(this.DataModel_TaskbarTrayVisibility_PropertyChanged));
+		AppServices.CurrentOrNull.GlobalWPFAuthentication_UserDetails_PropertyChanged -= this.TaskbarTrayVisibility_PropertyChanged;
 		_notifyIcon.Visible = false;
+		_notifyIcon.Dispose();
 	}
 }

@@ -886,17 +886,17 @@ namespace Snippets.View
 			if(viewModel.SnippetsView == ViewModels.SnippetsViewEnum.Table && snippetsTable.Items.Count > 0)
 			{
 				// Keeps the selection at the position of the snippet that was active before the
-				// list changed. If that index is now past the end, the previous row is taken
+				// list changed. If that index is now past the end, the last row is taken
 				// instead: with 5 rows and index 4 active, removing that row leaves 4 rows, 4 is
 				// not below 4, so row 3 is selected.
-				snippetsTable.SelectedIndex = newActiveIndex < snippetsTable.Items.Count ? newActiveIndex : newActiveIndex - 1;
+				snippetsTable.SelectedIndex = newActiveIndex < snippetsTable.Items.Count ? newActiveIndex : snippetsTable.Items.Count - 1;
 				// Also moves the current cell to column 0, so keyboard navigation continues from
 				// the newly selected row.
 				snippetsTable.CurrentCell = new DataGridCellInfo(snippetsTable.SelectedItem, snippetsTable.Columns[0]);
 			}
 			else if(viewModel.SnippetsView == ViewModels.SnippetsViewEnum.List && snippetsList.Items.Count > 0)
 			{
-				snippetsList.SelectedIndex = newActiveIndex < snippetsList.Items.Count ? newActiveIndex : newActiveIndex - 1;
+				snippetsList.SelectedIndex = newActiveIndex < snippetsList.Items.Count ? newActiveIndex : snippetsList.Items.Count - 1;
 				// The container can be null when the row has not been generated, for example when
 				// it is virtualized; focus is then left unchanged.
 				ListViewItem item = snippetsList.ItemContainerGenerator.ContainerFromIndex(snippetsList.SelectedIndex) as ListViewItem;

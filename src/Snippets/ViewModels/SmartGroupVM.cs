@@ -194,6 +194,7 @@ namespace Snippets.ViewModels
             AppServices.GetStorage().Unsubscribe(new EntityAddedHandler(Storage_EntityAdded));
             AppServices.GetStorage().Unsubscribe(new EntityChangedHandler(Storage_EntityChanged));
             AppServices.GetStorage().Unsubscribe(new EntityRemovingHandler(Storage_EntityRemoving));
+            base.Dispose();
         }
     }
 }

@@ -35,8 +35,7 @@ namespace Snippets.ViewModels
       _renameCommand = new RenameSidebarItemCommand(this);
       _deleteCommand = new DeleteSidebarItemCommand(this);
 
-      // This subscription is never released here, so storage keeps a reference to every created
-      // item.
+      // Released in Dispose.
       AppServices.GetStorage().Subscribe(new EntityChangedHandler(Storage_EntityChanged));
     }
 
@@ -51,7 +50,7 @@ namespace Snippets.ViewModels
 
       // Storage fires this handler for every sidebar item, so events belonging to other items are
       // skipped.
-      if (model.Key != entitykey)
+      if (Model.Key != entitykey)
         return;
 
       OnPropertyChanged("Name");
@@ -147,6 +146,12 @@ namespace Snippets.ViewModels
     public ICommand DeleteCommand
     {
       get { return _deleteCommand; }
+    }
+
+    public override void Dispose()
+    {
+      AppServices.GetStorage().Unsubscribe(new EntityChangedHandler(Storage_EntityChanged));
+      base.Dispose();
     }
   }
 }

@@ -102,8 +102,10 @@ namespace Snippets.View.UI_Helpers
 				return;
 			}
 
-			// Only one item is tracked at a time; a new enter replaces the target without
-			// invalidating the previous one.
+			// Only one item is tracked at a time; a new enter first clears the previous target, as
+			// its leave would.
+			if (_currentPossibleDropTarget != null && _currentPossibleDropTarget != tvi)
+				OnDragLeave(_currentPossibleDropTarget, e);
 			_currentPossibleDropTarget = tvi;
 
 			_isDraggingActive = true;
