@@ -429,8 +429,7 @@ internal sealed class DatabaseBootstrapper
         }
         catch (SystemException ex)
         {
-            // IOException, such as a locked file, is not wrapped and reaches the caller unchanged.
-            if ((ex is NotSupportedException) || (ex is ArgumentException))
+            if ((ex is IOException) || (ex is NotSupportedException) || (ex is ArgumentException))
             {
                 throw new InvalidStateException(string.Format(StringResources.SetupErrorCannotDeleteFile, fileName, ex.Message), ex);
             }

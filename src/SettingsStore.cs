@@ -52,10 +52,9 @@ internal sealed class SettingsStore : ISettingsAccessor
 
     private void OnCustomPropertyValueChanged(SettingKey key, object oldValue, object newValue)
     {
-        // Reads the field twice, so a handler removed on another thread between the check and the
-        // call can still make this null.
-        if (customPropertyValueChanged != null) {
-            customPropertyValueChanged.Invoke(key, oldValue, newValue);
+        SettingChangedHandler handler = customPropertyValueChanged;
+        if (handler != null) {
+            handler.Invoke(key, oldValue, newValue);
         }
     }
 

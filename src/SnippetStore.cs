@@ -504,8 +504,9 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     public void Subscribe(string first, string second) {
         using (SQLiteConnection connection = new SQLiteConnection(_connectionString)) {
             connection.Open();
-            SQLiteCommand command = new SQLiteCommand(string.Format(StringResources.GetString(-1183898194), second, first), connection);
-            command.ExecuteNonQuery();
+            using (SQLiteCommand command = new SQLiteCommand(string.Format(StringResources.GetString(-1183898194), second, first), connection)) {
+                command.ExecuteNonQuery();
+            }
         }
     }
     

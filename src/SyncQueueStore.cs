@@ -294,17 +294,19 @@ internal sealed class SyncQueueStore : IUiDispatcher
 
     private void OnCommandQueueChanged()
     {
-        if (m_CommandQueueChanged != null)
+        var handler = m_CommandQueueChanged;
+        if (handler != null)
         {
-            m_CommandQueueChanged();
+            handler();
         }
     }
 
     private void OnCommandQueueEmpty()
     {
-        if (m_CommandQueueEmpty != null)
+        var handler = m_CommandQueueEmpty;
+        if (handler != null)
         {
-            m_CommandQueueEmpty();
+            handler();
         }
     }
 

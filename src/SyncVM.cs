@@ -44,7 +44,7 @@ sealed class SyncController : SyncJob
 
 	private void Authentication_SignedIn()
 	{
-		Dispose();
+		RequestWork();
 	}
 
 	private void WPFAuthenticationActivated()
