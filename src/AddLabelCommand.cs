@@ -6,7 +6,7 @@ using Snippets.ViewModels;
 /// Puts the label named by the parameter text on the selected snippet, creating the label when no
 /// label has that name. Empty text does nothing (the window also sends it when the box loses focus).
 /// </summary>
-internal sealed class AddLabelCommand : CommandBase2
+internal sealed class AddLabelCommand : MainWindowCommandBase
 {
     public AddLabelCommand(MainWindowVM vm)
         : base(vm)

@@ -41,8 +41,8 @@ internal abstract partial class CreateSidebarItemCommand : CommandBase {
         item.IsExpanded = DefaultIsExpanded;
         // Existing siblings are renumbered first, so the new item's index follows on directly from
         // them.
-        SidebarHelper2.ReindexChildren(parent);
-        item.Index = SidebarHelper2.GetNextIndex(parent);
+        SidebarIndexHelper.ReindexChildren(parent);
+        item.Index = SidebarIndexHelper.GetNextIndex(parent);
         item.Parent = parent;
         // The item is saved before it is linked into the parent's children. The parent is then
         // expanded and stored so the new child is visible.

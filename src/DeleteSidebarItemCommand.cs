@@ -28,7 +28,7 @@ internal sealed class DeleteSidebarItemCommand : CommandBase {
         SidebarItem model = _item.Model;
         SidebarItem parent = model.Parent;
         DeleteItem(model);
-        SidebarHelper2.ReindexChildren(parent);
+        SidebarIndexHelper.ReindexChildren(parent);
     }
     
     /// <summary>

@@ -11,7 +11,7 @@ using Snippets.View;
 /// Moves the selected snippets to the trash by stamping DateRemoved; the rows are kept, so
 /// RestoreSnippetsCommand can undo it.
 /// </summary>
-internal sealed class DeleteSnippetsCommand : CommandBase2
+internal sealed class DeleteSnippetsCommand : MainWindowCommandBase
 {
   public DeleteSnippetsCommand(MainWindowVM vm): base(vm) { }
 

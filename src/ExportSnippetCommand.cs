@@ -3,7 +3,7 @@ using Snippets.Storage;
 using Snippets.ViewModels;
 using System.Windows.Controls;
 
-sealed class ExportSnippetCommand : CommandBase2
+sealed class ExportSnippetCommand : MainWindowCommandBase
 {
 	public ExportSnippetCommand(MainWindowVM vm)
 		: base(vm)

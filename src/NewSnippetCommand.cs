@@ -8,7 +8,7 @@ using Snippets.ViewModels;
 /// files are dropped). A selected group takes the new snippet in; when the selected entry lists it,
 /// it is selected and the code editor gets the focus.
 /// </summary>
-internal sealed class NewSnippetCommand : CommandBase2
+internal sealed class NewSnippetCommand : MainWindowCommandBase
 {
     public NewSnippetCommand(MainWindowVM vm)
         : base(vm)

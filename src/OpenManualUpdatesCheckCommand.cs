@@ -4,7 +4,7 @@ using Snippets.ViewModels;
 /// Opens the manual update check as a modal dialog owned by the main window, so it stays above that
 /// window.
 /// </summary>
-sealed class OpenManualUpdatesCheckCommand : CommandBase2
+sealed class OpenManualUpdatesCheckCommand : MainWindowCommandBase
 {
     public OpenManualUpdatesCheckCommand(MainWindowVM vm)
         : base(vm)

@@ -1,6 +1,6 @@
 using Snippets.ViewModels;
 
-internal sealed class RefreshLibraryCommand : CommandBase2 {
+internal sealed class RefreshLibraryCommand : MainWindowCommandBase {
     
     public RefreshLibraryCommand(MainWindowVM viewModel) : base(viewModel) {
     }

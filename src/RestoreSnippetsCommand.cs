@@ -7,7 +7,7 @@ using Snippets.View;
 
 
 // un delete snippet command
-internal sealed class RestoreSnippetsCommand : CommandBase2
+internal sealed class RestoreSnippetsCommand : MainWindowCommandBase
 {
   public RestoreSnippetsCommand(MainWindowVM vm) : base(vm) { }
 

@@ -3,7 +3,7 @@ using Snippets.ViewModels;
 using Snippets.View;
 
 
-internal sealed class ShareSnippetCommand : CommandBase2
+internal sealed class ShareSnippetCommand : MainWindowCommandBase
 {
   public ShareSnippetCommand(MainWindowVM vm) : base(vm) { }
 

@@ -1,7 +1,7 @@
 using Snippets.View;
 using Snippets.ViewModels;
 
-internal sealed class ShowAboutCommand : CommandBase2
+internal sealed class ShowAboutCommand : MainWindowCommandBase
 {
   public ShowAboutCommand(MainWindowVM vm) : base(vm) { }
 

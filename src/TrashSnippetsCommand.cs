@@ -9,7 +9,7 @@ using Snippets.View;
 using Snippets.ViewModels;
 using System.Windows.Controls;
 
-sealed class TrashSnippetsCommand : CommandBase2
+sealed class TrashSnippetsCommand : MainWindowCommandBase
 {
     public TrashSnippetsCommand(MainWindowVM vm)
         : base(vm)

@@ -55,8 +55,8 @@ public class SidebarTests : IDisposable
     public void NewFolderUnderTheLibraryIsStoredLastAndSelected()
     {
         // Root items already in order, so creating the folder saves no other item.
-        SidebarHelper2.ReindexChildren(null);
-        long next = SidebarHelper2.GetNextIndex(null);
+        SidebarIndexHelper.ReindexChildren(null);
+        long next = SidebarIndexHelper.GetNextIndex(null);
         LibraryElementVM library = new LibraryElementVM(null, null);
         try {
             library.CreateFolderCommand.Execute(null);

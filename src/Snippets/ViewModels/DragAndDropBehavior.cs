@@ -167,7 +167,7 @@ namespace Snippets.ViewModels
     private static void MoveInto(SidebarItem item, SidebarItem newParent)
     {
       SidebarItem oldParent = item.Parent;
-      item.Index = SidebarHelper2.GetNextIndex(newParent);
+      item.Index = SidebarIndexHelper.GetNextIndex(newParent);
       item.Parent = newParent;
       AppServices.GetStorage().Unsubscribe(item);
       ActivityLogger.Trigger(AppServices.GetStorage(), item.Key, "Parent", newParent == null ? null : newParent.Key);
@@ -175,7 +175,7 @@ namespace Snippets.ViewModels
         AppServices.GetStorage().Unsubscribe(oldParent);
       if (newParent != null)
         AppServices.GetStorage().Unsubscribe(newParent);
-      SidebarHelper2.ReindexChildren(oldParent);
+      SidebarIndexHelper.ReindexChildren(oldParent);
     }
 
     public void Dispose()

@@ -38,7 +38,7 @@ namespace Snippets.ViewModels
       }
       
       // Sort folders to have parents before their children
-      SidebarHelper3.SortByParents(models);
+      SidebarSortHelper.SortByParents(models);
       
       // Preload all the models
       foreach (var model in models)
@@ -199,7 +199,7 @@ namespace Snippets.ViewModels
       _nodesMap.Clear();
 
       var models = AppServices.GetStorage().GetAllSidebarItems().ToList();
-      SidebarHelper3.SortByParents(models);
+      SidebarSortHelper.SortByParents(models);
       foreach (var model in models)
       {
         CreateViewModelFor(model);

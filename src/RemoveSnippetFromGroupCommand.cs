@@ -4,7 +4,7 @@ using System.Linq;
 using Snippets.Storage;
 using Snippets.ViewModels;
 
-internal sealed class RemoveSnippetFromGroupCommand : CommandBase2
+internal sealed class RemoveSnippetFromGroupCommand : MainWindowCommandBase
 {
     public RemoveSnippetFromGroupCommand(MainWindowVM viewModel)
         : base(viewModel)
@@ -44,33 +44,5 @@ internal sealed class RemoveSnippetFromGroupCommand : CommandBase2
 
         // The group itself is passed to Unsubscribe once, after every snippet has been handled.
         AppServices.GetStorage().Unsubscribe(group);
-    }
-}
-
-internal sealed class RemoveLabelCommand : CommandBase2
-{
-    public RemoveLabelCommand(MainWindowVM viewModel)
-        : base(viewModel)
-    {
-    }
-
-    public override bool CanExecute(object parameter)
-    {
-        return MainViewModel.SelectedSnippet != null && parameter is Label;
-    }
-
-    public override void Execute(object parameter)
-    {
-        // Assumes CanExecute has run; without a selected snippet this throws.
-        Snippet snippet = MainViewModel.SelectedSnippet.Model;
-        Label label = parameter as Label;
-
-        if (label != null && snippet.Labels.Contains(label)) {
-            snippet.Labels.Remove(label);
-
-            AppServices.GetStorage().Unsubscribe(snippet);
-            // The log records the label keys left after the removal.
-            ActivityLogger.LogChange(AppServices.GetStorage(), snippet.Key, StringResources.GetString(-1183880259), snippet.Labels.Select(item => item.Key).ToArray(), snippet.DateModified);
-        }
     }
 }

@@ -5,7 +5,7 @@ using Snippets.Storage;
 /// <summary>
 /// Keeps the order of a sidebar level: the children of an item, or the root items for null.
 /// </summary>
-internal static class SidebarHelper2
+internal static class SidebarIndexHelper
 {
     /// <summary>
     /// Numbers the level 0, 1, 2... in its current order; only items whose index changes are saved.

@@ -3,9 +3,9 @@ using Snippets.ViewModels;
 /// <summary>
 /// A command on the main window's view model: its selection and sidebar.
 /// </summary>
-internal abstract class CommandBase2 : CommandBase
+internal abstract class MainWindowCommandBase : CommandBase
 {
-    protected CommandBase2(MainWindowVM mainViewModel)
+    protected MainWindowCommandBase(MainWindowVM mainViewModel)
     {
         MainViewModel = mainViewModel;
     }

@@ -5,7 +5,7 @@ using Snippets.Storage;
 /// <summary>
 /// Orders loaded sidebar items so that every parent comes before its children.
 /// </summary>
-internal static class SidebarHelper3
+internal static class SidebarSortHelper
 {
     /// <summary>
     /// Sorts in place by depth, then by index within the same depth.
