@@ -49,7 +49,7 @@ namespace Snippets
             _repository = new StorageRepository(SignatureMethod.HmacSha1, store.Settings);
             _repository.ApplyPendingChanges(new TokenProvider(store, _repository, new LoginGate()));
             _sync = new SyncController(_repository, store);
-            store.Settings.SetValue(new SettingChangedHandler(OnSettingChanged));
+            store.Settings.CustomPropertyValueChanged += new SettingChangedHandler(OnSettingChanged);
 
             RegisterHotKeys();
         }

@@ -162,7 +162,7 @@ internal sealed class DatabaseBootstrapper
         LogMessage(StringResources.DbHighlightsImported);
         // The completion mark is set only after all highlights are imported, so an import that
         // fails leaves it unset.
-        m_Store.Settings.SetValue(true);
+        m_Store.Settings.Install_DatabaseSuccessfullyCreated = true;
         LogMessage(StringResources.DbFinishedStartup);
     }
 

@@ -1,103 +1,61 @@
 using Snippets.Storage;
 
 /// <summary>
-/// Overload sets are grouped by argument type; the handler overloads attach or detach a
-/// SettingChangedHandler.
+/// Every setting, one property for each SettingKey in SettingKey order; a change is reported
+/// through CustomPropertyValueChanged.
 /// </summary>
 internal interface ISettingsAccessor
 {
-  void SetValue(SettingChangedHandler handler);
-  void ResetValue(SettingChangedHandler handler);
-  void SetValue(bool value);
-  void ResetValue(bool value);
-  void SetValue(string value);
-  void SetOption(bool value);
-  void SetDefault(bool value);
-  void SetLimit(bool value);
-  void ResetValue(string value);
-  void SetHint(bool value);
-  void SetValue(int value);
-  void SetValue(long value);
-  void SetValue(ProxyUsingEnum value);
-  void SetOption(string value);
-  void ResetValue(int value);
-  void SetValue(double value);
-  void ResetValue(double value);
-  void SetOption(double value);
-  void SetDefault(double value);
-  void SetOption(int value);
-  void SetLimit(double value);
-  void SetEnabled(bool value);
-  void SetVisible(bool value);
-  void SetLocked(bool value);
-  void SetDefault(int value);
-  void SetLimit(int value);
-  void SetHint(double value);
-  void SetEnabled(double value);
-  void SetHint(int value);
-  void SetEnabled(int value);
-  void SetVisible(int value);
-  void SetLocked(int value);
-  void SetIndex(int value);
-  void SetAlternate(int value);
-  void SetIndex(bool value);
-  void SetAlternate(bool value);
-  void SetAuxiliary(bool value);
-  bool AccessFlag();
-  void AccessFlag(bool value);
-  bool AccessHidden();
-  void AccessHidden(bool value);
-  bool AccessSecondaryFlag();
-  void AccessSecondaryFlag(bool value);
-  void SetDefault(string value);
-  void SetValue(TaskbarTrayVisibilityEnum value);
-  void SetAuxiliary(int value);
-  void SetLimit(string value);
-  void SetValue(HotKey value);
-  void ResetValue(HotKey value);
-  void SetHint(string value);
-  void SetVisible(double value);
-  bool AccessEnabledState();
-  void AccessEnabledState(bool value);
-  // Getters and row checks that callers read, under SettingsStore's names.
+  event SettingChangedHandler CustomPropertyValueChanged;
+  bool Install_DatabaseSuccessfullyCreated { get; set; }
+  bool Install_SuppressDefaultSnippetsGenerationWindow { get; set; }
+  string App_Version { get; set; }
+  bool App_SuppressCrashDialog { get; set; }
+  bool Sync_IsEnabled { get; set; }
+  bool Sync_IsUserAskedAboutSynchronization { get; set; }
+  string Sync_AccessToken { get; set; }
+  bool Sync_IsFirstSynchronizationOccured { get; set; }
+  int Sync_LastProcessedUpdateKey { get; set; }
+  long Sync_LastSyncTime { get; set; }
+  ProxyUsingEnum Sync_ProxyUsing { get; set; }
+  string Sync_ManualProxyAddress { get; set; }
+  int Sync_ManualProxyPort { get; set; }
+  double UI_MainWindow_Left { get; set; }
+  double UI_MainWindow_Top { get; set; }
+  double UI_MainWindow_Width { get; set; }
+  double UI_MainWindow_Height { get; set; }
+  int UI_MainWindow_WindowState { get; set; }
+  double UI_Sidebar_Width { get; set; }
+  bool UI_Sidebar_Library_Expanded { get; set; }
+  bool UI_Sidebar_Highlights_Expanded { get; set; }
+  bool UI_Sidebar_Labels_Expanded { get; set; }
+  int UI_InspectorViewMode { get; set; }
+  int UI_SnippetsViewMode { get; set; }
+  double UI_SnippetsTable_Height { get; set; }
+  double UI_SnippetsList_Width { get; set; }
+  int UI_SnippetsTable_Sort_IsLocked { get; set; }
+  int UI_SnippetsTable_Sort_IsStarred { get; set; }
+  int UI_SnippetsTable_Sort_Name { get; set; }
+  int UI_SnippetsTable_Sort_Highlight_Name { get; set; }
+  int UI_SnippetsTable_Sort_DateAdded { get; set; }
+  int UI_SnippetsTable_Sort_CodeLength { get; set; }
+  bool UI_SnippetsTable_Visible_IsLocked { get; set; }
+  bool UI_SnippetsTable_Visible_IsStarred { get; set; }
+  bool UI_SnippetsTable_Visible_Name { get; set; }
+  bool UI_SnippetsTable_Visible_Highlight_Name { get; set; }
+  bool UI_SnippetsTable_Visible_DateAdded { get; set; }
+  bool UI_SnippetsTable_Visible_CodeLength { get; set; }
+  string UI_SnippetsExportFolder { get; set; }
+  TaskbarTrayVisibilityEnum UI_TaskbarTrayVisibility { get; set; }
+  int UI_Assistant_MaxRecentItems { get; set; }
+  string UI_Assistant_RootItemKey { get; set; }
+  HotKey UI_HotKeys_NewSnippet { get; set; }
+  HotKey UI_HotKeys_PopupSearch { get; set; }
+  string UI_CodeEditor_FontName { get; set; }
+  double UI_CodeEditor_FontSize { get; set; }
+  bool UI_CodeEditor_WordWrap { get; set; }
   bool ContainsKey(SettingKey key);
   void DeleteKey(SettingKey key);
-  bool Install_SuppressDefaultSnippetsGenerationWindow { get; }
-  bool App_SuppressCrashDialog { get; }
-  bool Sync_IsEnabled { get; }
-  string Sync_AccessToken { get; }
-  double UI_MainWindow_Left { get; }
-  double MainWindowTop { get; }
-  double UI_MainWindow_Width { get; }
-  double UI_MainWindow_Height { get; }
-  int MainWindowState { get; }
-  double UI_Sidebar_Width { get; }
-  bool SidebarLibraryExpanded { get; }
-  bool UI_Sidebar_Highlights_Expanded { get; }
-  bool SidebarLabelsExpanded { get; }
-  int InspectorViewMode { get; }
-  int UI_SnippetsViewMode { get; }
-  double UI_SnippetsTable_Height { get; }
-  double UI_SnippetsList_Width { get; }
-  int UI_SnippetsTable_Sort_IsLocked { get; }
-  int UI_SnippetsTable_Sort_IsStarred { get; }
-  int UI_SnippetsTable_Sort_Name { get; }
-  int UI_SnippetsTable_Sort_Highlight_Name { get; }
-  int SnippetsTableSortDateAdded { get; }
-  int SnippetsTableSortCodeLength { get; }
-  bool UI_SnippetsTable_Visible_IsLocked { get; }
-  bool UI_SnippetsTable_Visible_IsStarred { get; }
-  bool UI_SnippetsTable_Visible_Name { get; }
-  TaskbarTrayVisibilityEnum UI_TaskbarTrayVisibility { get; }
-  int UI_Assistant_MaxRecentItems { get; }
-  string AssistantRootItemKey { get; }
-  HotKey UI_HotKeys_NewSnippet { get; }
-  HotKey UI_HotKeys_PopupSearch { get; }
-  string CodeEditorFontName { get; }
-  double CodeEditorFontSize { get; }
-  ProxyUsingEnum Sync_ProxyUsing { get; }
-  string Sync_ManualProxyAddress { get; }
-  int Sync_ManualProxyPort { get; }
 }
 
 /// <summary>

@@ -9,7 +9,7 @@ internal sealed class RefreshLibraryCommand : MainWindowCommandBase {
     /// Enabled only while the stored inspector view mode shows more than the code.
     /// </summary>
     public override bool CanExecute(object parameter) {
-        return AppServices.GetStorage().Settings.InspectorViewMode != (int)DetailedViewEnum.OnlyCode;
+        return AppServices.GetStorage().Settings.UI_InspectorViewMode != (int)DetailedViewEnum.OnlyCode;
     }
     
     public override void Execute(object parameter) {

@@ -25,18 +25,18 @@ internal sealed class SavePreferencesCommand : CommandBase
   public override void Execute(object param)
   {
     ISettingsAccessor settings = AppServices.GetStorage().Settings;
-    settings.SetDefault(vm.SyncEnabled);
-    settings.SetValue(vm.TaskbarTrayVisibility);
-    settings.SetAuxiliary(vm.MaxRecentItems);
-    settings.SetLimit(vm.AssistantSelectedItem.GetString() ?? "");
-    settings.SetValue(vm.NewSnippetHotKey);
-    settings.ResetValue(vm.PopupSearchHotKey);
-    settings.SetHint(vm.SelectedFont.ToString());
-    settings.SetVisible(vm.FontSize);
-    settings.AccessEnabledState(vm.WordWrap);
-    settings.SetValue(vm.ProxyUsing);
-    settings.SetOption(vm.ManualProxyAddress);
-    settings.ResetValue(vm.ManualProxyPort);
+    settings.Sync_IsEnabled = vm.SyncEnabled;
+    settings.UI_TaskbarTrayVisibility = vm.TaskbarTrayVisibility;
+    settings.UI_Assistant_MaxRecentItems = vm.MaxRecentItems;
+    settings.UI_Assistant_RootItemKey = vm.AssistantSelectedItem.GetString() ?? "";
+    settings.UI_HotKeys_NewSnippet = vm.NewSnippetHotKey;
+    settings.UI_HotKeys_PopupSearch = vm.PopupSearchHotKey;
+    settings.UI_CodeEditor_FontName = vm.SelectedFont.ToString();
+    settings.UI_CodeEditor_FontSize = vm.FontSize;
+    settings.UI_CodeEditor_WordWrap = vm.WordWrap;
+    settings.Sync_ProxyUsing = vm.ProxyUsing;
+    settings.Sync_ManualProxyAddress = vm.ManualProxyAddress;
+    settings.Sync_ManualProxyPort = vm.ManualProxyPort;
 
     // Opens a batch of meta changes before the per-highlight properties are logged.
     MetaManager.BeginChanges();

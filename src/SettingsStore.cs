@@ -257,7 +257,7 @@ internal sealed class SettingsStore : ISettingsAccessor
         set { SetBool(SettingKey.Install_SuppressDefaultSnippetsGenerationWindow, value); }
     }
 
-    public string AppVersion
+    public string App_Version
     {
         get { return GetString(SettingKey.App_Version); }
         set { SetString(SettingKey.App_Version, value); }
@@ -331,7 +331,7 @@ internal sealed class SettingsStore : ISettingsAccessor
         set { SetDouble(SettingKey.UI_MainWindow_Left, value); }
     }
 
-    public double MainWindowTop
+    public double UI_MainWindow_Top
     {
         get { return GetDouble(SettingKey.UI_MainWindow_Top, 0.0); }
         set { SetDouble(SettingKey.UI_MainWindow_Top, value); }
@@ -349,7 +349,7 @@ internal sealed class SettingsStore : ISettingsAccessor
         set { SetDouble(SettingKey.UI_MainWindow_Height, value); }
     }
 
-    public int MainWindowState
+    public int UI_MainWindow_WindowState
     {
         get { return GetInt(SettingKey.UI_MainWindow_WindowState, 0); }
         set { SetInt(SettingKey.UI_MainWindow_WindowState, value); }
@@ -361,7 +361,7 @@ internal sealed class SettingsStore : ISettingsAccessor
         set { SetDouble(SettingKey.UI_Sidebar_Width, value); }
     }
 
-    public bool SidebarLibraryExpanded
+    public bool UI_Sidebar_Library_Expanded
     {
         get { return GetBool(SettingKey.UI_Sidebar_Library_Expanded, true); }
         set { SetBool(SettingKey.UI_Sidebar_Library_Expanded, value); }
@@ -373,13 +373,13 @@ internal sealed class SettingsStore : ISettingsAccessor
         set { SetBool(SettingKey.UI_Sidebar_Highlights_Expanded, value); }
     }
 
-    public bool SidebarLabelsExpanded
+    public bool UI_Sidebar_Labels_Expanded
     {
         get { return GetBool(SettingKey.UI_Sidebar_Labels_Expanded, false); }
         set { SetBool(SettingKey.UI_Sidebar_Labels_Expanded, value); }
     }
 
-    public int InspectorViewMode
+    public int UI_InspectorViewMode
     {
         // A missing row gives mode 1, while most integer settings here default to 0.
         get { return GetInt(SettingKey.UI_InspectorViewMode, 1); }
@@ -428,13 +428,13 @@ internal sealed class SettingsStore : ISettingsAccessor
         set { SetInt(SettingKey.UI_SnippetsTable_Sort_Highlight_Name, value); }
     }
 
-    public int SnippetsTableSortDateAdded
+    public int UI_SnippetsTable_Sort_DateAdded
     {
         get { return GetInt(SettingKey.UI_SnippetsTable_Sort_DateAdded, 0); }
         set { SetInt(SettingKey.UI_SnippetsTable_Sort_DateAdded, value); }
     }
 
-    public int SnippetsTableSortCodeLength
+    public int UI_SnippetsTable_Sort_CodeLength
     {
         get { return GetInt(SettingKey.UI_SnippetsTable_Sort_CodeLength, 0); }
         set { SetInt(SettingKey.UI_SnippetsTable_Sort_CodeLength, value); }
@@ -458,13 +458,13 @@ internal sealed class SettingsStore : ISettingsAccessor
         set { SetBool(SettingKey.UI_SnippetsTable_Visible_Name, value); }
     }
 
-    public bool AccessFlag
+    public bool UI_SnippetsTable_Visible_Highlight_Name
     {
         get { return GetBool(SettingKey.UI_SnippetsTable_Visible_Highlight_Name, false); }
         set { SetBool(SettingKey.UI_SnippetsTable_Visible_Highlight_Name, value); }
     }
 
-    public bool AccessHidden
+    public bool UI_SnippetsTable_Visible_DateAdded
     {
         get { return GetBool(SettingKey.UI_SnippetsTable_Visible_DateAdded, false); }
         set { SetBool(SettingKey.UI_SnippetsTable_Visible_DateAdded, value); }
@@ -494,7 +494,7 @@ internal sealed class SettingsStore : ISettingsAccessor
         set { SetInt(SettingKey.UI_Assistant_MaxRecentItems, value); }
     }
 
-    public string AssistantRootItemKey
+    public string UI_Assistant_RootItemKey
     {
         get { return GetString(SettingKey.UI_Assistant_RootItemKey); }
         set { SetString(SettingKey.UI_Assistant_RootItemKey, value); }
@@ -514,79 +514,23 @@ internal sealed class SettingsStore : ISettingsAccessor
         set { SetHotKey(SettingKey.UI_HotKeys_PopupSearch, value); }
     }
 
-    public string CodeEditorFontName
+    public string UI_CodeEditor_FontName
     {
         // A missing row gives the default font name; an empty stored string is returned as it is.
         get { return GetStringOrDefault(SettingKey.UI_CodeEditor_FontName, DefaultSettings.CodeEditorFontName); }
         set { SetString(SettingKey.UI_CodeEditor_FontName, value); }
     }
 
-    public double CodeEditorFontSize
+    public double UI_CodeEditor_FontSize
     {
         // A missing or unparsable row gives 12.0.
         get { return GetDouble(SettingKey.UI_CodeEditor_FontSize, 12.0); }
         set { SetDouble(SettingKey.UI_CodeEditor_FontSize, value); }
     }
 
-    public bool AccessEnabledState
+    public bool UI_CodeEditor_WordWrap
     {
         get { return GetBool(SettingKey.UI_CodeEditor_WordWrap, false); }
         set { SetBool(SettingKey.UI_CodeEditor_WordWrap, value); }
     }
-
-    // ISettingsAccessor: after the two handler members, one setter (and for four keys a getter) for
-    // each property above, in SettingKey order.
-    void ISettingsAccessor.SetValue(SettingChangedHandler handler) { CustomPropertyValueChanged += handler; }
-    void ISettingsAccessor.ResetValue(SettingChangedHandler handler) { CustomPropertyValueChanged -= handler; }
-    void ISettingsAccessor.SetValue(bool value) { Install_DatabaseSuccessfullyCreated = value; }
-    void ISettingsAccessor.ResetValue(bool value) { Install_SuppressDefaultSnippetsGenerationWindow = value; }
-    void ISettingsAccessor.SetValue(string value) { AppVersion = value; }
-    void ISettingsAccessor.SetOption(bool value) { App_SuppressCrashDialog = value; }
-    void ISettingsAccessor.SetDefault(bool value) { Sync_IsEnabled = value; }
-    void ISettingsAccessor.SetLimit(bool value) { Sync_IsUserAskedAboutSynchronization = value; }
-    void ISettingsAccessor.ResetValue(string value) { Sync_AccessToken = value; }
-    void ISettingsAccessor.SetHint(bool value) { Sync_IsFirstSynchronizationOccured = value; }
-    void ISettingsAccessor.SetValue(int value) { Sync_LastProcessedUpdateKey = value; }
-    void ISettingsAccessor.SetValue(long value) { Sync_LastSyncTime = value; }
-    void ISettingsAccessor.SetValue(ProxyUsingEnum value) { Sync_ProxyUsing = value; }
-    void ISettingsAccessor.SetOption(string value) { Sync_ManualProxyAddress = value; }
-    void ISettingsAccessor.ResetValue(int value) { Sync_ManualProxyPort = value; }
-    void ISettingsAccessor.SetValue(double value) { UI_MainWindow_Left = value; }
-    void ISettingsAccessor.ResetValue(double value) { MainWindowTop = value; }
-    void ISettingsAccessor.SetOption(double value) { UI_MainWindow_Width = value; }
-    void ISettingsAccessor.SetDefault(double value) { UI_MainWindow_Height = value; }
-    void ISettingsAccessor.SetOption(int value) { MainWindowState = value; }
-    void ISettingsAccessor.SetLimit(double value) { UI_Sidebar_Width = value; }
-    void ISettingsAccessor.SetEnabled(bool value) { SidebarLibraryExpanded = value; }
-    void ISettingsAccessor.SetVisible(bool value) { UI_Sidebar_Highlights_Expanded = value; }
-    void ISettingsAccessor.SetLocked(bool value) { SidebarLabelsExpanded = value; }
-    void ISettingsAccessor.SetDefault(int value) { InspectorViewMode = value; }
-    void ISettingsAccessor.SetLimit(int value) { UI_SnippetsViewMode = value; }
-    void ISettingsAccessor.SetHint(double value) { UI_SnippetsTable_Height = value; }
-    void ISettingsAccessor.SetEnabled(double value) { UI_SnippetsList_Width = value; }
-    void ISettingsAccessor.SetHint(int value) { UI_SnippetsTable_Sort_IsLocked = value; }
-    void ISettingsAccessor.SetEnabled(int value) { UI_SnippetsTable_Sort_IsStarred = value; }
-    void ISettingsAccessor.SetVisible(int value) { UI_SnippetsTable_Sort_Name = value; }
-    void ISettingsAccessor.SetLocked(int value) { UI_SnippetsTable_Sort_Highlight_Name = value; }
-    void ISettingsAccessor.SetIndex(int value) { SnippetsTableSortDateAdded = value; }
-    void ISettingsAccessor.SetAlternate(int value) { SnippetsTableSortCodeLength = value; }
-    void ISettingsAccessor.SetIndex(bool value) { UI_SnippetsTable_Visible_IsLocked = value; }
-    void ISettingsAccessor.SetAlternate(bool value) { UI_SnippetsTable_Visible_IsStarred = value; }
-    void ISettingsAccessor.SetAuxiliary(bool value) { UI_SnippetsTable_Visible_Name = value; }
-    bool ISettingsAccessor.AccessFlag() { return AccessFlag; }
-    void ISettingsAccessor.AccessFlag(bool value) { AccessFlag = value; }
-    bool ISettingsAccessor.AccessHidden() { return AccessHidden; }
-    void ISettingsAccessor.AccessHidden(bool value) { AccessHidden = value; }
-    bool ISettingsAccessor.AccessSecondaryFlag() { return UI_SnippetsTable_Visible_CodeLength; }
-    void ISettingsAccessor.AccessSecondaryFlag(bool value) { UI_SnippetsTable_Visible_CodeLength = value; }
-    void ISettingsAccessor.SetDefault(string value) { UI_SnippetsExportFolder = value; }
-    void ISettingsAccessor.SetValue(TaskbarTrayVisibilityEnum value) { UI_TaskbarTrayVisibility = value; }
-    void ISettingsAccessor.SetAuxiliary(int value) { UI_Assistant_MaxRecentItems = value; }
-    void ISettingsAccessor.SetLimit(string value) { AssistantRootItemKey = value; }
-    void ISettingsAccessor.SetValue(HotKey value) { UI_HotKeys_NewSnippet = value; }
-    void ISettingsAccessor.ResetValue(HotKey value) { UI_HotKeys_PopupSearch = value; }
-    void ISettingsAccessor.SetHint(string value) { CodeEditorFontName = value; }
-    void ISettingsAccessor.SetVisible(double value) { CodeEditorFontSize = value; }
-    bool ISettingsAccessor.AccessEnabledState() { return AccessEnabledState; }
-    void ISettingsAccessor.AccessEnabledState(bool value) { AccessEnabledState = value; }
 }

@@ -70,7 +70,7 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
         _settings = new SettingsStore(_contextConnectionString);
         _syncQueue = new SyncQueueStore(_contextConnectionString);
         bootstrapper.ImportHighlights();
-        _settings.SetValue(VersionInfo.GetVersion());
+        _settings.App_Version = VersionInfo.GetVersion();
         _initialized = true;
     }
     

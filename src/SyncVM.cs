@@ -26,7 +26,7 @@ sealed class SyncController : SyncJob
 		AppServices.CurrentOrNull.GlobalWPFAuthentication_SignedOut += this.Authentication_SignedOut;
 		AppServices.CurrentOrNull.GlobalWPFAuthentication_UserDetailsLoaded += this.Authentication_UserDetailsLoaded;
 
-		_dm.Settings.SetValue(new SettingChangedHandler(this.Storage_UISettings_PropertyChanged));
+		_dm.Settings.CustomPropertyValueChanged += new SettingChangedHandler(this.Storage_UISettings_PropertyChanged);
 		_dm.SyncQueue.BeginInvoke(this.UISettings_SyncChangesWaiting);
 
 		// Starts a pass at once if already signed in. Otherwise the authentication callbacks start
@@ -326,7 +326,7 @@ sealed class SyncController : SyncJob
 		AppServices.CurrentOrNull.GlobalWPFAuthentication_SignedOut -= this.Authentication_SignedOut;
 		AppServices.CurrentOrNull.GlobalWPFAuthentication_UserDetailsLoaded -= this.Authentication_UserDetailsLoaded;
 
-		_dm.Settings.ResetValue(new SettingChangedHandler(this.Storage_UISettings_PropertyChanged));
+		_dm.Settings.CustomPropertyValueChanged -= new SettingChangedHandler(this.Storage_UISettings_PropertyChanged);
 		_dm.SyncQueue.Invoke(this.UISettings_SyncChangesWaiting);
 	}
 }

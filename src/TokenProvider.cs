@@ -37,7 +37,7 @@ internal sealed class TokenProvider : IModelHolder
             if (mStorage.Settings.ContainsKey(SettingKey.Sync_AccessToken) && !mLoginGate.Proceed())
             {
                 mLoginGate.Close();
-                mStorage.Settings.SetDefault(false);
+                mStorage.Settings.Sync_IsEnabled = false;
                 throw new AuthenticationException(StringResources.GetString(-1183892954));
             }
 
@@ -52,7 +52,7 @@ internal sealed class TokenProvider : IModelHolder
                     {
                         // The token is stored before the gate proceeds, so later calls find it on
                         // the fast path.
-                        mStorage.Settings.ResetValue(credential.ToString());
+                        mStorage.Settings.Sync_AccessToken = credential.ToString();
                         mLoginGate.Proceed();
                         return credential;
                     }
@@ -63,7 +63,7 @@ internal sealed class TokenProvider : IModelHolder
                     if (!mLoginGate.AskRetry(ex.Message))
                     {
                         mLoginGate.Close();
-                        mStorage.Settings.SetDefault(false);
+                        mStorage.Settings.Sync_IsEnabled = false;
                         throw;
                     }
                 }
@@ -73,7 +73,7 @@ internal sealed class TokenProvider : IModelHolder
                     if (!mLoginGate.AskRetry(StringResources.GetString(-1183892554)))
                     {
                         mLoginGate.Close();
-                        mStorage.Settings.SetDefault(false);
+                        mStorage.Settings.Sync_IsEnabled = false;
                         throw;
                     }
                 }

@@ -38,7 +38,7 @@ sealed class TrayIconManager : IDisposable
 		// Applies the stored visibility once. Later changes arrive through PropertyChanged.
 		this.DataModel_TaskbarTrayVisibility_PropertyChanged(AppServices.GetStorage().Settings.UI_TaskbarTrayVisibility);
 		AppServices.CurrentOrNull.GlobalWPFAuthentication_UserDetails_PropertyChanged += this.TaskbarTrayVisibility_PropertyChanged;
-		AppServices.GetStorage().Settings.SetValue(new SettingChangedHandler(this.DataModel_TaskbarTrayVisibility_PropertyChanged));
+		AppServices.GetStorage().Settings.CustomPropertyValueChanged += new SettingChangedHandler(this.DataModel_TaskbarTrayVisibility_PropertyChanged);
 	}
 
 	private void TaskbarTrayVisibility_PropertyChanged()
@@ -174,7 +174,7 @@ sealed class TrayIconManager : IDisposable
 	/// </summary>
 	private List<MenuItem> GetNewNotifyIcon_FileMenu()
 	{
-		var starredFolderId = AppServices.GetStorage().Settings.AssistantRootItemKey;
+		var starredFolderId = AppServices.GetStorage().Settings.UI_Assistant_RootItemKey;
 		var sidebarItem = AppServices.GetStorage().GetSidebarItemByKey(starredFolderId);
 		if (sidebarItem != null && sidebarItem.Type == SidebarItemTypeEnum.Group)
 		{
@@ -317,7 +317,7 @@ sealed class TrayIconManager : IDisposable
 	/// </summary>
 	public void Dispose()
 	{
-		AppServices.GetStorage().Settings.ResetValue(new SettingChangedHandler(this.DataModel_TaskbarTrayVisibility_PropertyChanged));
+		AppServices.GetStorage().Settings.CustomPropertyValueChanged -= new SettingChangedHandler(this.DataModel_TaskbarTrayVisibility_PropertyChanged);
 		AppServices.CurrentOrNull.GlobalWPFAuthentication_UserDetails_PropertyChanged -= this.TaskbarTrayVisibility_PropertyChanged;
 		_notifyIcon.Visible = false;
 		_notifyIcon.Dispose();

@@ -159,7 +159,7 @@ internal sealed class WebApiClient
                     // request runs the login flow again.
                     if (error.ErrorCode() == ApiErrorEnum.NotAuthenticated && mSettings != null)
                     {
-                        mSettings.ResetValue((string)null);
+                        mSettings.Sync_AccessToken = null;
                     }
 
                     throw new ApiErrorException(string.Format(Resources.Http_HandleApiError__ApiError, error.ErrorMessage()), ex, errorWebResponse.StatusCode, error.ErrorCode(), error.ErrorMessage());

@@ -32,7 +32,7 @@ public class DataLayerTests
         List<Highlight> highlights = _fixture.Store.GetAllHighlights().ToList();
         Assert.True(highlights.Count > 1);
         Assert.Single(highlights, h => h.IsDefault);
-        Assert.Equal(VersionInfo.GetVersion(), ((SettingsStore)_fixture.Store.Settings).AppVersion);
+        Assert.Equal(VersionInfo.GetVersion(), _fixture.Store.Settings.App_Version);
         Assert.Throws<InvalidStateException>(() => _fixture.Store.Initialize());
     }
 

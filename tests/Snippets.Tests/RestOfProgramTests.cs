@@ -84,11 +84,11 @@ public class RestOfProgramTests : IDisposable
         Assert.False(oldDefault.IsDefault);
         vm.SaveCommand.Execute(null);
 
-        SettingsStore settings = (SettingsStore)_store.Settings;
-        Assert.Equal(group.Key, settings.AssistantRootItemKey);
+        ISettingsAccessor settings = _store.Settings;
+        Assert.Equal(group.Key, settings.UI_Assistant_RootItemKey);
         Assert.Equal(7, settings.UI_Assistant_MaxRecentItems);
-        Assert.Equal(15.5, settings.CodeEditorFontSize);
-        Assert.Equal("Courier New", settings.CodeEditorFontName);
+        Assert.Equal(15.5, settings.UI_CodeEditor_FontSize);
+        Assert.Equal("Courier New", settings.UI_CodeEditor_FontName);
         Assert.Equal(ProxyUsingEnum.ManualProxySettings, settings.Sync_ProxyUsing);
         Assert.Equal(3128, settings.Sync_ManualProxyPort);
         Assert.False(settings.UI_HotKeys_PopupSearch.IsEnabled);
@@ -120,13 +120,13 @@ public class RestOfProgramTests : IDisposable
         Credential stored = new Credential();
         stored.SetToken("token");
         stored.SetTokenSecret("secret");
-        _store.Settings.ResetValue(stored.ToString());
+        _store.Settings.Sync_AccessToken = stored.ToString();
         Credential model = tokens.GetModel();
         Assert.Equal("token", model.GetToken());
         Assert.Equal("secret", model.GetTokenSecret());
 
-        _store.Settings.SetDefault(true);
-        _store.Settings.ResetValue((string)null);
+        _store.Settings.Sync_IsEnabled = true;
+        _store.Settings.Sync_AccessToken = null;
         Assert.Throws<AuthenticationException>(() => tokens.GetModel());
         Assert.Equal(new[] { "Proceed", "Close" }, gate.Calls);
         Assert.False(_store.Settings.Sync_IsEnabled);

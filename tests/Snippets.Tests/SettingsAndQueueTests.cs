@@ -19,34 +19,33 @@ public class SettingsAndQueueTests
     public void EachKindOfSettingReadsBackWhatWasWrittenOrItsDefault()
     {
         ISettingsAccessor settings = _fixture.Store.Settings;
-        SettingsStore store = (SettingsStore)settings;
         List<object> notices = new List<object>();
-        settings.SetValue(new SettingChangedHandler((key, oldValue, newValue) => notices.Add(key + "=" + newValue)));
+        settings.CustomPropertyValueChanged += new SettingChangedHandler((key, oldValue, newValue) => notices.Add(key + "=" + newValue));
 
-        Assert.True(store.SidebarLibraryExpanded);
-        Assert.Equal(5, store.UI_Assistant_MaxRecentItems);
-        Assert.Equal(0L, store.Sync_LastSyncTime);
-        Assert.Equal(12.0, store.CodeEditorFontSize);
-        Assert.Equal(DefaultSettings.CodeEditorFontName, store.CodeEditorFontName);
-        Assert.Equal(ProxyUsingEnum.NoProxy, store.Sync_ProxyUsing);
-        Assert.Equal(ModifierKeys.Alt, store.UI_HotKeys_PopupSearch.Modifiers);
-        Assert.False(store.ContainsKey(SettingKey.UI_Sidebar_Library_Expanded));
+        Assert.True(settings.UI_Sidebar_Library_Expanded);
+        Assert.Equal(5, settings.UI_Assistant_MaxRecentItems);
+        Assert.Equal(0L, settings.Sync_LastSyncTime);
+        Assert.Equal(12.0, settings.UI_CodeEditor_FontSize);
+        Assert.Equal(DefaultSettings.CodeEditorFontName, settings.UI_CodeEditor_FontName);
+        Assert.Equal(ProxyUsingEnum.NoProxy, settings.Sync_ProxyUsing);
+        Assert.Equal(ModifierKeys.Alt, settings.UI_HotKeys_PopupSearch.Modifiers);
+        Assert.False(settings.ContainsKey(SettingKey.UI_Sidebar_Library_Expanded));
 
-        settings.SetEnabled(false);
-        settings.SetAuxiliary(9);
-        settings.SetValue(1234567890123L);
-        settings.SetVisible(10.5);
-        settings.SetHint("Courier New");
-        settings.SetValue(ProxyUsingEnum.ManualProxySettings);
-        settings.ResetValue(new HotKey(false, Keys.F, ModifierKeys.Control | ModifierKeys.Shift));
+        settings.UI_Sidebar_Library_Expanded = false;
+        settings.UI_Assistant_MaxRecentItems = 9;
+        settings.Sync_LastSyncTime = 1234567890123L;
+        settings.UI_CodeEditor_FontSize = 10.5;
+        settings.UI_CodeEditor_FontName = "Courier New";
+        settings.Sync_ProxyUsing = ProxyUsingEnum.ManualProxySettings;
+        settings.UI_HotKeys_PopupSearch = new HotKey(false, Keys.F, ModifierKeys.Control | ModifierKeys.Shift);
 
-        Assert.False(store.SidebarLibraryExpanded);
-        Assert.Equal(9, store.UI_Assistant_MaxRecentItems);
-        Assert.Equal(1234567890123L, store.Sync_LastSyncTime);
-        Assert.Equal(10.5, store.CodeEditorFontSize);
-        Assert.Equal("Courier New", store.CodeEditorFontName);
-        Assert.Equal(ProxyUsingEnum.ManualProxySettings, store.Sync_ProxyUsing);
-        HotKey hotKey = store.UI_HotKeys_PopupSearch;
+        Assert.False(settings.UI_Sidebar_Library_Expanded);
+        Assert.Equal(9, settings.UI_Assistant_MaxRecentItems);
+        Assert.Equal(1234567890123L, settings.Sync_LastSyncTime);
+        Assert.Equal(10.5, settings.UI_CodeEditor_FontSize);
+        Assert.Equal("Courier New", settings.UI_CodeEditor_FontName);
+        Assert.Equal(ProxyUsingEnum.ManualProxySettings, settings.Sync_ProxyUsing);
+        HotKey hotKey = settings.UI_HotKeys_PopupSearch;
         Assert.False(hotKey.IsEnabled);
         Assert.Equal(Keys.F, hotKey.Key);
         Assert.Equal(ModifierKeys.Control | ModifierKeys.Shift, hotKey.Modifiers);
@@ -54,7 +53,7 @@ public class SettingsAndQueueTests
         Assert.Equal("UI_Sidebar_Library_Expanded=False", notices[0]);
 
         settings.DeleteKey(SettingKey.UI_Sidebar_Library_Expanded);
-        Assert.True(store.SidebarLibraryExpanded);
+        Assert.True(settings.UI_Sidebar_Library_Expanded);
     }
 
     [Fact]

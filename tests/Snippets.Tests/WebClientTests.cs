@@ -86,7 +86,7 @@ public class WebClientTests
     public void NotAuthenticatedErrorGivesItsCodeAndClearsTheStoredToken()
     {
         ISettingsAccessor settings = _fixture.Store.Settings;
-        settings.ResetValue("token&secret");
+        settings.Sync_AccessToken = "token&secret";
         string body = "{\"ContentType\":\"error\",\"Error\":{\"ErrorCode\":1401,\"ErrorMessage\":\"Token expired\"}}";
         ApiErrorException ex = Assert.Throws<ApiErrorException>(() => Send(new WebApiClient(settings), 401, "application/json; charset=utf-8", body));
         Assert.Equal(ApiErrorEnum.NotAuthenticated, ex.GetApiErrorCode());

@@ -46,7 +46,7 @@ namespace Snippets.View
 
 			// The handler registered here is removed again in OnWindow_Closed, so the settings
 			// object does not keep calling a closed window.
-			AppServices.GetStorage().Settings.SetValue(new SettingChangedHandler(this.OnSettings_PropertyChanged));
+			AppServices.GetStorage().Settings.CustomPropertyValueChanged += new SettingChangedHandler(this.OnSettings_PropertyChanged);
 			// Applies the saved visibility once at startup; later changes arrive through
 			// OnSettings_PropertyChanged.
 			this.UpdateTaskbarTrayVisibility(AppServices.GetStorage().Settings.UI_TaskbarTrayVisibility);
@@ -157,7 +157,7 @@ namespace Snippets.View
             {
                 // Unregistered first, so no settings change can reach a window that is being torn
                 // down.
-                AppServices.GetStorage().Settings.ResetValue(new SettingChangedHandler(this.OnSettings_PropertyChanged));
+                AppServices.GetStorage().Settings.CustomPropertyValueChanged -= new SettingChangedHandler(this.OnSettings_PropertyChanged);
 
                 this.StoreWindowSettings();
 
@@ -467,14 +467,14 @@ namespace Snippets.View
 			ISettingsAccessor currentSettings = AppServices.GetStorage().Settings;
 
 			this.Left					= PosSet(currentSettings.UI_MainWindow_Left,		this.Left);
-			this.Top					= PosSet(currentSettings.MainWindowTop,		this.Top);
+			this.Top					= PosSet(currentSettings.UI_MainWindow_Top,		this.Top);
 			this.Width					= PosSet(currentSettings.UI_MainWindow_Width,			this.Width);
 			this.Height					= PosSet(currentSettings.UI_MainWindow_Height,			this.Height);
-			this.WindowState			= (WindowState)currentSettings.MainWindowState;
+			this.WindowState			= (WindowState)currentSettings.UI_MainWindow_WindowState;
 			// The sidebar width falls back to the current column width when nothing was saved.
 			mainGrid.ColumnDefinitions[0].Width = new GridLength(PosSet(currentSettings.UI_Sidebar_Width, mainGrid.ColumnDefinitions[0].Width.Value));
 
-			viewModel.DetailedView		= (ViewModels.DetailedViewEnum)currentSettings.InspectorViewMode;
+			viewModel.DetailedView		= (ViewModels.DetailedViewEnum)currentSettings.UI_InspectorViewMode;
 			// Preparing the list view stores the table's height, so the stored height goes in first.
 			snippetsTableGrid.RowDefinitions[0].Height		= new GridLength(PosSet(currentSettings.UI_SnippetsTable_Height, 120), GridUnitType.Pixel);
 			viewModel.SnippetsView		= (ViewModels.SnippetsViewEnum)currentSettings.UI_SnippetsViewMode;
@@ -496,9 +496,9 @@ namespace Snippets.View
 				mainGrid.ColumnDefinitions[2].MinWidth	= 150;
 			}
 			
-			viewModel.Sidebar.LibraryElement.IsExpanded		= currentSettings.SidebarLibraryExpanded;
+			viewModel.Sidebar.LibraryElement.IsExpanded		= currentSettings.UI_Sidebar_Library_Expanded;
 			viewModel.Sidebar.HighlightsElement.IsExpanded	= currentSettings.UI_Sidebar_Highlights_Expanded;
-			viewModel.Sidebar.LabelsElement.IsExpanded		= currentSettings.SidebarLabelsExpanded;
+			viewModel.Sidebar.LabelsElement.IsExpanded		= currentSettings.UI_Sidebar_Labels_Expanded;
 
             //Sortings and visibilities of the snippets data table
             SortAndColumnState    newSorting  = new SortAndColumnState();
@@ -512,9 +512,9 @@ namespace Snippets.View
             if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Sort_Highlight_Name))
                 newSorting.HighlightSort = currentSettings.UI_SnippetsTable_Sort_Highlight_Name;
             if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Sort_DateAdded))
-                newSorting.DateSort = currentSettings.SnippetsTableSortDateAdded;
+                newSorting.DateSort = currentSettings.UI_SnippetsTable_Sort_DateAdded;
             if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Sort_CodeLength))
-                newSorting.CodeLengthSort = currentSettings.SnippetsTableSortCodeLength;
+                newSorting.CodeLengthSort = currentSettings.UI_SnippetsTable_Sort_CodeLength;
 
             if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Visible_IsLocked))
                 newSorting.LockedColumnVisible = currentSettings.UI_SnippetsTable_Visible_IsLocked;
@@ -523,11 +523,11 @@ namespace Snippets.View
             if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Visible_Name))
                 newSorting.NameColumnVisible = currentSettings.UI_SnippetsTable_Visible_Name;
             if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Visible_Highlight_Name))
-                newSorting.HighlightColumnVisible = currentSettings.AccessFlag();
+                newSorting.HighlightColumnVisible = currentSettings.UI_SnippetsTable_Visible_Highlight_Name;
             if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Visible_DateAdded))
-                newSorting.DateColumnVisible = currentSettings.AccessHidden();
+                newSorting.DateColumnVisible = currentSettings.UI_SnippetsTable_Visible_DateAdded;
             if(currentSettings.ContainsKey(SettingKey.UI_SnippetsTable_Visible_CodeLength))
-                newSorting.CodeLengthColumnVisible = currentSettings.AccessSecondaryFlag();
+                newSorting.CodeLengthColumnVisible = currentSettings.UI_SnippetsTable_Visible_CodeLength;
 
             this.ApplySortings(newSorting);
 		}
@@ -684,31 +684,31 @@ namespace Snippets.View
 		{
             ISettingsAccessor    settingsToStore = AppServices.GetStorage().Settings;
 
-			settingsToStore.SetValue(this.Left);
-			settingsToStore.ResetValue(this.Top);
-			settingsToStore.SetOption(this.Width);
-			settingsToStore.SetDefault(this.Height);
+			settingsToStore.UI_MainWindow_Left = this.Left;
+			settingsToStore.UI_MainWindow_Top = this.Top;
+			settingsToStore.UI_MainWindow_Width = this.Width;
+			settingsToStore.UI_MainWindow_Height = this.Height;
             // A minimized state is never written, so the window does not reopen minimized.
             if(this.WindowState != WindowState.Minimized)
-			    settingsToStore.SetOption((int)this.WindowState);
-			settingsToStore.SetLimit(mainGrid.ColumnDefinitions[0].Width.Value);
-			settingsToStore.SetDefault((int)viewModel.DetailedView);
-			settingsToStore.SetLimit((int)viewModel.SnippetsView);
+			    settingsToStore.UI_MainWindow_WindowState = (int)this.WindowState;
+			settingsToStore.UI_Sidebar_Width = mainGrid.ColumnDefinitions[0].Width.Value;
+			settingsToStore.UI_InspectorViewMode = (int)viewModel.DetailedView;
+			settingsToStore.UI_SnippetsViewMode = (int)viewModel.SnippetsView;
 
 
 			if(viewModel.SnippetsView == ViewModels.SnippetsViewEnum.Table)
 			{
-				settingsToStore.SetHint(snippetsTableGrid.RowDefinitions[0].Height.Value);
+				settingsToStore.UI_SnippetsTable_Height = snippetsTableGrid.RowDefinitions[0].Height.Value;
 			}
 
 			if(viewModel.SnippetsView == ViewModels.SnippetsViewEnum.List)
 			{
-				settingsToStore.SetEnabled(mainGrid.ColumnDefinitions[2].Width.Value);
+				settingsToStore.UI_SnippetsList_Width = mainGrid.ColumnDefinitions[2].Width.Value;
 			}
 			
-			settingsToStore.SetEnabled(viewModel.Sidebar.LibraryElement.IsExpanded);
-			settingsToStore.SetVisible(viewModel.Sidebar.HighlightsElement.IsExpanded);
-			settingsToStore.SetLocked(viewModel.Sidebar.LabelsElement.IsExpanded);
+			settingsToStore.UI_Sidebar_Library_Expanded = viewModel.Sidebar.LibraryElement.IsExpanded;
+			settingsToStore.UI_Sidebar_Highlights_Expanded = viewModel.Sidebar.HighlightsElement.IsExpanded;
+			settingsToStore.UI_Sidebar_Labels_Expanded = viewModel.Sidebar.LabelsElement.IsExpanded;
 
 			// The sort keys are cleared first, so a column that is no longer sorted is not
 			// restored from an older value.
@@ -724,30 +724,30 @@ namespace Snippets.View
 
 			// Only columns that are currently sorted write a value back.
 			if(currentSortings.LockedSort.HasValue)
-				settingsToStore.SetHint(currentSortings.LockedSort.Value);
+				settingsToStore.UI_SnippetsTable_Sort_IsLocked = currentSortings.LockedSort.Value;
 			if(currentSortings.StarredSort.HasValue)
-				settingsToStore.SetEnabled(currentSortings.StarredSort.Value);
+				settingsToStore.UI_SnippetsTable_Sort_IsStarred = currentSortings.StarredSort.Value;
 			if(currentSortings.NameSort.HasValue)
-				settingsToStore.SetVisible(currentSortings.NameSort.Value);
+				settingsToStore.UI_SnippetsTable_Sort_Name = currentSortings.NameSort.Value;
 			if(currentSortings.HighlightSort.HasValue)
-                settingsToStore.SetLocked(currentSortings.HighlightSort.Value);
+                settingsToStore.UI_SnippetsTable_Sort_Highlight_Name = currentSortings.HighlightSort.Value;
 			if(currentSortings.DateSort.HasValue)
-				settingsToStore.SetIndex(currentSortings.DateSort.Value);
+				settingsToStore.UI_SnippetsTable_Sort_DateAdded = currentSortings.DateSort.Value;
 			if(currentSortings.CodeLengthSort.HasValue)
-				settingsToStore.SetAlternate(currentSortings.CodeLengthSort.Value);
+				settingsToStore.UI_SnippetsTable_Sort_CodeLength = currentSortings.CodeLengthSort.Value;
 
 			if(currentSortings.LockedColumnVisible.HasValue)
-				settingsToStore.SetIndex(currentSortings.LockedColumnVisible.Value);
+				settingsToStore.UI_SnippetsTable_Visible_IsLocked = currentSortings.LockedColumnVisible.Value;
 			if(currentSortings.StarredColumnVisible.HasValue)
-				settingsToStore.SetAlternate(currentSortings.StarredColumnVisible.Value);
+				settingsToStore.UI_SnippetsTable_Visible_IsStarred = currentSortings.StarredColumnVisible.Value;
 			if(currentSortings.NameColumnVisible.HasValue)
-				settingsToStore.SetAuxiliary(currentSortings.NameColumnVisible.Value);
+				settingsToStore.UI_SnippetsTable_Visible_Name = currentSortings.NameColumnVisible.Value;
 			if(currentSortings.HighlightColumnVisible.HasValue)
-                settingsToStore.AccessFlag(currentSortings.HighlightColumnVisible.Value);
+                settingsToStore.UI_SnippetsTable_Visible_Highlight_Name = currentSortings.HighlightColumnVisible.Value;
 			if(currentSortings.DateColumnVisible.HasValue)
-				settingsToStore.AccessHidden(currentSortings.DateColumnVisible.Value);
+				settingsToStore.UI_SnippetsTable_Visible_DateAdded = currentSortings.DateColumnVisible.Value;
 			if(currentSortings.CodeLengthColumnVisible.HasValue)
-				settingsToStore.AccessSecondaryFlag(currentSortings.CodeLengthColumnVisible.Value);
+				settingsToStore.UI_SnippetsTable_Visible_CodeLength = currentSortings.CodeLengthColumnVisible.Value;
 		}
 		#endregion
 		
@@ -918,7 +918,7 @@ namespace Snippets.View
 			{
 				// Before switching to the list view, the current table height is stored and the
 				// row is reset to Auto with no minimum, so the list column can take the space.
-				settingsToStore.SetHint(snippetsTableGrid.RowDefinitions[0].Height.Value);
+				settingsToStore.UI_SnippetsTable_Height = snippetsTableGrid.RowDefinitions[0].Height.Value;
 				snippetsTableGrid.RowDefinitions[0].Height									= new GridLength(1, GridUnitType.Auto);
 				snippetsTableGrid.RowDefinitions[0].MinHeight								= 0;
 				// The list column takes the saved width, or 240 pixels, with a minimum of 150.
@@ -936,7 +936,7 @@ namespace Snippets.View
 				// The mirror of PrepareSnippetsListShow: the list width is stored, then the column
 				// is reset to Auto and the table row takes the saved height, or 120 pixels, with a
 				// minimum of 90.
-				settingsToStore.SetEnabled(mainGrid.ColumnDefinitions[2].Width.Value);
+				settingsToStore.UI_SnippetsList_Width = mainGrid.ColumnDefinitions[2].Width.Value;
 				mainGrid.ColumnDefinitions[2].Width											= new GridLength(1, GridUnitType.Auto);
 				mainGrid.ColumnDefinitions[2].MinWidth										= 0;
 				snippetsTableGrid.RowDefinitions[0].Height									= new GridLength(PosSet(settingsToStore.UI_SnippetsTable_Height, 120), GridUnitType.Pixel);

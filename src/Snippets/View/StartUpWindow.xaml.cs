@@ -62,7 +62,7 @@ namespace Snippets.View
 						}
 					}
 
-					AppServices.GetStorage().Settings.ResetValue( true );
+					AppServices.GetStorage().Settings.Install_SuppressDefaultSnippetsGenerationWindow = true;
 
 					Close();
 				}
@@ -73,7 +73,7 @@ namespace Snippets.View
 			}
 			else
 			{
-				AppServices.GetStorage().Settings.ResetValue( true );
+				AppServices.GetStorage().Settings.Install_SuppressDefaultSnippetsGenerationWindow = true;
 
 				Close();
 			}

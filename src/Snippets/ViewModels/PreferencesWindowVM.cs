@@ -25,9 +25,9 @@ namespace Snippets.ViewModels
       MaxRecentItems = settings.UI_Assistant_MaxRecentItems;
       NewSnippetHotKey = settings.UI_HotKeys_NewSnippet;
       PopupSearchHotKey = settings.UI_HotKeys_PopupSearch;
-      SelectedFont = settings.CodeEditorFontName;
-      FontSize = settings.CodeEditorFontSize;
-      WordWrap = settings.AccessEnabledState();
+      SelectedFont = settings.UI_CodeEditor_FontName;
+      FontSize = settings.UI_CodeEditor_FontSize;
+      WordWrap = settings.UI_CodeEditor_WordWrap;
       _proxyUsing = settings.Sync_ProxyUsing;
       ManualProxyAddress = settings.Sync_ManualProxyAddress;
       ManualProxyPort = settings.Sync_ManualProxyPort;
@@ -36,7 +36,7 @@ namespace Snippets.ViewModels
         .Concat(AppServices.GetStorage().GetAllSidebarItems(item => item.Type != SidebarItemTypeEnum.SmartGroup)
           .Select(item => new PreferencesAssistantItem(item.Key, item.Name)))
         .ToList();
-      AssistantSelectedItem = AssistantItems.FirstOrDefault(item => item.GetString() == settings.AssistantRootItemKey) ?? AssistantItems[0];
+      AssistantSelectedItem = AssistantItems.FirstOrDefault(item => item.GetString() == settings.UI_Assistant_RootItemKey) ?? AssistantItems[0];
 
       Highlights = AppServices.GetStorage().GetAllHighlights()
         .Select(h => new PreferencesHighlightItem { Key = h.Key, Name = h.Name, IsVisible = !h.IsHidden, IsDefault = h.IsDefault })

@@ -21,7 +21,7 @@ namespace Snippets.View.Controls
             InitializeComponent();
             _lineNumbers = new LineNumberGenerator(codeBox);
             ApplySettings();
-            AppServices.GetStorage().Settings.SetValue(new SettingChangedHandler(OnSettingChanged));
+            AppServices.GetStorage().Settings.CustomPropertyValueChanged += new SettingChangedHandler(OnSettingChanged);
         }
 
         private void OnSettingChanged(SettingKey key, object oldValue, object newValue)
@@ -36,9 +36,9 @@ namespace Snippets.View.Controls
         private void ApplySettings()
         {
             ISettingsAccessor settings = AppServices.GetStorage().Settings;
-            codeBox.FontFamily = new FontFamily(settings.CodeEditorFontName);
-            codeBox.FontSize = settings.CodeEditorFontSize;
-            bool wrap = settings.AccessEnabledState();
+            codeBox.FontFamily = new FontFamily(settings.UI_CodeEditor_FontName);
+            codeBox.FontSize = settings.UI_CodeEditor_FontSize;
+            bool wrap = settings.UI_CodeEditor_WordWrap;
             codeBox.TextWrapping = wrap ? TextWrapping.Wrap : TextWrapping.NoWrap;
             scroller.HorizontalScrollBarVisibility = wrap ? ScrollBarVisibility.Disabled : ScrollBarVisibility.Auto;
         }
