@@ -28,14 +28,14 @@ internal sealed class AddLabelCommand : MainWindowCommandBase
         if (label == null) {
             label = new Label();
             label.Name = name;
-            AppServices.GetStorage().Subscribe(label);
+            AppServices.GetStorage().Add(label);
             ActivityLogger.LogChange(AppServices.GetStorage(), label);
         }
 
         if (!snippet.Labels.Contains(label)) {
             snippet.Labels.Add(label);
 
-            AppServices.GetStorage().Unsubscribe(snippet);
+            AppServices.GetStorage().Update(snippet);
             // The log records the snippet's label keys after the addition, as RemoveLabelCommand does.
             ActivityLogger.LogChange(AppServices.GetStorage(), snippet.Key, StringResources.GetString(-1183880259), snippet.Labels.Select(item => item.Key).ToArray(), snippet.DateModified);
         }

@@ -46,11 +46,11 @@ internal abstract partial class CreateSidebarItemCommand : CommandBase {
         item.Parent = parent;
         // The item is saved before it is linked into the parent's children. The parent is then
         // expanded and stored so the new child is visible.
-        AppServices.GetStorage().Subscribe(item);
+        AppServices.GetStorage().Add(item);
         if (item.Parent != null) {
             item.Parent.Children.Add(item);
             item.Parent.IsExpanded = true;
-            AppServices.GetStorage().Unsubscribe(item.Parent);
+            AppServices.GetStorage().Update(item.Parent);
         }
         ActivityLogger.LogChange(AppServices.GetStorage(), item);
         UserSidebarItemVM viewModel = library.GetViewModel(item);

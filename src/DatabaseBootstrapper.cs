@@ -183,7 +183,7 @@ internal sealed class DatabaseBootstrapper
                             IsHidden  = source.IsHidden
                         };
 
-            m_Store.Subscribe(highlight);
+            m_Store.Add(highlight);
         }
     }
 

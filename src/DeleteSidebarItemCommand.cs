@@ -40,7 +40,7 @@ internal sealed class DeleteSidebarItemCommand : CommandBase {
         SidebarItem parent = item.Parent;
         if (parent != null) {
             parent.Children.Remove(item);
-            AppServices.GetStorage().Unsubscribe(parent);
+            AppServices.GetStorage().Update(parent);
         }
         item.Parent = null;
         if (item.Type == SidebarItemTypeEnum.Group) {
@@ -49,7 +49,7 @@ internal sealed class DeleteSidebarItemCommand : CommandBase {
             List<Snippet> snippets = new List<Snippet>(item.Snippets);
             item.Snippets.Clear();
             foreach (Snippet snippet in snippets) {
-                AppServices.GetStorage().Unsubscribe(snippet);
+                AppServices.GetStorage().Update(snippet);
                 ActivityLogger.LogChange(AppServices.GetStorage(), snippet.Key, StringResources.GetString(-1183880281),
                     snippet.Groups.Select(g => g.Key).ToArray(), snippet.DateModified);
             }

@@ -43,7 +43,7 @@ internal sealed class DeleteSnippetsCommand : MainWindowCommandBase
     foreach (SnippetVM svm in snippets) {
       Snippet snp = svm.Model;
       snp.DateRemoved = DateTime.Now;
-      AppServices.GetStorage().Unsubscribe(snp);
+      AppServices.GetStorage().Update(snp);
       // Records the new DateRemoved together with DateModified so the change is logged per
       // snippet.
       ActivityLogger.LogChange(AppServices.GetStorage(), snp.Key, "DateRemoved", snp.DateRemoved, snp.DateModified);

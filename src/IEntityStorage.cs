@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using Snippets.Storage;
 
 /// <summary>
-/// Subscribe and Unsubscribe also act on entities, not just on events; the sidebar view models use
-/// Unsubscribe(item) to save an item.
+/// Subscribe and Unsubscribe attach and detach the entity event handlers; Add, Update and Delete
+/// store the entities, and UpdateFrom copies a detached source's values onto a stored entity.
 /// </summary>
 internal interface IEntityStorage
 {
@@ -17,31 +17,31 @@ internal interface IEntityStorage
   void Unsubscribe(EntityRemovingHandler handler);
   void Subscribe(EntityChangedHandler handler);
   void Unsubscribe(EntityChangedHandler handler);
-  Label Unsubscribe(string key);
-  void Subscribe(Label label);
-  void Unsubscribe(Label label);
-  void Subscribe(Label first, Label second);
+  Label GetLabelByKey(string key);
+  void Add(Label label);
+  void Update(Label label);
+  void UpdateFrom(Label first, Label second);
   void Delete(Label label);
-  void Subscribe(License license);
-  void Unsubscribe(License license);
-  void Subscribe(License first, License second);
+  void Add(License license);
+  void Update(License license);
+  void UpdateFrom(License first, License second);
   void Delete(License license);
-  void Subscribe(Highlight highlight);
-  void Unsubscribe(Highlight highlight);
-  void Subscribe(Highlight first, Highlight second);
+  void Add(Highlight highlight);
+  void Update(Highlight highlight);
+  void UpdateFrom(Highlight first, Highlight second);
   void Delete(Highlight highlight);
-  void Subscribe(SidebarItem item);
-  void Unsubscribe(SidebarItem item);
-  void Subscribe(SidebarItem first, SidebarItem second, SidebarItem third);
+  void Add(SidebarItem item);
+  void Update(SidebarItem item);
+  void UpdateFrom(SidebarItem first, SidebarItem second, SidebarItem third);
   void Delete(SidebarItem item);
-  void Subscribe(Snippet snippet);
-  void Unsubscribe(Snippet snippet);
+  void Add(Snippet snippet);
+  void Update(Snippet snippet);
+  void UpdateWithoutStamp(Snippet snippet);
+  void UpdateFrom(Snippet first, Snippet second, Highlight highlight, License license, List<SidebarItem> sidebarItems, List<Label> labels);
   void Delete(Snippet snippet);
-  void Subscribe(Snippet first, Snippet second, Highlight highlight, License license, List<SidebarItem> sidebarItems, List<Label> labels);
-  void Duplicate(Snippet snippet);
-  void Subscribe(string first, string second);
-  void Unsubscribe();
-  void Subscribe(Type entityType, string entityKey, object entity);
+  void RunRawStatement(string first, string second);
+  void ResetContext();
+  void OnEntityAdded(Type entityType, string entityKey, object entity);
 }
 
 internal delegate void EntityChangedHandler(Type entityType, string entityKey, object entity);

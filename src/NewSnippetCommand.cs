@@ -31,7 +31,7 @@ internal sealed class NewSnippetCommand : MainWindowCommandBase
         if (group != null) {
             snippet.Groups.Add(group.Model);
         }
-        AppServices.GetStorage().Subscribe(snippet);
+        AppServices.GetStorage().Add(snippet);
         ActivityLogger.LogChange(AppServices.GetStorage(), snippet);
         if (group != null) {
             ActivityLogger.LogChange(AppServices.GetStorage(), snippet.Key, StringResources.GetString(-1183880281), snippet.Groups.Select(item => item.Key).ToArray(), snippet.DateModified);

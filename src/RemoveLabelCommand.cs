@@ -23,7 +23,7 @@ internal sealed class RemoveLabelCommand : MainWindowCommandBase
         if (label != null && snippet.Labels.Contains(label)) {
             snippet.Labels.Remove(label);
 
-            AppServices.GetStorage().Unsubscribe(snippet);
+            AppServices.GetStorage().Update(snippet);
             // The log records the label keys left after the removal.
             ActivityLogger.LogChange(AppServices.GetStorage(), snippet.Key, StringResources.GetString(-1183880259), snippet.Labels.Select(item => item.Key).ToArray(), snippet.DateModified);
         }

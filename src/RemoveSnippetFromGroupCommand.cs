@@ -35,14 +35,14 @@ internal sealed class RemoveSnippetFromGroupCommand : MainWindowCommandBase
             if (group.Snippets.Contains(snippet)) {
                 group.Snippets.Remove(snippet);
 
-                AppServices.GetStorage().Unsubscribe(snippet);
+                AppServices.GetStorage().Update(snippet);
                 // The log records the snippet's group keys left after the removal.
                 ActivityLogger.LogChange(AppServices.GetStorage(), snippet.Key, StringResources.GetString(-1183880281), snippet.Groups.Select(item => item.Key).ToArray(),
                     snippet.DateModified);
             }
         }
 
-        // The group itself is passed to Unsubscribe once, after every snippet has been handled.
-        AppServices.GetStorage().Unsubscribe(group);
+        // The group itself is saved with Update once, after every snippet has been handled.
+        AppServices.GetStorage().Update(group);
     }
 }

@@ -24,7 +24,7 @@ internal sealed class RestoreSnippetsCommand : MainWindowCommandBase
       Snippet snp = svm.Model;
       // Clearing DateRemoved is what takes the snippet out of the trash.
       snp.DateRemoved = null;
-      AppServices.GetStorage().Unsubscribe(snp);
+      AppServices.GetStorage().Update(snp);
       // Logged with a null DateRemoved so the restore appears as a change of the same property.
       ActivityLogger.LogChange(AppServices.GetStorage(), snp.Key, "DateRemoved", snp.DateRemoved, snp.DateModified);
     }

@@ -61,7 +61,7 @@ internal sealed class SavePreferencesCommand : CommandBase
         // IsDefault is logged only when it is turned on, not when it is cleared.
         if (isDefault != hgi.IsDefault  &&  hgi.IsDefault) ActivityLogger.SetProperty(AppServices.GetStorage(), highlight.Key, "IsDefault", highlight.IsDefault);
 
-        AppServices.GetStorage().Unsubscribe(highlight);
+        AppServices.GetStorage().Update(highlight);
       }
     }
   }

@@ -16,7 +16,7 @@ internal static class SidebarIndexHelper
         foreach (SidebarItem item in GetChildren(parent).OrderBy(x => x.Index).ToList()) {
             if (item.Index != index) {
                 item.Index = index;
-                AppServices.GetStorage().Unsubscribe(item);
+                AppServices.GetStorage().Update(item);
                 ActivityLogger.Trigger(AppServices.GetStorage(), item.Key, "Index", index);
             }
             index++;

@@ -79,7 +79,7 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     /// string, which drops every tracked entity and any pending state. Entities loaded earlier are
     /// no longer attached to the new context.
     /// </summary>
-    public void Unsubscribe() {
+    public void ResetContext() {
         Dispose();
         _context = new SnippetsContext(_contextConnectionString);
     }
@@ -116,7 +116,7 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
         return GetFirstLabel(new Func<Label, bool>(filter.Matches));
     }
     
-    public Label Unsubscribe(string key) {
+    public Label GetLabelByKey(string key) {
         LabelKeyFilter filter = new LabelKeyFilter();
         filter.Key = key;
         return GetFirstLabel(new Func<Label, bool>(filter.Matches));
@@ -126,19 +126,19 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     /// An entity that is still detached is added first. Its changes are saved before the added
     /// event is raised, so listeners only see items that are already stored.
     /// </summary>
-    public void Subscribe(Label item) {
+    public void Add(Label item) {
         if (item.EntityState == EntityState.Detached) {
             _context.GetLabels().AddObject(item);
         }
         Save();
-        Subscribe(item.GetType(), item.Key, item);
+        OnEntityAdded(item.GetType(), item.Key, item);
     }
     
     /// <summary>
     /// The item is forced to Modified and its current values are copied onto the tracked copy, so
     /// every column is written. This happens even if the item was not changed.
     /// </summary>
-    public void Unsubscribe(Label item) {
+    public void Update(Label item) {
         _context.ObjectStateManager.ChangeObjectState(item, EntityState.Modified);
         _context.GetLabels().ApplyCurrentValues(item);
         Save();
@@ -149,7 +149,7 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     /// The source is detached first so that only the tracked item keeps the copied values. Only
     /// Name is copied onto the item.
     /// </summary>
-    public void Subscribe(Label item, Label source) {
+    public void UpdateFrom(Label item, Label source) {
         _context.ObjectStateManager.ChangeObjectState(source, EntityState.Detached);
         item.Name = source.Name;
         Save();
@@ -184,15 +184,15 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
         return GetFirstLicense(new Func<License, bool>(filter.Matches));
     }
     
-    public void Subscribe(License item) {
+    public void Add(License item) {
         if (item.EntityState == EntityState.Detached) {
             _context.License.AddObject(item);
         }
         Save();
-        Subscribe(item.GetType(), item.Key, item);
+        OnEntityAdded(item.GetType(), item.Key, item);
     }
     
-    public void Unsubscribe(License item) {
+    public void Update(License item) {
         _context.ObjectStateManager.ChangeObjectState(item, EntityState.Modified);
         _context.License.ApplyCurrentValues(item);
         Save();
@@ -202,7 +202,7 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     /// <summary>
     /// Only Name and Text are copied from the detached source.
     /// </summary>
-    public void Subscribe(License item, License source) {
+    public void UpdateFrom(License item, License source) {
         _context.ObjectStateManager.ChangeObjectState(source, EntityState.Detached);
         item.Name = source.Name;
         item.Text = source.Text;
@@ -234,15 +234,15 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
         return GetFirstSidebarItem(new Func<SidebarItem, bool>(filter.Matches));
     }
     
-    public void Subscribe(SidebarItem item) {
+    public void Add(SidebarItem item) {
         if (item.EntityState == EntityState.Detached) {
             _context.GetSidebarItems().AddObject(item);
         }
         Save();
-        Subscribe(item.GetType(), item.Key, item);
+        OnEntityAdded(item.GetType(), item.Key, item);
     }
     
-    public void Unsubscribe(SidebarItem item) {
+    public void Update(SidebarItem item) {
         _context.ObjectStateManager.ChangeObjectState(item, EntityState.Modified);
         _context.GetSidebarItems().ApplyCurrentValues(item);
         Save();
@@ -252,7 +252,7 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     /// <summary>
     /// The parent is set from the argument, not from the source.
     /// </summary>
-    public void Subscribe(SidebarItem item, SidebarItem source, SidebarItem parent) {
+    public void UpdateFrom(SidebarItem item, SidebarItem source, SidebarItem parent) {
         _context.ObjectStateManager.ChangeObjectState(source, EntityState.Detached);
         item.Name = source.Name;
         item.IsExpanded = source.IsExpanded;
@@ -296,22 +296,22 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
         return highlight ?? _context.Highlight.First();
     }
     
-    public void Subscribe(Highlight item) {
+    public void Add(Highlight item) {
         if (item.EntityState == EntityState.Detached) {
             _context.Highlight.AddObject(item);
         }
         Save();
-        Subscribe(item.GetType(), item.Key, item);
+        OnEntityAdded(item.GetType(), item.Key, item);
     }
     
-    public void Unsubscribe(Highlight item) {
+    public void Update(Highlight item) {
         _context.ObjectStateManager.ChangeObjectState(item, EntityState.Modified);
         _context.Highlight.ApplyCurrentValues(item);
         Save();
         OnEntityChanged(item.GetType(), item.Key, item);
     }
     
-    public void Subscribe(Highlight item, Highlight source) {
+    public void UpdateFrom(Highlight item, Highlight source) {
         _context.ObjectStateManager.ChangeObjectState(source, EntityState.Detached);
         item.Name = source.Name;
         item.IsHidden = source.IsHidden;
@@ -365,27 +365,27 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
         return GetFirstSnippet(new Func<Snippet, bool>(filter.Matches));
     }
     
-    public void Subscribe(Snippet item) {
+    public void Add(Snippet item) {
         if (item.EntityState == EntityState.Detached) {
             _context.GetSnippets().AddObject(item);
         }
         Save();
-        Subscribe(item.GetType(), item.Key, item);
+        OnEntityAdded(item.GetType(), item.Key, item);
     }
     
     /// <summary>
     /// The modification time is stamped here, then the full-row update below is applied.
     /// </summary>
-    public void Unsubscribe(Snippet item) {
+    public void Update(Snippet item) {
         item.DateModified = DateTime.Now;
-        Delete(item);
+        UpdateWithoutStamp(item);
     }
     
     /// <summary>
-    /// This saves changes to the snippet and raises the changed event; it does not remove the
-    /// snippet.
+    /// This saves changes to the snippet and raises the changed event; the modification time is
+    /// left as it is.
     /// </summary>
-    public void Delete(Snippet item) {
+    public void UpdateWithoutStamp(Snippet item) {
         _context.ObjectStateManager.ChangeObjectState(item, EntityState.Modified);
         _context.GetSnippets().ApplyCurrentValues(item);
         Save();
@@ -397,7 +397,7 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     /// are removed. The removal loop works on a ToList copy because it changes the collection it
     /// walks. Duplicates in the argument lists are added only once.
     /// </summary>
-    public void Subscribe(Snippet item, Snippet source, Highlight highlight, License license, List<SidebarItem> groups, List<Label> labels) {
+    public void UpdateFrom(Snippet item, Snippet source, Highlight highlight, License license, List<SidebarItem> groups, List<Label> labels) {
         _context.ObjectStateManager.ChangeObjectState(source, EntityState.Detached);
         item.Name = source.Name;
         item.Comment = source.Comment;
@@ -442,7 +442,7 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     /// <summary>
     /// This permanently deletes the snippet, after listeners have been notified.
     /// </summary>
-    public void Duplicate(Snippet item) {
+    public void Delete(Snippet item) {
         OnEntityRemoving(item.GetType(), item.Key, item);
         _context.GetSnippets().DeleteObject(item);
         Save();
@@ -479,7 +479,7 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     /// <summary>
     /// This raises the added event. Nothing happens when there are no listeners.
     /// </summary>
-    public void Subscribe(Type changedType, string key, object entity) {
+    public void OnEntityAdded(Type changedType, string key, object entity) {
         if (EntityAdded != null) {
             EntityAdded(changedType, key, entity);
         }
@@ -501,7 +501,7 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     /// Runs one raw statement on its own short-lived connection, outside the entity context. The
     /// arguments are formatted into the SQL text in reverse order, second then first.
     /// </summary>
-    public void Subscribe(string first, string second) {
+    public void RunRawStatement(string first, string second) {
         using (SQLiteConnection connection = new SQLiteConnection(_connectionString)) {
             connection.Open();
             using (SQLiteCommand command = new SQLiteCommand(string.Format(StringResources.GetString(-1183898194), second, first), connection)) {

@@ -48,9 +48,9 @@ sealed class TrashSnippetsCommand : MainWindowCommandBase
             foreach (var group in snippetCopyGroups)
             {
                 group.Snippets.Remove(snippet);
-                AppServices.GetStorage().Unsubscribe(group);
+                AppServices.GetStorage().Update(group);
             }
-            AppServices.GetStorage().Unsubscribe(snippet);
+            AppServices.GetStorage().Update(snippet);
 
             // Logged after the groups are removed, so the recorded keys reflect the emptied
             // collection.
@@ -61,7 +61,7 @@ sealed class TrashSnippetsCommand : MainWindowCommandBase
                 snippet.Groups.Select(g => g.Key).ToArray(),
                 snippet.DateModified);
 
-            AppServices.GetStorage().Duplicate(snippet);
+            AppServices.GetStorage().Delete(snippet);
 
             ActivityLogger.NewSubtreeMoveActionWithNoHistory(AppServices.GetStorage(), snippet.Key);
         }

@@ -302,7 +302,7 @@ sealed class TrayIconManager : IDisposable
 		// IgnoreFilewatcher is set around the write so the file watcher skips this change.
 		AppServices.IgnoreFilewatcher = true;
 		snippet.DateLastUsed = DateTime.Now;
-		AppServices.GetStorage().Delete(snippet);
+		AppServices.GetStorage().UpdateWithoutStamp(snippet);
 		ActivityLogger.LogChange(
 			AppServices.GetStorage(),
 			snippet.Key,

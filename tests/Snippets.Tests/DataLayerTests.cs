@@ -42,12 +42,12 @@ public class DataLayerTests
         Listen();
         SnippetStore store = _fixture.Store;
         SidebarItem parent = new SidebarItem { Name = "Parent", Type = SidebarItemTypeEnum.Folder };
-        store.Subscribe(parent);
+        store.Add(parent);
         SidebarItem child = new SidebarItem { Name = "Child", Type = SidebarItemTypeEnum.Group, Parent = parent, Index = 3 };
-        store.Subscribe(child);
+        store.Add(child);
         child.Name = "Renamed";
-        store.Unsubscribe(child);
-        store.Unsubscribe();
+        store.Update(child);
+        store.ResetContext();
 
         SidebarItem read = store.GetSidebarItemByKey(child.Key);
         Assert.Equal("Renamed", read.Name);
@@ -56,7 +56,7 @@ public class DataLayerTests
         Assert.Equal(parent.Key, read.Parent.Key);
 
         store.Delete(read);
-        store.Unsubscribe();
+        store.ResetContext();
         Assert.Null(store.GetSidebarItemByKey(child.Key));
         Assert.Equal(new[] { "added SidebarItem " + parent.Key, "added SidebarItem " + child.Key, "changed SidebarItem " + child.Key, "removing SidebarItem " + child.Key }, _events);
     }
@@ -67,17 +67,17 @@ public class DataLayerTests
         Listen();
         SnippetStore store = _fixture.Store;
         SidebarItem group = new SidebarItem { Name = "G", Type = SidebarItemTypeEnum.Group };
-        store.Subscribe(group);
+        store.Add(group);
         Label label = new Label { Name = "L" };
-        store.Subscribe(label);
+        store.Add(label);
         Snippet snippet = new Snippet { Name = "S", SourceCode = "code", DateAdded = DateTime.Now, DateModified = DateTime.Now, Highlight = store.GetDefaultHighlight() };
         snippet.Groups.Add(group);
         snippet.Labels.Add(label);
-        store.Subscribe(snippet);
+        store.Add(snippet);
         DateTime before = snippet.DateModified;
         snippet.DateRemoved = DateTime.Now;
-        store.Unsubscribe(snippet);
-        store.Unsubscribe();
+        store.Update(snippet);
+        store.ResetContext();
 
         Snippet read = store.GetSnippetByKey(snippet.Key);
         Assert.True(read.IsInTrash);
@@ -86,8 +86,8 @@ public class DataLayerTests
         Assert.Equal(label.Key, read.Labels.Single().Key);
         Assert.True(read.Highlight.IsDefault);
 
-        store.Duplicate(read);
-        store.Unsubscribe();
+        store.Delete(read);
+        store.ResetContext();
         Assert.Null(store.GetSnippetByKey(snippet.Key));
         Assert.Empty(store.GetSidebarItemByKey(group.Key).Snippets);
         Assert.Contains("changed Snippet " + snippet.Key, _events);

@@ -68,7 +68,7 @@ public class RestOfProgramTests : IDisposable
         Assert.Null(vm.AssistantSelectedItem.GetString());
 
         SidebarItem group = new SidebarItem { Name = "Tray group", Type = SidebarItemTypeEnum.Group };
-        _store.Subscribe(group);
+        _store.Add(group);
         vm = new PreferencesWindowVM();
         vm.AssistantSelectedItem = vm.AssistantItems.Single(item => item.GetString() == group.Key);
         vm.MaxRecentItems = 7;

@@ -40,14 +40,14 @@ public class SidebarTests : IDisposable
     private SidebarItem NewItem(string name, SidebarItemTypeEnum type, SidebarItem parent)
     {
         SidebarItem item = new SidebarItem { Name = name, Type = type, Parent = parent };
-        _store.Subscribe(item);
+        _store.Add(item);
         return item;
     }
 
     private Snippet NewSnippet()
     {
         Snippet snippet = new Snippet { Name = "Snippet", DateAdded = DateTime.Now, DateModified = DateTime.Now };
-        _store.Subscribe(snippet);
+        _store.Add(snippet);
         return snippet;
     }
 
@@ -65,7 +65,7 @@ public class SidebarTests : IDisposable
             Assert.Equal(next, folder.Index);
             Assert.True(folder.IsExpanded);
             Assert.Equal(new[] { "SidebarItem New " + folder.Key }, Queued());
-            _store.Unsubscribe();
+            _store.ResetContext();
             Assert.Null(_store.GetSidebarItemByKey(folder.Key).Parent);
         } finally {
             library.Dispose();
@@ -80,7 +80,7 @@ public class SidebarTests : IDisposable
         group.Name = "Renamed";
         group.Name = "";
         Assert.Equal(new[] { "SidebarItem Edited " + item.Key }, Queued());
-        _store.Unsubscribe();
+        _store.ResetContext();
         Assert.Equal("Renamed", _store.GetSidebarItemByKey(item.Key).Name);
     }
 
@@ -90,7 +90,7 @@ public class SidebarTests : IDisposable
         SidebarItem item = NewItem("Group", SidebarItemTypeEnum.Group, null);
         Snippet snippet = NewSnippet();
         snippet.Groups.Add(item);
-        _store.Unsubscribe(snippet);
+        _store.Update(snippet);
         GroupVM group = new GroupVM(item, null, null);
         Assert.Single(group.Snippets);
 
@@ -98,7 +98,7 @@ public class SidebarTests : IDisposable
         Assert.Empty(group.Snippets);
         group.Dispose();
         Assert.Contains("Snippet Edited " + snippet.Key, Queued());
-        _store.Unsubscribe();
+        _store.ResetContext();
         Assert.Null(_store.GetSidebarItemByKey(item.Key));
         Assert.Empty(_store.GetSnippetByKey(snippet.Key).Groups);
     }
@@ -111,7 +111,7 @@ public class SidebarTests : IDisposable
         SidebarItem group = NewItem("Group", SidebarItemTypeEnum.Group, inner);
 
         new FolderVM(folder, null, null).DeleteCommand.Execute(null);
-        _store.Unsubscribe();
+        _store.ResetContext();
         Assert.Null(_store.GetSidebarItemByKey(folder.Key));
         Assert.Null(_store.GetSidebarItemByKey(inner.Key));
         Assert.Null(_store.GetSidebarItemByKey(group.Key));
@@ -125,7 +125,7 @@ public class SidebarTests : IDisposable
         highlight.HideCommand.Execute(null);
         Assert.DoesNotContain(highlight, highlights.Children);
         highlights.Dispose();
-        _store.Unsubscribe();
+        _store.ResetContext();
         Assert.True(_store.GetHighlightByKey(highlight.Key).IsHidden);
     }
 
@@ -133,12 +133,12 @@ public class SidebarTests : IDisposable
     public void LabelIsRenamedThroughItsViewModel()
     {
         Label label = new Label { Name = "Label" };
-        _store.Subscribe(label);
+        _store.Add(label);
         LabelsElementVM labels = new LabelsElementVM();
         labels.Children.Single(l => l.Key == label.Key).Name = "Renamed";
         labels.Dispose();
-        _store.Unsubscribe();
-        Assert.Equal("Renamed", _store.Unsubscribe(label.Key).Name);
+        _store.ResetContext();
+        Assert.Equal("Renamed", _store.GetLabelByKey(label.Key).Name);
     }
 
     [Fact]
@@ -146,17 +146,17 @@ public class SidebarTests : IDisposable
     {
         LabelsElementVM labels = new LabelsElementVM();
         Label label = new Label { Name = "Label" };
-        _store.Subscribe(label);
+        _store.Add(label);
         Snippet snippet = NewSnippet();
         snippet.Labels.Add(label);
-        _store.Unsubscribe(snippet);
+        _store.Update(snippet);
         LabelVM vm = labels.Children.Cast<LabelVM>().Single(l => l.Key == label.Key);
 
         vm.DeleteCommand.Execute(null);
         Assert.DoesNotContain(vm, labels.Children);
         labels.Dispose();
-        _store.Unsubscribe();
-        Assert.Null(_store.Unsubscribe(label.Key));
+        _store.ResetContext();
+        Assert.Null(_store.GetLabelByKey(label.Key));
         Assert.Empty(_store.GetSnippetByKey(snippet.Key).Labels);
     }
 
@@ -168,7 +168,7 @@ public class SidebarTests : IDisposable
         vm.Snippet_Title = "Edited";
         vm.Snippet_IsLocked = true;
         Assert.Equal(new[] { "Snippet Edited " + snippet.Key, "Snippet Edited " + snippet.Key }, Queued());
-        _store.Unsubscribe();
+        _store.ResetContext();
         Snippet saved = _store.GetSnippetByKey(snippet.Key);
         Assert.Equal("Edited", saved.Name);
         Assert.True(saved.IsLocked);
@@ -180,7 +180,7 @@ public class SidebarTests : IDisposable
         Snippet snippet = NewSnippet();
         Assert.Throws<ArgumentException>(() => SnippetVM.CreateFor(snippet).Snippet_Title = " ");
         Assert.Empty(Queued());
-        _store.Unsubscribe();
+        _store.ResetContext();
         Assert.Equal("Snippet", _store.GetSnippetByKey(snippet.Key).Name);
     }
 

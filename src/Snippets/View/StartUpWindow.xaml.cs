@@ -92,7 +92,7 @@ namespace Snippets.View
 				created.Name = name;
 
 				label = created;
-				AppServices.GetStorage().Subscribe( label );
+				AppServices.GetStorage().Add( label );
 			}
 		}
 
@@ -118,7 +118,7 @@ namespace Snippets.View
 					item.Parent = AppServices.GetStorage().GetFirstSidebarItem( ( SidebarItemEntity existing ) => existing.Name == source.Parent );
 				}
 
-				AppServices.GetStorage().Subscribe( item );
+				AppServices.GetStorage().Add( item );
 			}
 		}
 
@@ -161,9 +161,9 @@ namespace Snippets.View
 				}
 
 				// The snippet is passed to storage before its groups are attached. Each group
-				// found is passed to Unsubscribe after it is added. Group names that find no item
+				// found is saved with Update after it is added. Group names that find no item
 				// are skipped.
-				AppServices.GetStorage().Subscribe( snippet );
+				AppServices.GetStorage().Add( snippet );
 
 				if( source.Groups != null )
 				{
@@ -174,7 +174,7 @@ namespace Snippets.View
 						if( group != null )
 						{
 							snippet.Groups.Add( group );
-							AppServices.GetStorage().Unsubscribe( group );
+							AppServices.GetStorage().Update( group );
 						}
 					}
 				}

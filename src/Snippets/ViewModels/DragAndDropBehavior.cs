@@ -154,7 +154,7 @@ namespace Snippets.ViewModels
         if (snippet.Groups.Contains(group))
           continue;
         snippet.Groups.Add(group);
-        AppServices.GetStorage().Unsubscribe(snippet);
+        AppServices.GetStorage().Update(snippet);
         ActivityLogger.LogChange(AppServices.GetStorage(), snippet.Key, StringResources.GetString(-1183880281),
           snippet.Groups.Select(item => item.Key).ToArray(), snippet.DateModified);
       }
@@ -169,12 +169,12 @@ namespace Snippets.ViewModels
       SidebarItem oldParent = item.Parent;
       item.Index = SidebarIndexHelper.GetNextIndex(newParent);
       item.Parent = newParent;
-      AppServices.GetStorage().Unsubscribe(item);
+      AppServices.GetStorage().Update(item);
       ActivityLogger.Trigger(AppServices.GetStorage(), item.Key, "Parent", newParent == null ? null : newParent.Key);
       if (oldParent != null)
-        AppServices.GetStorage().Unsubscribe(oldParent);
+        AppServices.GetStorage().Update(oldParent);
       if (newParent != null)
-        AppServices.GetStorage().Unsubscribe(newParent);
+        AppServices.GetStorage().Update(newParent);
       SidebarIndexHelper.ReindexChildren(oldParent);
     }
 

@@ -43,7 +43,7 @@ namespace Snippets.ViewModels
       set
       {
         _model.IsHidden = value;
-        AppServices.GetStorage().Unsubscribe(_model);
+        AppServices.GetStorage().Update(_model);
         ActivityLogger.SetProperty(AppServices.GetStorage(), _model.Key, "IsHidden", value);
         OnPropertyChanged("IsHidden");
       }

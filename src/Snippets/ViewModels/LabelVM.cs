@@ -42,7 +42,7 @@ namespace Snippets.ViewModels
         if (!string.IsNullOrEmpty(value) && value != _model.Name)
         {
           _model.Name = value;
-          AppServices.GetStorage().Unsubscribe(_model);
+          AppServices.GetStorage().Update(_model);
           ActivityLogger.LogChange(AppServices.GetStorage(), _model, "Name", value);
         }
         OnPropertyChanged("Name");

@@ -177,7 +177,7 @@ namespace Snippets.ViewModels
     /// </summary>
     private void Save(string propertyName, string field, object value)
     {
-      AppServices.GetStorage().Unsubscribe(_model);
+      AppServices.GetStorage().Update(_model);
       ActivityLogger.LogChange(AppServices.GetStorage(), _model.Key, field, value, _model.DateModified);
       OnPropertyChanged(propertyName);
     }

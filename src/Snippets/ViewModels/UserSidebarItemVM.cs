@@ -102,7 +102,7 @@ namespace Snippets.ViewModels
           Model.Name = value;
           // The item is saved through the storage call that takes a SidebarItem before the rename
           // is logged.
-          AppServices.GetStorage().Unsubscribe(Model);
+          AppServices.GetStorage().Update(Model);
 
           ActivityLogger.Trigger(AppServices.GetStorage(), Model.Key, "Name", (object)Model.Name);
         }
@@ -118,7 +118,7 @@ namespace Snippets.ViewModels
         this.Model.IsExpanded = value;
         // Each expand or collapse is saved immediately, and repeating the same value is saved
         // again.
-        AppServices.GetStorage().Unsubscribe(Model);
+        AppServices.GetStorage().Update(Model);
         OnPropertyChanged("IsExpanded");
       }
     }
