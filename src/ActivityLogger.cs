@@ -12,7 +12,7 @@ internal static class ActivityLogger
     /// </summary>
     public static void LogChange(IEntityStorage storage, string key, string field, object value, DateTime? date)
     {
-        storage.SyncQueue.BeginInvoke(key, DispatchPriority.Snippet, ChangeAction.Edited, new FieldEditActionContainer(field, value, date));
+        storage.SyncQueue.Enqueue(key, SyncItemType.Snippet, ChangeAction.Edited, new FieldEditActionContainer(field, value, date));
     }
 
     /// <summary>
@@ -20,7 +20,7 @@ internal static class ActivityLogger
     /// </summary>
     public static void LogChange(IEntityStorage storage, SidebarItem item)
     {
-        storage.SyncQueue.BeginInvoke(item.Key, DispatchPriority.SidebarItem, ChangeAction.New, new SidebarItemContract(item));
+        storage.SyncQueue.Enqueue(item.Key, SyncItemType.SidebarItem, ChangeAction.New, new SidebarItemContract(item));
     }
 
     /// <summary>
@@ -28,7 +28,7 @@ internal static class ActivityLogger
     /// </summary>
     public static void LogChange(IEntityStorage storage, Snippet snippet)
     {
-        storage.SyncQueue.BeginInvoke(snippet.Key, DispatchPriority.Snippet, ChangeAction.New, new SnippetContract(snippet));
+        storage.SyncQueue.Enqueue(snippet.Key, SyncItemType.Snippet, ChangeAction.New, new SnippetContract(snippet));
     }
 
     /// <summary>
@@ -36,7 +36,7 @@ internal static class ActivityLogger
     /// </summary>
     public static void LogChange(IEntityStorage storage, Label label)
     {
-        storage.SyncQueue.BeginInvoke(label.Key, DispatchPriority.Label, ChangeAction.New, new LabelContract(label));
+        storage.SyncQueue.Enqueue(label.Key, SyncItemType.Label, ChangeAction.New, new LabelContract(label));
     }
 
     /// <summary>
@@ -44,7 +44,7 @@ internal static class ActivityLogger
     /// </summary>
     public static void LogChange(IEntityStorage storage, Label label, string field, object value)
     {
-        storage.SyncQueue.BeginInvoke(label.Key, DispatchPriority.Label, ChangeAction.Edited, new FieldEditActionContainer(field, value, DateTime.Now));
+        storage.SyncQueue.Enqueue(label.Key, SyncItemType.Label, ChangeAction.Edited, new FieldEditActionContainer(field, value, DateTime.Now));
     }
 
     /// <summary>
@@ -52,7 +52,7 @@ internal static class ActivityLogger
     /// </summary>
     public static void LogDeletion(IEntityStorage storage, Label label)
     {
-        storage.SyncQueue.BeginInvoke(label.Key, DispatchPriority.Label, ChangeAction.Deleted, null);
+        storage.SyncQueue.Enqueue(label.Key, SyncItemType.Label, ChangeAction.Deleted, null);
     }
 
     /// <summary>
@@ -60,30 +60,30 @@ internal static class ActivityLogger
     /// </summary>
     public static void LogDeletion(IEntityStorage storage, string key)
     {
-        storage.SyncQueue.BeginInvoke(key, DispatchPriority.SidebarItem, ChangeAction.Deleted, null);
+        storage.SyncQueue.Enqueue(key, SyncItemType.SidebarItem, ChangeAction.Deleted, null);
     }
 
     /// <summary>
     /// A field of a sidebar item was changed.
     /// </summary>
-    public static void Trigger(IEntityStorage storage, string key, string field, object value)
+    public static void LogSidebarItemChange(IEntityStorage storage, string key, string field, object value)
     {
-        storage.SyncQueue.BeginInvoke(key, DispatchPriority.SidebarItem, ChangeAction.Edited, new FieldEditActionContainer(field, value, DateTime.Now));
+        storage.SyncQueue.Enqueue(key, SyncItemType.SidebarItem, ChangeAction.Edited, new FieldEditActionContainer(field, value, DateTime.Now));
     }
 
     /// <summary>
     /// A snippet was deleted for good.
     /// </summary>
-    public static void NewSubtreeMoveActionWithNoHistory(IEntityStorage storage, string key)
+    public static void LogSnippetDeletion(IEntityStorage storage, string key)
     {
-        storage.SyncQueue.BeginInvoke(key, DispatchPriority.Snippet, ChangeAction.Deleted, null);
+        storage.SyncQueue.Enqueue(key, SyncItemType.Snippet, ChangeAction.Deleted, null);
     }
 
     /// <summary>
     /// A field of a highlight was changed.
     /// </summary>
-    public static void SetProperty(IEntityStorage storage, string key, string field, object value)
+    public static void LogHighlightChange(IEntityStorage storage, string key, string field, object value)
     {
-        storage.SyncQueue.BeginInvoke(key, DispatchPriority.SSG, ChangeAction.Edited, new FieldEditActionContainer(field, value, DateTime.Now));
+        storage.SyncQueue.Enqueue(key, SyncItemType.SSG, ChangeAction.Edited, new FieldEditActionContainer(field, value, DateTime.Now));
     }
 }

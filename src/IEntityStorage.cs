@@ -10,7 +10,7 @@ using Snippets.Storage;
 internal interface IEntityStorage
 {
   ISettingsAccessor Settings { get; }
-  IUiDispatcher SyncQueue { get; }
+  ISyncQueue SyncQueue { get; }
   void Subscribe(EntityAddedHandler handler);
   void Unsubscribe(EntityAddedHandler handler);
   void Subscribe(EntityRemovingHandler handler);

@@ -21,7 +21,7 @@ internal sealed class PendingChange
         m_Nack = nack;
     }
 
-    public DispatchPriority ItemType { get; private set; }
+    public SyncItemType ItemType { get; private set; }
 
     public ChangeAction ItemState { get; private set; }
 

@@ -57,9 +57,9 @@ internal sealed class SavePreferencesCommand : CommandBase
         highlight.IsHidden = !hgi.IsVisible;
         highlight.IsDefault = hgi.IsDefault;
 
-        if (isVisible != hgi.IsVisible) ActivityLogger.SetProperty(AppServices.GetStorage(), highlight.Key, "IsHidden", highlight.IsHidden);
+        if (isVisible != hgi.IsVisible) ActivityLogger.LogHighlightChange(AppServices.GetStorage(), highlight.Key, "IsHidden", highlight.IsHidden);
         // IsDefault is logged only when it is turned on, not when it is cleared.
-        if (isDefault != hgi.IsDefault  &&  hgi.IsDefault) ActivityLogger.SetProperty(AppServices.GetStorage(), highlight.Key, "IsDefault", highlight.IsDefault);
+        if (isDefault != hgi.IsDefault  &&  hgi.IsDefault) ActivityLogger.LogHighlightChange(AppServices.GetStorage(), highlight.Key, "IsDefault", highlight.IsDefault);
 
         AppServices.GetStorage().Update(highlight);
       }

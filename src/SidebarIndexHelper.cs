@@ -17,7 +17,7 @@ internal static class SidebarIndexHelper
             if (item.Index != index) {
                 item.Index = index;
                 AppServices.GetStorage().Update(item);
-                ActivityLogger.Trigger(AppServices.GetStorage(), item.Key, "Index", index);
+                ActivityLogger.LogSidebarItemChange(AppServices.GetStorage(), item.Key, "Index", index);
             }
             index++;
         }

@@ -24,7 +24,7 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     
     private ISettingsAccessor _settings;
     
-    private IUiDispatcher _syncQueue;
+    private ISyncQueue _syncQueue;
     
     private bool _initialized;
     
@@ -92,7 +92,7 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
         get { return _settings; }
     }
     
-    public IUiDispatcher SyncQueue {
+    public ISyncQueue SyncQueue {
         get { return _syncQueue; }
     }
     

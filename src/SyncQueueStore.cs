@@ -8,7 +8,7 @@ using Snippets.Storage;
 /// <summary>
 /// Stores sync commands in a database file and hands them out one at a time, the oldest first.
 /// </summary>
-internal sealed class SyncQueueStore : IUiDispatcher
+internal sealed class SyncQueueStore : ISyncQueue
 {
     private readonly String m_FilePath;
 
@@ -31,7 +31,7 @@ internal sealed class SyncQueueStore : IUiDispatcher
     /// These four methods add or remove handlers with a compare-and-swap loop, so they need no
     /// lock; the loop retries whenever another thread changed the delegate in between.
     /// </summary>
-    public void BeginInvoke(Action value)
+    public void AddCommandQueueChangedHandler(Action value)
     {
         Action action;
         Action action3;
@@ -44,7 +44,7 @@ internal sealed class SyncQueueStore : IUiDispatcher
         while (!ReferenceEquals(action3, action));
     }
 
-    public void Invoke(Action value)
+    public void RemoveCommandQueueChangedHandler(Action value)
     {
         Action action;
         Action action3;
@@ -57,7 +57,7 @@ internal sealed class SyncQueueStore : IUiDispatcher
         while (!ReferenceEquals(action3, action));
     }
 
-    public void InvokeLater(Action value)
+    public void AddCommandQueueEmptyHandler(Action value)
     {
         Action action;
         Action action3;
@@ -70,7 +70,7 @@ internal sealed class SyncQueueStore : IUiDispatcher
         while (!ReferenceEquals(action3, action));
     }
 
-    public void InvokeIdle(Action value)
+    public void RemoveCommandQueueEmptyHandler(Action value)
     {
         Action action;
         Action action3;
@@ -85,7 +85,7 @@ internal sealed class SyncQueueStore : IUiDispatcher
 
     #endregion
 
-    public void BeginInvoke(String key, DispatchPriority type, ChangeAction direction, Object data)
+    public void Enqueue(String key, SyncItemType type, ChangeAction direction, Object data)
     {
         var context = new SnippetsContext(m_FilePath);
 

@@ -27,7 +27,7 @@ sealed class SyncController : SyncJob
 		AppServices.CurrentOrNull.GlobalWPFAuthentication_UserDetailsLoaded += this.Authentication_UserDetailsLoaded;
 
 		_dm.Settings.CustomPropertyValueChanged += new SettingChangedHandler(this.Storage_UISettings_PropertyChanged);
-		_dm.SyncQueue.BeginInvoke(this.UISettings_SyncChangesWaiting);
+		_dm.SyncQueue.AddCommandQueueChangedHandler(this.UISettings_SyncChangesWaiting);
 
 		// Starts a pass at once if already signed in. Otherwise the authentication callbacks start
 		// it later.
@@ -157,7 +157,7 @@ sealed class SyncController : SyncJob
 	/// </summary>
 	private void ApplyChanges(PendingChange record)
 	{
-		if (record.ItemType == DispatchPriority.Snippet)
+		if (record.ItemType == SyncItemType.Snippet)
 		{
 			bool isNew = record.ItemState == ChangeAction.New;
 			if (isNew)
@@ -201,7 +201,7 @@ sealed class SyncController : SyncJob
 				}
 			}
 		}
-		else if (record.ItemType == DispatchPriority.SidebarItem)
+		else if (record.ItemType == SyncItemType.SidebarItem)
 		{
 			bool isNew = record.ItemState == ChangeAction.New;
 			if (isNew)
@@ -245,7 +245,7 @@ sealed class SyncController : SyncJob
 				}
 			}
 		}
-		else if (record.ItemType == DispatchPriority.Label)
+		else if (record.ItemType == SyncItemType.Label)
 		{
 			bool isNew = record.ItemState == ChangeAction.New;
 			if (isNew)
@@ -289,7 +289,7 @@ sealed class SyncController : SyncJob
 				}
 			}
 		}
-		else if (record.ItemType == DispatchPriority.SSG && record.ItemState == ChangeAction.Edited)
+		else if (record.ItemType == SyncItemType.SSG && record.ItemState == ChangeAction.Edited)
 		{
 			Logger.Log("Sync (up): Setting shared group properties...");
 			try
@@ -327,7 +327,7 @@ sealed class SyncController : SyncJob
 		AppServices.CurrentOrNull.GlobalWPFAuthentication_UserDetailsLoaded -= this.Authentication_UserDetailsLoaded;
 
 		_dm.Settings.CustomPropertyValueChanged -= new SettingChangedHandler(this.Storage_UISettings_PropertyChanged);
-		_dm.SyncQueue.Invoke(this.UISettings_SyncChangesWaiting);
+		_dm.SyncQueue.RemoveCommandQueueChangedHandler(this.UISettings_SyncChangesWaiting);
 	}
 }
 

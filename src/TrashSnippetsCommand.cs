@@ -63,7 +63,7 @@ sealed class TrashSnippetsCommand : MainWindowCommandBase
 
             AppServices.GetStorage().Delete(snippet);
 
-            ActivityLogger.NewSubtreeMoveActionWithNoHistory(AppServices.GetStorage(), snippet.Key);
+            ActivityLogger.LogSnippetDeletion(AppServices.GetStorage(), snippet.Key);
         }
 
         MainViewModel.ViewFeedback.MoveSelectionToNextSnippet();

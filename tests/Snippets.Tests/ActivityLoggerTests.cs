@@ -26,10 +26,10 @@ public class ActivityLoggerTests
         DateTime modified = new DateTime(2020, 5, 6, 7, 8, 9);
         ActivityLogger.LogChange(storage, "s1", "Labels", new[] { "l1", "l2" }, modified);
         ActivityLogger.LogChange(storage, folder);
-        ActivityLogger.Trigger(storage, folder.Key, "Name", "Home");
+        ActivityLogger.LogSidebarItemChange(storage, folder.Key, "Name", "Home");
         ActivityLogger.LogDeletion(storage, folder.Key);
-        ActivityLogger.SetProperty(storage, "h1", "IsHidden", true);
-        ActivityLogger.NewSubtreeMoveActionWithNoHistory(storage, "s1");
+        ActivityLogger.LogHighlightChange(storage, "h1", "IsHidden", true);
+        ActivityLogger.LogSnippetDeletion(storage, "s1");
 
         List<PendingChange> rows = new List<PendingChange>();
         for (PendingChange change = storage.SyncQueue.GetNextChange(); change != null; change = storage.SyncQueue.GetNextChange()) {

@@ -59,16 +59,16 @@ public class SettingsAndQueueTests
     [Fact]
     public void SyncQueueHandsOutTheOldestEntryAndDeletesItOnlyOnAck()
     {
-        IUiDispatcher queue = _fixture.Store.SyncQueue;
+        ISyncQueue queue = _fixture.Store.SyncQueue;
         int changed = 0;
-        queue.BeginInvoke(new Action(() => changed++));
-        queue.BeginInvoke("first", DispatchPriority.Snippet, ChangeAction.New, new[] { "a", "b" });
-        queue.BeginInvoke("second", DispatchPriority.Label, ChangeAction.Deleted, null);
+        queue.AddCommandQueueChangedHandler(new Action(() => changed++));
+        queue.Enqueue("first", SyncItemType.Snippet, ChangeAction.New, new[] { "a", "b" });
+        queue.Enqueue("second", SyncItemType.Label, ChangeAction.Deleted, null);
         Assert.Equal(2, changed);
 
         PendingChange change = queue.GetNextChange();
         Assert.Equal("first", change.ItemKey);
-        Assert.Equal(DispatchPriority.Snippet, change.ItemType);
+        Assert.Equal(SyncItemType.Snippet, change.ItemType);
         Assert.Equal(ChangeAction.New, change.ItemState);
         Assert.Equal(new[] { "a", "b" }, (string[])change.ItemContract);
         change.ReleaseEntry();
@@ -78,7 +78,7 @@ public class SettingsAndQueueTests
         change.RemoveItemState();
 
         bool empty = false;
-        queue.InvokeLater(() => empty = true);
+        queue.AddCommandQueueEmptyHandler(() => empty = true);
         change = queue.GetNextChange();
         Assert.Equal("second", change.ItemKey);
         Assert.Null(change.ItemContract);
@@ -90,12 +90,12 @@ public class SettingsAndQueueTests
     [Fact]
     public void SyncQueueDropsEntriesSupersededByServerChanges()
     {
-        IUiDispatcher queue = _fixture.Store.SyncQueue;
-        queue.BeginInvoke("both", DispatchPriority.Snippet, ChangeAction.ToServer, null);
-        queue.BeginInvoke("both", DispatchPriority.Snippet, ChangeAction.FromServer, null);
-        queue.BeginInvoke("server", DispatchPriority.Snippet, ChangeAction.Edited, null);
-        queue.BeginInvoke("server", DispatchPriority.Snippet, ChangeAction.FromServer, null);
-        queue.BeginInvoke("local", DispatchPriority.Label, ChangeAction.Edited, null);
+        ISyncQueue queue = _fixture.Store.SyncQueue;
+        queue.Enqueue("both", SyncItemType.Snippet, ChangeAction.ToServer, null);
+        queue.Enqueue("both", SyncItemType.Snippet, ChangeAction.FromServer, null);
+        queue.Enqueue("server", SyncItemType.Snippet, ChangeAction.Edited, null);
+        queue.Enqueue("server", SyncItemType.Snippet, ChangeAction.FromServer, null);
+        queue.Enqueue("local", SyncItemType.Label, ChangeAction.Edited, null);
 
         List<string> handedOut = new List<string>();
         for (PendingChange change = queue.GetNextChange(); change != null; change = queue.GetNextChange()) {

@@ -11,7 +11,7 @@ namespace Snippets.Storage {
         private long _ID;
         private DateTime _Timestamp;
         private string _ObjectKey;
-        private DispatchPriority _ObjectType;
+        private SyncItemType _ObjectType;
         private ChangeAction _Action;
         private string _Data;
 
@@ -34,7 +34,7 @@ namespace Snippets.Storage {
         }
 
         [EdmScalarProperty(EntityKeyProperty = false, IsNullable = false)]
-        public DispatchPriority ObjectType {
+        public SyncItemType ObjectType {
             get { return _ObjectType; }
             set { ReportPropertyChanging("ObjectType"); _ObjectType = value; ReportPropertyChanged("ObjectType"); }
         }

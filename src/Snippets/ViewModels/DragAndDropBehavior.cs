@@ -170,7 +170,7 @@ namespace Snippets.ViewModels
       item.Index = SidebarIndexHelper.GetNextIndex(newParent);
       item.Parent = newParent;
       AppServices.GetStorage().Update(item);
-      ActivityLogger.Trigger(AppServices.GetStorage(), item.Key, "Parent", newParent == null ? null : newParent.Key);
+      ActivityLogger.LogSidebarItemChange(AppServices.GetStorage(), item.Key, "Parent", newParent == null ? null : newParent.Key);
       if (oldParent != null)
         AppServices.GetStorage().Update(oldParent);
       if (newParent != null)

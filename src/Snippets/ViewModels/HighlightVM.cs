@@ -44,7 +44,7 @@ namespace Snippets.ViewModels
       {
         _model.IsHidden = value;
         AppServices.GetStorage().Update(_model);
-        ActivityLogger.SetProperty(AppServices.GetStorage(), _model.Key, "IsHidden", value);
+        ActivityLogger.LogHighlightChange(AppServices.GetStorage(), _model.Key, "IsHidden", value);
         OnPropertyChanged("IsHidden");
       }
     }

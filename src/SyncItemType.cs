@@ -4,7 +4,7 @@ using System.Data.Entity.Core.Objects.DataClasses;
 /// The kind of item a queued change is about; the numbers are stored in SyncQueues.ObjectType.
 /// </summary>
 [EdmEnumType(NamespaceName = "SnippetsModel")]
-public enum DispatchPriority
+public enum SyncItemType
 {
     Snippet = 0,
     SidebarItem = 1,
