@@ -47,7 +47,7 @@ namespace Snippets
             _tray = new TrayIconManager();
 
             _repository = new StorageRepository(SignatureMethod.HmacSha1, store.Settings);
-            _repository.ApplyPendingChanges(new TokenProvider(store, _repository, new LoginGate()));
+            _repository.SetCredentialProvider(new TokenProvider(store, _repository, new LoginGate()));
             _sync = new SyncController(_repository, store);
             store.Settings.CustomPropertyValueChanged += new SettingChangedHandler(OnSettingChanged);
 

@@ -13,7 +13,7 @@ internal static class IdGenerator
         return TimeStamper.ToUnixTime(DateTime.Now).ToString();
     }
 
-    public static string GenerateRequestId()
+    public static string GenerateNonce()
     {
         var bytes = new byte[4];
         // The shared generator is locked because calls may come from several threads.

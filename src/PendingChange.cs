@@ -16,7 +16,7 @@ internal sealed class PendingChange
         ItemState = entry.Action;
         ItemKey = entry.ObjectKey;
         EntryCreatedDate = entry.Timestamp;
-        ItemContract = data;
+        ItemData = data;
         m_Ack = ack;
         m_Nack = nack;
     }
@@ -27,11 +27,11 @@ internal sealed class PendingChange
 
     public string ItemKey { get; private set; }
 
-    public object ItemContract { get; private set; }
+    public object ItemData { get; private set; }
 
     public DateTime EntryCreatedDate { get; private set; }
 
-    public void RemoveItemState()
+    public void Acknowledge()
     {
         m_Ack();
     }

@@ -55,17 +55,17 @@ internal sealed class RequestSigner
         return parameters;
     }
 
-    public static string FormatKeyValue(string query, string signature)
+    public static string AppendSignature(string query, string signature)
     {
         return string.Format(StringResources.GetString(-1183895422), query, StringResources.GetString(-1183895376), UrlEncoder.Encode(signature));
     }
 
-    public static string FormatTokenParameter(string query, Credential credential)
+    public static string BuildAuthorizeUrl(string query, Credential credential)
     {
         return string.Format(StringResources.GetString(-1183895462), query, StringResources.GetString(-1183894653), credential.GetToken());
     }
 
-    public static string BuildSignedUrl(Uri uri, SignatureMethod signatureMethod, string timestamp, string nonce, out string query)
+    public static string BuildRequestTokenSignatureBase(Uri uri, SignatureMethod signatureMethod, string timestamp, string nonce, out string query)
     {
         List<RequestParameter> parameters = CreateBaseParameters(signatureMethod, timestamp, nonce);
         parameters.Add(new RequestParameter(StringResources.GetString(-1183895480), StringResources.GetString(-1183895437)));
@@ -73,11 +73,11 @@ internal sealed class RequestSigner
         // uses the same order.
         parameters.Sort(new RequestParameterComparer());
         query = BuildQueryString(parameters);
-        // The method is fixed to POST here, matching how GetUpdateInfo sends the request.
+        // The method is fixed to POST here, matching how GetRequestToken sends the request.
         return string.Format(StringResources.GetString(-1183895447), HttpMethod.POST, UrlEncoder.Encode(GetNormalizedUrl(uri.ToString())), UrlEncoder.Encode(query));
     }
 
-    public static string BuildAccessTokenUrl(Uri uri, SignatureMethod signatureMethod, string timestamp, string nonce, Credential requestToken, string verifier, out string query)
+    public static string BuildAccessTokenSignatureBase(Uri uri, SignatureMethod signatureMethod, string timestamp, string nonce, Credential requestToken, string verifier, out string query)
     {
         List<RequestParameter> parameters = CreateBaseParameters(signatureMethod, timestamp, nonce);
         parameters.Add(new RequestParameter(StringResources.GetString(-1183894653), requestToken.GetToken()));
@@ -87,7 +87,7 @@ internal sealed class RequestSigner
         return string.Format(StringResources.GetString(-1183895447), HttpMethod.POST, UrlEncoder.Encode(GetNormalizedUrl(uri.ToString())), UrlEncoder.Encode(query));
     }
 
-    public static string BuildSignedRequest(string url, HttpMethod method, SignatureMethod signatureMethod, string timestamp, string nonce, Credential credential, List<RequestParameter> extraParameters)
+    public static string BuildSignatureBase(string url, HttpMethod method, SignatureMethod signatureMethod, string timestamp, string nonce, Credential credential, List<RequestParameter> extraParameters)
     {
         List<RequestParameter> parameters = CreateBaseParameters(signatureMethod, timestamp, nonce);
         parameters.Add(new RequestParameter(StringResources.GetString(-1183894653), credential.GetToken()));
@@ -99,7 +99,7 @@ internal sealed class RequestSigner
     /// <summary>
     /// Builds the authorization header value for a signed request.
     /// </summary>
-    public static string BuildSignatureBase(string nonce, string timestamp, SignatureMethod signatureMethod, Credential credential, string signature)
+    public static string BuildAuthorizationHeader(string nonce, string timestamp, SignatureMethod signatureMethod, Credential credential, string signature)
     {
         StringBuilder header = new StringBuilder(StringResources.GetString(-1183895550));
         header.Append(string.Format(StringResources.GetString(-1183895509), StringResources.GetString(-1183894723), nonce));

@@ -11,7 +11,7 @@ internal sealed class StorageRepository : ISyncClient
 {
     private readonly SignatureMethod signatureMethod;
     private readonly ISettingsAccessor settings;
-    private IModelHolder modelHolder;
+    private ICredentialProvider credentialProvider;
 
     public StorageRepository(SignatureMethod signatureMethod, ISettingsAccessor settings)
     {
@@ -23,24 +23,24 @@ internal sealed class StorageRepository : ISyncClient
     /// Must be called before any signed Get, Post or Delete, because they read the credential from
     /// this holder and would throw on null.
     /// </summary>
-    public void ApplyPendingChanges(IModelHolder modelHolder)
+    public void SetCredentialProvider(ICredentialProvider credentialProvider)
     {
-        this.modelHolder = modelHolder;
+        this.credentialProvider = credentialProvider;
     }
 
     /// <summary>
     /// Requests a temporary token from the service.
     /// </summary>
-    public Credential GetUpdateInfo(Uri requestTokenUri)
+    public Credential GetRequestToken(Uri requestTokenUri)
     {
         // Request token step: no token exists yet, so the signing secret passed is empty and only
         // the consumer part of the key applies.
-        string nonce = IdGenerator.GenerateRequestId();
+        string nonce = IdGenerator.GenerateNonce();
         string timestamp = IdGenerator.GetTimestamp();
         string query;
-        string signatureBase = RequestSigner.BuildSignedUrl(requestTokenUri, this.signatureMethod, timestamp, nonce, out query);
+        string signatureBase = RequestSigner.BuildRequestTokenSignatureBase(requestTokenUri, this.signatureMethod, timestamp, nonce, out query);
         string signature = SignatureGenerator.Sign(signatureBase, this.signatureMethod, string.Empty);
-        string body = RequestSigner.FormatKeyValue(query, signature);
+        string body = RequestSigner.AppendSignature(query, signature);
         WebApiClient client = new WebApiClient(this.settings);
         string response = client.Send(requestTokenUri, HttpMethod.POST, body).GetSearchText();
         // A JSON body is treated as an error answer and yields null; any other body is read as
@@ -60,14 +60,14 @@ internal sealed class StorageRepository : ISyncClient
     /// </summary>
     public Credential FetchAccessToken(Uri accessTokenUri, Credential requestToken, string verifier)
     {
-        string nonce = IdGenerator.GenerateRequestId();
+        string nonce = IdGenerator.GenerateNonce();
         string timestamp = IdGenerator.GetTimestamp();
         string query;
-        string signatureBase = RequestSigner.BuildAccessTokenUrl(accessTokenUri, this.signatureMethod, timestamp, nonce, requestToken, verifier, out query);
-        // The request token's secret signs this step, so the token must come from GetUpdateInfo
+        string signatureBase = RequestSigner.BuildAccessTokenSignatureBase(accessTokenUri, this.signatureMethod, timestamp, nonce, requestToken, verifier, out query);
+        // The request token's secret signs this step, so the token must come from GetRequestToken
         // for the same exchange.
         string signature = SignatureGenerator.Sign(signatureBase, this.signatureMethod, requestToken.GetTokenSecret());
-        string body = RequestSigner.FormatKeyValue(query, signature);
+        string body = RequestSigner.AppendSignature(query, signature);
         WebApiClient client = new WebApiClient(this.settings);
         string response = client.Send(accessTokenUri, HttpMethod.POST, body).GetSearchText();
         if (!ResponseParser.IsJsonResponse(response))
@@ -127,12 +127,12 @@ internal sealed class StorageRepository : ISyncClient
     {
         ReplaceIdPlaceholder(ref url, parameters);
         EncodeParameters(parameters);
-        Credential credential = this.modelHolder.GetModel();
-        string nonce = IdGenerator.GenerateRequestId();
+        Credential credential = this.credentialProvider.GetCredential();
+        string nonce = IdGenerator.GenerateNonce();
         string timestamp = IdGenerator.GetTimestamp();
-        string signatureBase = RequestSigner.BuildSignedRequest(url, HttpMethod.GET, this.signatureMethod, timestamp, nonce, credential, parameters);
+        string signatureBase = RequestSigner.BuildSignatureBase(url, HttpMethod.GET, this.signatureMethod, timestamp, nonce, credential, parameters);
         string signature = SignatureGenerator.Sign(signatureBase, this.signatureMethod, credential.GetTokenSecret());
-        string authorization = RequestSigner.BuildSignatureBase(nonce, timestamp, this.signatureMethod, credential, signature);
+        string authorization = RequestSigner.BuildAuthorizationHeader(nonce, timestamp, this.signatureMethod, credential, signature);
         WebApiClient client = new WebApiClient(this.settings);
         // The query string is appended only after signing, because the signature base already
         // holds these parameters and is built from the url without them.
@@ -169,14 +169,14 @@ internal sealed class StorageRepository : ISyncClient
     private string Delete(string url, List<RequestParameter> parameters)
     {
         ReplaceIdPlaceholder(ref url, parameters);
-        Credential credential = this.modelHolder.GetModel();
-        string nonce = IdGenerator.GenerateRequestId();
+        Credential credential = this.credentialProvider.GetCredential();
+        string nonce = IdGenerator.GenerateNonce();
         string timestamp = IdGenerator.GetTimestamp();
         // No extra parameters are signed for DELETE; anything left in the list after the
         // placeholder step is dropped.
-        string signatureBase = RequestSigner.BuildSignedRequest(url, HttpMethod.DELETE, this.signatureMethod, timestamp, nonce, credential, null);
+        string signatureBase = RequestSigner.BuildSignatureBase(url, HttpMethod.DELETE, this.signatureMethod, timestamp, nonce, credential, null);
         string signature = SignatureGenerator.Sign(signatureBase, this.signatureMethod, credential.GetTokenSecret());
-        string authorization = RequestSigner.BuildSignatureBase(nonce, timestamp, this.signatureMethod, credential, signature);
+        string authorization = RequestSigner.BuildAuthorizationHeader(nonce, timestamp, this.signatureMethod, credential, signature);
         WebApiClient client = new WebApiClient(this.settings);
         try
         {
@@ -200,12 +200,12 @@ internal sealed class StorageRepository : ISyncClient
     {
         ReplaceIdPlaceholder(ref url, parameters);
         EncodeParameters(parameters);
-        Credential credential = this.modelHolder.GetModel();
-        string nonce = IdGenerator.GenerateRequestId();
+        Credential credential = this.credentialProvider.GetCredential();
+        string nonce = IdGenerator.GenerateNonce();
         string timestamp = IdGenerator.GetTimestamp();
-        string signatureBase = RequestSigner.BuildSignedRequest(url, HttpMethod.POST, this.signatureMethod, timestamp, nonce, credential, parameters);
+        string signatureBase = RequestSigner.BuildSignatureBase(url, HttpMethod.POST, this.signatureMethod, timestamp, nonce, credential, parameters);
         string signature = SignatureGenerator.Sign(signatureBase, this.signatureMethod, credential.GetTokenSecret());
-        string authorization = RequestSigner.BuildSignatureBase(nonce, timestamp, this.signatureMethod, credential, signature);
+        string authorization = RequestSigner.BuildAuthorizationHeader(nonce, timestamp, this.signatureMethod, credential, signature);
         WebApiClient client = new WebApiClient(this.settings);
         try
         {
@@ -262,19 +262,19 @@ internal sealed class StorageRepository : ISyncClient
         return contract.ConstructEntity();
     }
 
-    public void DeleteLabel(LabelContract label, DateTime timestamp)
+    public void CreateLabel(LabelContract label, DateTime timestamp)
     {
         List<RequestParameter> parameters = ParameterFactory.Create(label, timestamp);
         this.Post(StringResources.GetString(-1183893160), parameters);
     }
 
-    public void SaveSnippetFieldEdits(string id, FieldEditActionContainer edits, DateTime timestamp)
+    public void UpdateLabel(string id, FieldEditActionContainer edits, DateTime timestamp)
     {
         List<RequestParameter> parameters = ParameterFactory.Create(typeof(LabelContract), id, edits, timestamp);
         this.Post(StringResources.GetString(-1183893242), parameters);
     }
 
-    public void MarkDeleted(string id, DateTime timestamp)
+    public void DeleteLabel(string id, DateTime timestamp)
     {
         List<RequestParameter> parameters = ParameterFactory.Create(id, timestamp);
         this.Delete(StringResources.GetString(-1183893242), parameters);
@@ -352,19 +352,19 @@ internal sealed class StorageRepository : ISyncClient
         return contract.ConstructEntity();
     }
 
-    public void DeleteSnippet(SnippetContract snippet, DateTime timestamp)
+    public void CreateSnippet(SnippetContract snippet, DateTime timestamp)
     {
         List<RequestParameter> parameters = ParameterFactory.Create(snippet, timestamp);
         this.Post(StringResources.GetString(-1183893540), parameters);
     }
 
-    public void SaveLabelFieldEdits(string id, FieldEditActionContainer edits, DateTime timestamp)
+    public void UpdateSnippet(string id, FieldEditActionContainer edits, DateTime timestamp)
     {
         List<RequestParameter> parameters = ParameterFactory.Create(typeof(SnippetContract), id, edits, timestamp);
         this.Post(StringResources.GetString(-1183893570), parameters);
     }
 
-    public void DeleteLabelByName(string id, DateTime timestamp)
+    public void DeleteSnippet(string id, DateTime timestamp)
     {
         List<RequestParameter> parameters = ParameterFactory.Create(id, timestamp);
         this.Delete(StringResources.GetString(-1183893570), parameters);
@@ -406,19 +406,19 @@ internal sealed class StorageRepository : ISyncClient
         return contract.ConstructEntity();
     }
 
-    public void DeleteSidebarItem(SidebarItemContract sidebarItem, DateTime timestamp)
+    public void CreateSidebarItem(SidebarItemContract sidebarItem, DateTime timestamp)
     {
         List<RequestParameter> parameters = ParameterFactory.Create(sidebarItem, timestamp);
         this.Post(StringResources.GetString(-1183893741), parameters);
     }
 
-    public void SaveFolderFieldEdits(string id, FieldEditActionContainer edits, DateTime timestamp)
+    public void UpdateSidebarItem(string id, FieldEditActionContainer edits, DateTime timestamp)
     {
         List<RequestParameter> parameters = ParameterFactory.Create(typeof(SidebarItemContract), id, edits, timestamp);
         this.Post(StringResources.GetString(-1183894284), parameters);
     }
 
-    public void DeleteFolderByName(string id, DateTime timestamp)
+    public void DeleteSidebarItem(string id, DateTime timestamp)
     {
         List<RequestParameter> parameters = ParameterFactory.Create(id, timestamp);
         this.Delete(StringResources.GetString(-1183894284), parameters);
@@ -460,7 +460,7 @@ internal sealed class StorageRepository : ISyncClient
         return contract.ConstructEntity();
     }
 
-    public void SaveSidebarFieldEdits(string id, FieldEditActionContainer edits, DateTime timestamp)
+    public void UpdateHighlight(string id, FieldEditActionContainer edits, DateTime timestamp)
     {
         List<RequestParameter> parameters = ParameterFactory.Create(typeof(HighlightContract), id, edits, timestamp);
         this.Post(StringResources.GetString(-1183894490), parameters);
@@ -549,28 +549,29 @@ internal sealed class StorageRepository : ISyncClient
     }
 
     /// <summary>
-    /// Posts a usage report together with the program's version.
+    /// Posts a crash report (the log file path and the user's comment) together with the program's
+    /// version.
     /// </summary>
-    public static void SendTelemetry(string category, string message)
+    public static void SendCrashReport(string logFilePath, string comment)
     {
         List<RequestParameter> parameters = new List<RequestParameter>();
         parameters.Add(new RequestParameter(StringResources.GetString(-1183894807), VersionInfo.GetVersion()));
-        parameters.Add(new RequestParameter(StringResources.GetString(-1183894885), category));
-        parameters.Add(new RequestParameter(StringResources.GetString(-1183894903), message));
+        parameters.Add(new RequestParameter(StringResources.GetString(-1183894885), logFilePath));
+        parameters.Add(new RequestParameter(StringResources.GetString(-1183894903), comment));
         EncodeParameters(parameters);
         WebApiClient client = new WebApiClient();
         client.Send(new Uri(StringResources.GetString(-1183894853)), HttpMethod.POST, RequestSigner.BuildQueryString(parameters), null);
     }
 
     /// <summary>
-    /// Registers a client with the service and returns its answer, or null on failure.
+    /// Uploads a snippet's code to be shared and returns the service's answer, or null on failure.
     /// </summary>
-    public static string RegisterClient(string clientName)
+    public static string ShareSnippetCode(string sourceCode)
     {
         List<RequestParameter> parameters = new List<RequestParameter>();
         parameters.Add(new RequestParameter(StringResources.GetString(-1183894959), StringResources.GetString(-1183894969)));
         parameters.Add(new RequestParameter(StringResources.GetString(-1183895016), StringResources.GetString(-1183895025)));
-        parameters.Add(new RequestParameter(StringResources.GetString(-1183894981), clientName));
+        parameters.Add(new RequestParameter(StringResources.GetString(-1183894981), sourceCode));
         EncodeParameters(parameters);
         WebApiClient client = new WebApiClient();
         try

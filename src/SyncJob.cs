@@ -4,7 +4,7 @@ using System.Threading;
 
 /// <summary>
 /// Runs DoWork on its own background thread, one pass at a time: a pass starts when work is
-/// requested, and again after MinutesToWaitBeforeNextRun unless that is TimeSpan.MaxValue, which
+/// requested, and again after TimeToWaitBeforeNextRun unless that is TimeSpan.MaxValue, which
 /// waits for the next request. Dispose stops the thread and calls FinalizeWork once.
 /// </summary>
 internal abstract class SyncJob : IDisposable
@@ -14,7 +14,7 @@ internal abstract class SyncJob : IDisposable
     private bool m_WorkRequested;
     private bool m_Disposed;
 
-    protected abstract TimeSpan MinutesToWaitBeforeNextRun { get; }
+    protected abstract TimeSpan TimeToWaitBeforeNextRun { get; }
 
     protected abstract string DisplayName { get; }
 
@@ -64,7 +64,7 @@ internal abstract class SyncJob : IDisposable
             DoWork();
             lock (m_Lock)
             {
-                TimeSpan wait = MinutesToWaitBeforeNextRun;
+                TimeSpan wait = TimeToWaitBeforeNextRun;
                 if (!m_WorkRequested && !m_Disposed)
                 {
                     if (wait == TimeSpan.MaxValue) Monitor.Wait(m_Lock);

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Получение токена доступа к серверу
 /// </summary>
-internal sealed class TokenProvider : IModelHolder
+internal sealed class TokenProvider : ICredentialProvider
 {
     private readonly IEntityStorage mStorage;
     private readonly ISyncClient mSyncClient;
@@ -21,7 +21,7 @@ internal sealed class TokenProvider : IModelHolder
     /// <summary>
     /// Возвращает токен доступа, при необходимости запрашивая авторизацию
     /// </summary>
-    public Credential GetModel()
+    public Credential GetCredential()
     {
         // The lock keeps concurrent callers from starting more than one login flow; the others
         // wait and then get the stored token.
@@ -84,7 +84,7 @@ internal sealed class TokenProvider : IModelHolder
     private Credential RequestCredential()
     {
         Trace(StringResources.GetString(-1183892646));
-        var requestToken = mSyncClient.GetUpdateInfo(new Uri(StringResources.GetString(-1183892621)));
+        var requestToken = mSyncClient.GetRequestToken(new Uri(StringResources.GetString(-1183892621)));
         // Secrets are logged only as "***" or an empty string, which shows only whether a value
         // was present.
         Trace(StringResources.GetString(-1183892724), MaskSecret(requestToken));
@@ -94,7 +94,7 @@ internal sealed class TokenProvider : IModelHolder
             throw new AuthenticationException(StringResources.GetString(-1183892702));
         }
 
-        var authorizeUrl = RequestSigner.FormatTokenParameter(StringResources.GetString(-1183893306), requestToken);
+        var authorizeUrl = RequestSigner.BuildAuthorizeUrl(StringResources.GetString(-1183893306), requestToken);
         var verifier = mLoginGate.Authorize(authorizeUrl);
         if (string.IsNullOrEmpty(verifier))
         {

@@ -36,7 +36,7 @@ internal sealed class WebApiClient
     /// <returns>Объект ответа</returns>
     public SearchOptions Send(Uri uri, HttpMethod method, string postData)
     {
-        // An empty token means no cookie header is added.
+        // An empty value means no Authorization header is added.
         return Send(uri, method, postData, string.Empty);
     }
 
@@ -46,9 +46,9 @@ internal sealed class WebApiClient
     /// <param name="uri">Адрес ресурса</param>
     /// <param name="method">Тип запроса</param>
     /// <param name="postData">Данные для отправки методом POST</param>
-    /// <param name="accessToken">Токен соединения</param>
+    /// <param name="authorization">Токен соединения</param>
     /// <returns>Объект ответа</returns>
-    public SearchOptions Send(Uri uri, HttpMethod method, string postData, string accessToken)
+    public SearchOptions Send(Uri uri, HttpMethod method, string postData, string authorization)
     {
         // Every failure leaves as HttpApiException, ApiErrorException or SyncException; only a
         // ProtocolError WebException keeps the status code and the reply body.
@@ -67,11 +67,10 @@ internal sealed class WebApiClient
             request.UserAgent = string.Format(Constants.Api.HttpUserAgent, VersionInfo.GetVersion());
 
             // Добавляем куки для авторизации
-            if (!string.IsNullOrEmpty(accessToken))
+            if (!string.IsNullOrEmpty(authorization))
             {
-                // The token goes in as a raw header value under the cookie parameter name, with no
-                // encoding applied here.
-                request.Headers.Add(Constants.Api.HttpCookieParam, accessToken);
+                // The value goes in raw as the Authorization header, with no encoding applied here.
+                request.Headers.Add(Constants.Api.HttpAuthorizationHeader, authorization);
             }
 
             // Тело
@@ -98,7 +97,7 @@ internal sealed class WebApiClient
             var httpData = new SearchOptions();
             // The whole body is read before the cache header, so a failed read throws before any
             // cache time is set.
-            httpData.SetSearchText(ReadHttResponse(webResponse));
+            httpData.SetSearchText(ReadHttpResponse(webResponse));
             var cachedHeaderValue = webResponse.Headers[Constants.Api.HttpCacheHeader];
             if (!string.IsNullOrEmpty(cachedHeaderValue))
             {
@@ -132,7 +131,7 @@ internal sealed class WebApiClient
 
                 // The error body is read before the 304 check, so the error response stream is
                 // consumed on every path.
-                var responserAsString = ReadHttResponse(errorWebResponse);
+                var responseText = ReadHttpResponse(errorWebResponse);
 
                 // 304 is reported on its own so callers can tell an unchanged resource from a real
                 // failure.
@@ -142,14 +141,14 @@ internal sealed class WebApiClient
                 }
 
                 // Пробуем проанализировать код ошибки
-                var httpResponse = ResponseParser.Parse<string>(responserAsString);
+                var httpResponse = ResponseParser.Parse<string>(responseText);
 
                 // Если ответ не в формате JSON, просто выдаем сообщение
-                var success = httpResponse as PlainErrorResponse;
+                var plainError = httpResponse as PlainErrorResponse;
                 // A non-JSON body is shown to the user as is.
-                if (success != null)
+                if (plainError != null)
                 {
-                    throw new HttpApiException(success.GetMessage(), ex, errorWebResponse.StatusCode);
+                    throw new HttpApiException(plainError.GetMessage(), ex, errorWebResponse.StatusCode);
                 }
 
                 var error = httpResponse as ApiErrorResponse;
@@ -241,7 +240,7 @@ internal sealed class WebApiClient
     }
 
 
-    private static string ReadHttResponse(HttpWebResponse response)
+    private static string ReadHttpResponse(HttpWebResponse response)
     {
         if (response == null)
         {

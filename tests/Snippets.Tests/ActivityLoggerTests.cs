@@ -15,7 +15,7 @@ public class ActivityLoggerTests
 
     private static FieldEditAction SingleEdit(PendingChange change)
     {
-        return Assert.Single(Assert.IsType<FieldEditActionContainer>(change.ItemContract).Actions);
+        return Assert.Single(Assert.IsType<FieldEditActionContainer>(change.ItemData).Actions);
     }
 
     [Fact]
@@ -34,7 +34,7 @@ public class ActivityLoggerTests
         List<PendingChange> rows = new List<PendingChange>();
         for (PendingChange change = storage.SyncQueue.GetNextChange(); change != null; change = storage.SyncQueue.GetNextChange()) {
             rows.Add(change);
-            change.RemoveItemState();
+            change.Acknowledge();
         }
         Assert.Equal(new[] {
             "Snippet Edited s1", "SidebarItem New " + folder.Key, "SidebarItem Edited " + folder.Key,
@@ -46,15 +46,15 @@ public class ActivityLoggerTests
         Assert.Equal(new[] { "l1", "l2" }, (string[])edit.Value);
         Assert.Equal(modified, edit.Date);
 
-        SidebarItemContract created = Assert.IsType<SidebarItemContract>(rows[1].ItemContract);
+        SidebarItemContract created = Assert.IsType<SidebarItemContract>(rows[1].ItemData);
         Assert.Equal(folder.Key, created.Key);
         Assert.Equal("Work", created.Name);
         Assert.Equal(SidebarItemTypeEnum.Folder, created.Type);
         Assert.Equal(2, created.Index);
 
         Assert.Equal("Home", SingleEdit(rows[2]).Value);
-        Assert.Null(rows[3].ItemContract);
+        Assert.Null(rows[3].ItemData);
         Assert.Equal(true, SingleEdit(rows[4]).Value);
-        Assert.Null(rows[5].ItemContract);
+        Assert.Null(rows[5].ItemData);
     }
 }

@@ -30,8 +30,8 @@ public class RestOfProgramTests : IDisposable
     {
         List<string> rows = new List<string>();
         for (PendingChange change = _store.SyncQueue.GetNextChange(); change != null; change = _store.SyncQueue.GetNextChange()) {
-            rows.Add(change.ItemType + " " + change.ItemState + " " + ((FieldEditActionContainer)change.ItemContract).Actions[0].Field);
-            change.RemoveItemState();
+            rows.Add(change.ItemType + " " + change.ItemState + " " + ((FieldEditActionContainer)change.ItemData).Actions[0].Field);
+            change.Acknowledge();
         }
         return rows;
     }
@@ -121,13 +121,13 @@ public class RestOfProgramTests : IDisposable
         stored.SetToken("token");
         stored.SetTokenSecret("secret");
         _store.Settings.Sync_AccessToken = stored.ToString();
-        Credential model = tokens.GetModel();
+        Credential model = tokens.GetCredential();
         Assert.Equal("token", model.GetToken());
         Assert.Equal("secret", model.GetTokenSecret());
 
         _store.Settings.Sync_IsEnabled = true;
         _store.Settings.Sync_AccessToken = null;
-        Assert.Throws<AuthenticationException>(() => tokens.GetModel());
+        Assert.Throws<AuthenticationException>(() => tokens.GetCredential());
         Assert.Equal(new[] { "Proceed", "Close" }, gate.Calls);
         Assert.False(_store.Settings.Sync_IsEnabled);
     }

@@ -70,19 +70,19 @@ public class SettingsAndQueueTests
         Assert.Equal("first", change.ItemKey);
         Assert.Equal(SyncItemType.Snippet, change.ItemType);
         Assert.Equal(ChangeAction.New, change.ItemState);
-        Assert.Equal(new[] { "a", "b" }, (string[])change.ItemContract);
+        Assert.Equal(new[] { "a", "b" }, (string[])change.ItemData);
         change.ReleaseEntry();
 
         change = queue.GetNextChange();
         Assert.Equal("first", change.ItemKey);
-        change.RemoveItemState();
+        change.Acknowledge();
 
         bool empty = false;
         queue.AddCommandQueueEmptyHandler(() => empty = true);
         change = queue.GetNextChange();
         Assert.Equal("second", change.ItemKey);
-        Assert.Null(change.ItemContract);
-        change.RemoveItemState();
+        Assert.Null(change.ItemData);
+        change.Acknowledge();
         Assert.True(empty);
         Assert.Null(queue.GetNextChange());
     }
@@ -100,7 +100,7 @@ public class SettingsAndQueueTests
         List<string> handedOut = new List<string>();
         for (PendingChange change = queue.GetNextChange(); change != null; change = queue.GetNextChange()) {
             handedOut.Add(change.ItemKey + " " + change.ItemState);
-            change.RemoveItemState();
+            change.Acknowledge();
         }
         Assert.Equal(new[] { "server FromServer", "local Edited" }, handedOut);
     }

@@ -32,7 +32,7 @@ public class SidebarTests : IDisposable
         List<string> rows = new List<string>();
         for (PendingChange change = _store.SyncQueue.GetNextChange(); change != null; change = _store.SyncQueue.GetNextChange()) {
             rows.Add(change.ItemType + " " + change.ItemState + " " + change.ItemKey);
-            change.RemoveItemState();
+            change.Acknowledge();
         }
         return rows;
     }
@@ -210,14 +210,14 @@ public class SidebarTests : IDisposable
         new NewSnippetCommand(main).Execute(null);
         group.Dispose();
         PendingChange change = _store.SyncQueue.GetNextChange();
-        SnippetContract created = Assert.IsType<SnippetContract>(change.ItemContract);
+        SnippetContract created = Assert.IsType<SnippetContract>(change.ItemData);
         Assert.Equal("Snippet New " + created.Key, change.ItemType + " " + change.ItemState + " " + change.ItemKey);
         Assert.Equal(string.Empty, created.SourceCode);
-        change.RemoveItemState();
+        change.Acknowledge();
         change = _store.SyncQueue.GetNextChange();
         Assert.Equal("Snippet Edited " + created.Key, change.ItemType + " " + change.ItemState + " " + change.ItemKey);
-        Assert.Equal(new[] { item.Key }, Assert.IsType<FieldEditActionContainer>(change.ItemContract).Actions.Single().Value);
-        change.RemoveItemState();
+        Assert.Equal(new[] { item.Key }, Assert.IsType<FieldEditActionContainer>(change.ItemData).Actions.Single().Value);
+        change.Acknowledge();
 
         feedback.Selected = SnippetVM.CreateFor(_store.GetSnippetByKey(created.Key));
         new AddLabelCommand(main).Execute("Label");

@@ -42,7 +42,7 @@ public class WebClientTests
             Thread server = new Thread(() => {
                 HttpListenerContext context = listener.GetContext();
                 HttpListenerRequest request = context.Request;
-                _received = request.HttpMethod + " " + request.Headers[Constants.Api.HttpCookieParam] + " " + new StreamReader(request.InputStream).ReadToEnd();
+                _received = request.HttpMethod + " " + request.Headers[Constants.Api.HttpAuthorizationHeader] + " " + new StreamReader(request.InputStream).ReadToEnd();
                 context.Response.StatusCode = status;
                 if (cacheSeconds != null) {
                     context.Response.AddHeader(Constants.Api.HttpCacheHeader, cacheSeconds);

@@ -69,7 +69,7 @@ namespace Snippets.View
         {
             // Runs on a worker thread; the comment is passed as the argument because UI controls
             // must not be read from this thread.
-            StorageRepository.SendTelemetry(_logFilePath, e.Argument as string);
+            StorageRepository.SendCrashReport(_logFilePath, e.Argument as string);
         }
 
         private void OnSendReportCompleted(object sender, RunWorkerCompletedEventArgs e)

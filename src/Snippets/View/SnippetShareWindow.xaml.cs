@@ -61,7 +61,7 @@ namespace Snippets.View
             // arrives as e.Error.
             var profile = new ShareResult
             {
-                Url = StorageRepository.RegisterClient(_snippet.Code)
+                Url = StorageRepository.ShareSnippetCode(_snippet.Code)
             };
             e.Result = profile;
         }

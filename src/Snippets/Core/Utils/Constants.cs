@@ -20,7 +20,7 @@ namespace Snippets.Core.Utils {
             /// <summary>
             /// The request header that carries the signed authorization value.
             /// </summary>
-            public const string HttpCookieParam = "Authorization";
+            public const string HttpAuthorizationHeader = "Authorization";
 
             /// <summary>
             /// The reply header that gives, in whole seconds, how long the client may stay idle.

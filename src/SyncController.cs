@@ -10,13 +10,13 @@ sealed class SyncController : SyncJob
 {
 	readonly IEntityStorage _dm;
 	readonly ISyncClient _api;
-	readonly SyncRetryPolicy _timeout;
+	readonly SyncRetryPolicy _retryPolicy;
 
 	public SyncController(ISyncClient api, IEntityStorage dataModel)
 	{
 		_dm = dataModel;
 		_api = api;
-		_timeout = new SyncRetryPolicy();
+		_retryPolicy = new SyncRetryPolicy();
 
 		// Every handler added here must also be removed in RemoveCallbacks, which FinalizeWork
 		// calls.
@@ -26,8 +26,8 @@ sealed class SyncController : SyncJob
 		AppServices.CurrentOrNull.GlobalWPFAuthentication_SignedOut += this.Authentication_SignedOut;
 		AppServices.CurrentOrNull.GlobalWPFAuthentication_UserDetailsLoaded += this.Authentication_UserDetailsLoaded;
 
-		_dm.Settings.CustomPropertyValueChanged += new SettingChangedHandler(this.Storage_UISettings_PropertyChanged);
-		_dm.SyncQueue.AddCommandQueueChangedHandler(this.UISettings_SyncChangesWaiting);
+		_dm.Settings.CustomPropertyValueChanged += new SettingChangedHandler(this.Settings_CustomPropertyValueChanged);
+		_dm.SyncQueue.AddCommandQueueChangedHandler(this.SyncQueue_CommandQueueChanged);
 
 		// Starts a pass at once if already signed in. Otherwise the authentication callbacks start
 		// it later.
@@ -39,7 +39,7 @@ sealed class SyncController : SyncJob
 	/// The delay comes from the retry policy. It is TimeSpan.MaxValue once the queue is empty,
 	/// until new work is requested.
 	/// </summary>
-	protected override TimeSpan MinutesToWaitBeforeNextRun { get { return _timeout.GetDelay(); } }
+	protected override TimeSpan TimeToWaitBeforeNextRun { get { return _retryPolicy.GetDelay(); } }
 	protected override string DisplayName { get { return "Sync"; } }
 
 	private void Authentication_SignedIn()
@@ -68,13 +68,11 @@ sealed class SyncController : SyncJob
 		RequestWork();
 	}
 
-	private void Storage_UISettings_PropertyChanged(SettingKey e, object sender, object args)
+	private void Settings_CustomPropertyValueChanged(SettingKey key, object oldValue, object newValue)
 	{
-		if (e == SettingKey.Sync_IsEnabled)
+		if (key == SettingKey.Sync_IsEnabled)
 		{
-			// args carries the new value of the setting.
-			bool isEnabled = (bool)args;
-			if (isEnabled)
+			if ((bool)newValue)
 			{
 				RequestWork(); // sync now!
 			}
@@ -85,7 +83,7 @@ sealed class SyncController : SyncJob
 		}
 	}
 
-	private void UISettings_SyncChangesWaiting()
+	private void SyncQueue_CommandQueueChanged()
 	{
 		// Skipped when sync is off or the app is offline. The pending change stays waiting for a
 		// later pass.
@@ -105,20 +103,20 @@ sealed class SyncController : SyncJob
 			syncItem = _dm.SyncQueue.GetNextChange();
 			if (syncItem == null)
 			{
-				_timeout.SetNoRetry(); // Going idle
+				_retryPolicy.SetNoRetry(); // Going idle
 				return;
 			}
 		}
 		catch (System.Exception e)
 		{
-			// If reading fails, syncItem stays null. ApplyChanges then throws and the general
+			// If reading fails, syncItem stays null. UploadChange then throws and the general
 			// catch below raises the delay.
 			Logger.Log(StringConsts.SYNC_FAILED, e);
 		}
 		try
 		{
-			ApplyChanges(syncItem);
-			_timeout.ResetRetry();
+			UploadChange(syncItem);
+			_retryPolicy.ResetRetry();
 		}
 		catch (SyncException e)
 		{
@@ -126,13 +124,13 @@ sealed class SyncController : SyncJob
 			Logger.Log(e.Message);
 			// A SyncException gets the fixed special delay and clears the error streak instead of
 			// doubling.
-			_timeout.SetFailureDelay();
+			_retryPolicy.SetFailureDelay();
 		}
 		catch (HttpApiException e)
 		{
 			if (syncItem != null) syncItem.ReleaseEntry();
 			Logger.Log(e.Message);
-			_timeout.IncreaseRetryDelay();
+			_retryPolicy.IncreaseRetryDelay();
 		}
 		catch (ApiErrorException e)
 		{
@@ -141,30 +139,29 @@ sealed class SyncController : SyncJob
 			// NotAuthenticated leaves the delay unchanged, so repeated failures while signed out
 			// do not lengthen it.
 			if (e.GetApiErrorCode() != ApiErrorEnum.NotAuthenticated)
-				_timeout.IncreaseRetryDelay();
+				_retryPolicy.IncreaseRetryDelay();
 		}
 		catch (Exception e)
 		{
 			if (syncItem != null) syncItem.ReleaseEntry();
 			Logger.Log(StringConsts.SYNC_FAILED + " {0}: {1}", this.DisplayName, e.Message);
-			_timeout.IncreaseRetryDelay();
+			_retryPolicy.IncreaseRetryDelay();
 		}
 	}
 
 	/// <summary>
-	/// Branches on ItemType and ItemState. RemoveItemState runs only after the API call returns or
+	/// Branches on ItemType and ItemState. Acknowledge runs only after the API call returns or
 	/// ObjectNotFound is ignored, so any other error leaves the item state in place.
 	/// </summary>
-	private void ApplyChanges(PendingChange record)
+	private void UploadChange(PendingChange record)
 	{
 		if (record.ItemType == SyncItemType.Snippet)
 		{
-			bool isNew = record.ItemState == ChangeAction.New;
-			if (isNew)
+			if (record.ItemState == ChangeAction.New)
 			{
 				Logger.Log("Sync (up): Uploading snippet...");
-				_api.DeleteSnippet((SnippetContract)record.ItemContract, record.EntryCreatedDate);
-				record.RemoveItemState();
+				_api.CreateSnippet((SnippetContract)record.ItemData, record.EntryCreatedDate);
+				record.Acknowledge();
 				return;
 			}
 			else
@@ -174,14 +171,14 @@ sealed class SyncController : SyncJob
 					Logger.Log("Sync (up): Setting snippet properties...");
 					try
 					{
-						_api.SaveLabelFieldEdits(record.ItemKey, (FieldEditActionContainer)record.ItemContract, record.EntryCreatedDate);
+						_api.UpdateSnippet(record.ItemKey, (FieldEditActionContainer)record.ItemData, record.EntryCreatedDate);
 					}
 					catch (ApiErrorException e)
 					{
 						Logger.Log("Sync (up): Failed to update snippet.");
 						if (e.GetApiErrorCode() != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
 					}
-					record.RemoveItemState();
+					record.Acknowledge();
 					return;
 				}
 				else if (record.ItemState == ChangeAction.Deleted)
@@ -189,26 +186,25 @@ sealed class SyncController : SyncJob
 					Logger.Log("Sync (up): Deleting a snippet...");
 					try
 					{
-						_api.DeleteLabelByName(record.ItemKey, record.EntryCreatedDate);
+						_api.DeleteSnippet(record.ItemKey, record.EntryCreatedDate);
 					}
 					catch (ApiErrorException e)
 					{
 						Logger.Log("Sync (up): Failed to update snippet.");
 						if (e.GetApiErrorCode() != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
 					}
-					record.RemoveItemState();
+					record.Acknowledge();
 					return;
 				}
 			}
 		}
 		else if (record.ItemType == SyncItemType.SidebarItem)
 		{
-			bool isNew = record.ItemState == ChangeAction.New;
-			if (isNew)
+			if (record.ItemState == ChangeAction.New)
 			{
 				Logger.Log("Sync (up): Uploading group...");
-				_api.DeleteSidebarItem((SidebarItemContract)record.ItemContract, record.EntryCreatedDate);
-				record.RemoveItemState();
+				_api.CreateSidebarItem((SidebarItemContract)record.ItemData, record.EntryCreatedDate);
+				record.Acknowledge();
 				return;
 			}
 			else
@@ -218,14 +214,14 @@ sealed class SyncController : SyncJob
 					Logger.Log("Sync (up): Setting group properties...");
 					try
 					{
-						_api.SaveFolderFieldEdits(record.ItemKey, (FieldEditActionContainer)record.ItemContract, record.EntryCreatedDate);
+						_api.UpdateSidebarItem(record.ItemKey, (FieldEditActionContainer)record.ItemData, record.EntryCreatedDate);
 					}
 					catch (ApiErrorException e)
 					{
 						Logger.Log("Sync (up): Failed to upload a snippet or group.");
 						if (e.GetApiErrorCode() != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
 					}
-					record.RemoveItemState();
+					record.Acknowledge();
 					return;
 				}
 				else if (record.ItemState == ChangeAction.Deleted)
@@ -233,26 +229,25 @@ sealed class SyncController : SyncJob
 					Logger.Log("Sync (up): Deleting a group...");
 					try
 					{
-						_api.DeleteFolderByName(record.ItemKey, record.EntryCreatedDate);
+						_api.DeleteSidebarItem(record.ItemKey, record.EntryCreatedDate);
 					}
 					catch (ApiErrorException e)
 					{
 						Logger.Log("Sync (up): Failed to upload a snippet or group.");
 						if (e.GetApiErrorCode() != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
 					}
-					record.RemoveItemState();
+					record.Acknowledge();
 					return;
 				}
 			}
 		}
 		else if (record.ItemType == SyncItemType.Label)
 		{
-			bool isNew = record.ItemState == ChangeAction.New;
-			if (isNew)
+			if (record.ItemState == ChangeAction.New)
 			{
 				Logger.Log("Sync (up): Uploading label...");
-				_api.DeleteLabel((LabelContract)record.ItemContract, record.EntryCreatedDate);
-				record.RemoveItemState();
+				_api.CreateLabel((LabelContract)record.ItemData, record.EntryCreatedDate);
+				record.Acknowledge();
 				return;
 			}
 			else
@@ -262,14 +257,14 @@ sealed class SyncController : SyncJob
 					Logger.Log("Sync (up): Setting label...");
 					try
 					{
-						_api.SaveSnippetFieldEdits(record.ItemKey, (FieldEditActionContainer)record.ItemContract, record.EntryCreatedDate);
+						_api.UpdateLabel(record.ItemKey, (FieldEditActionContainer)record.ItemData, record.EntryCreatedDate);
 					}
 					catch (ApiErrorException e)
 					{
 						Logger.Log("Sync (up): Updating label failed.");
 						if (e.GetApiErrorCode() != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
 					}
-					record.RemoveItemState();
+					record.Acknowledge();
 					return;
 				}
 				else if (record.ItemState == ChangeAction.Deleted)
@@ -277,14 +272,14 @@ sealed class SyncController : SyncJob
 					Logger.Log("Sync (up): Deleting a label...");
 					try
 					{
-						_api.MarkDeleted(record.ItemKey, record.EntryCreatedDate);
+						_api.DeleteLabel(record.ItemKey, record.EntryCreatedDate);
 					}
 					catch (ApiErrorException e)
 					{
 						Logger.Log("Sync (up): Updating label failed.");
 						if (e.GetApiErrorCode() != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
 					}
-					record.RemoveItemState();
+					record.Acknowledge();
 					return;
 				}
 			}
@@ -294,14 +289,14 @@ sealed class SyncController : SyncJob
 			Logger.Log("Sync (up): Setting shared group properties...");
 			try
 			{
-				_api.SaveSidebarFieldEdits(record.ItemKey, (FieldEditActionContainer)record.ItemContract, record.EntryCreatedDate);
+				_api.UpdateHighlight(record.ItemKey, (FieldEditActionContainer)record.ItemData, record.EntryCreatedDate);
 			}
 			catch (ApiErrorException e)
 			{
 				Logger.Log("Sync (up): Updating shared group failed.");
 				if (e.GetApiErrorCode() != ApiErrorEnum.ObjectNotFound) throw; // we might have already deleted it. so its okay.
 			}
-			record.RemoveItemState();
+			record.Acknowledge();
 		}
 	}
 
@@ -326,8 +321,8 @@ sealed class SyncController : SyncJob
 		AppServices.CurrentOrNull.GlobalWPFAuthentication_SignedOut -= this.Authentication_SignedOut;
 		AppServices.CurrentOrNull.GlobalWPFAuthentication_UserDetailsLoaded -= this.Authentication_UserDetailsLoaded;
 
-		_dm.Settings.CustomPropertyValueChanged -= new SettingChangedHandler(this.Storage_UISettings_PropertyChanged);
-		_dm.SyncQueue.RemoveCommandQueueChangedHandler(this.UISettings_SyncChangesWaiting);
+		_dm.Settings.CustomPropertyValueChanged -= new SettingChangedHandler(this.Settings_CustomPropertyValueChanged);
+		_dm.SyncQueue.RemoveCommandQueueChangedHandler(this.SyncQueue_CommandQueueChanged);
 	}
 }
 

@@ -1,9 +1,9 @@
-internal interface IModelHolder
+internal interface ICredentialProvider
 {
   /// <summary>
   /// Returns the Credential held for the caller.
   /// </summary>
-  Credential GetModel();
+  Credential GetCredential();
 }
 
 internal enum HttpMethod
