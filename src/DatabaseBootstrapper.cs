@@ -15,7 +15,7 @@ internal sealed class DatabaseBootstrapper
     private readonly SnippetStore m_Store;
     private readonly Boolean      m_DatabaseAlreadyExists;
     private readonly String       m_DatabaseConnectionString;
-    private          String       m_CacheDirectory;
+    private          String       m_ArchiveDirectory;
 
     #region Constructor
 
@@ -38,19 +38,19 @@ internal sealed class DatabaseBootstrapper
         }
 
         // user databases directory
-        SetCacheDirectory(Path.Combine(snippetsAppLocalDataDir, StringResources.AppDataArchiveDir));
+        SetArchiveDirectory(Path.Combine(snippetsAppLocalDataDir, StringResources.AppDataArchiveDir));
         // The archive directory is only pruned when it already exists, since a new one has nothing
         // to clean.
-        if (!Directory.Exists(GetCacheDirectory()))
+        if (!Directory.Exists(GetArchiveDirectory()))
         {
             LogMessage(StringResources.DbCreateDatabaseArchiveDir, snippetsAppLocalDataDir);
-            CreateDirectory(GetCacheDirectory());
+            CreateDirectory(GetArchiveDirectory());
         }
         else
         {
             // Files whose names sort before the date ten days back are deleted, so archive file
             // names must start with that date format.
-            CleanupOldBackups(GetCacheDirectory(), 10);
+            CleanupOldBackups(GetArchiveDirectory(), 10);
         }
 
         // user database
@@ -105,28 +105,28 @@ internal sealed class DatabaseBootstrapper
     /// Entity Framework needs provider and metadata wrapped around the plain SQLite connection
     /// string, and ADO.NET commands use the plain one.
     /// </summary>
-    public String BuildConnectionString()
+    public String BuildEntityConnectionString()
     {
-        var buildEntityConnectionString = new EntityConnectionStringBuilder
+        var builder = new EntityConnectionStringBuilder
                                           {
                                               ProviderConnectionString = m_DatabaseConnectionString,
                                               Provider                 = StringResources.SQLiteProvider,
                                               Metadata                 = StringResources.SQLiteMetadata
                                           };
 
-        return buildEntityConnectionString.ToString();
+        return builder.ToString();
     }
 
-    public String GetCacheDirectory()
+    public String GetArchiveDirectory()
     {
-        return m_CacheDirectory;
+        return m_ArchiveDirectory;
     }
 
     #endregion
 
-    public void SetCacheDirectory(String directory)
+    public void SetArchiveDirectory(String directory)
     {
-        m_CacheDirectory = directory;
+        m_ArchiveDirectory = directory;
     }
 
     /// <summary>Imports the default highlights into a newly created database.</summary>
@@ -251,12 +251,12 @@ internal sealed class DatabaseBootstrapper
             // Names are compared as ordinal strings against a date made by FormatIsoDate; with an
             // ISO date this sort order matches time order, for example the name "2020-01-05..."
             // sorts before the cutoff "2020-01-10".
-            var backup = AppDataLocation.FormatIsoDate(DateTime.Today - TimeSpan.FromDays(days));
-            var files  = new System.Collections.Generic.List<String>(Directory.GetFiles(directory));
+            var cutoff = AppDataLocation.FormatIsoDate(DateTime.Today - TimeSpan.FromDays(days));
+            var files  = Directory.GetFiles(directory);
 
             foreach (var file in files)
             {
-                if (string.Compare(Path.GetFileName(file), backup) < 0)
+                if (string.Compare(Path.GetFileName(file), cutoff) < 0)
                 {
                     File.Delete(file);
                 }
@@ -288,10 +288,10 @@ internal sealed class DatabaseBootstrapper
             getVersionCommand.Dispose();
             // A value that is not a string is ignored; a string that is not a valid version makes
             // the Version constructor throw.
-            if ((dbVersionObj != null) && (dbVersionObj is String))
+            if (dbVersionObj is String)
             {
                 dbVersion = new Version((String)dbVersionObj);
-                Logger.Log(StringResources.DbDatabaseVersionFound, (String)dbVersionObj);
+                Logger.Log(StringResources.DbDatabaseVersionFound, dbVersionObj);
             }
         }
         finally
@@ -309,22 +309,22 @@ internal sealed class DatabaseBootstrapper
             Environment.Exit(0);
         }
 
-        var connection2 = new SQLiteConnection(m_DatabaseConnectionString);
+        var updateConnection = new SQLiteConnection(m_DatabaseConnectionString);
         try
         {
-            connection2.Open();
+            updateConnection.Open();
 
             // The stored version is set to the application version, so a later older application
             // will see it as higher.
             var updateVersionCommandText = string.Format(StringResources.UpdateVersionConfigurationCommand, SettingKey.App_Version, appVersion);
-            var updateVersionCommand     = new SQLiteCommand(updateVersionCommandText, connection2);
+            var updateVersionCommand     = new SQLiteCommand(updateVersionCommandText, updateConnection);
 
             updateVersionCommand.ExecuteNonQuery();
             updateVersionCommand.Dispose();
         }
         finally
         {
-            connection2.Dispose();
+            updateConnection.Dispose();
         }
     }
 
@@ -345,7 +345,7 @@ internal sealed class DatabaseBootstrapper
                 tableCountCommand.Dispose();
                 // A database must have at least one table and a stored creation flag that parses
                 // to true; any other result counts as invalid.
-                if ((tableCountResult != null) && (tableCountResult is Int64) && ((Int64)tableCountResult >= 1))
+                if ((tableCountResult is Int64) && ((Int64)tableCountResult >= 1))
                 {
                     var successfulCreationCommandText = string.Format(StringResources.GetVersionConfigurationCommand, SettingKey.Install_DatabaseSuccessfullyCreated);
                     var successfulCreationCommand     = new SQLiteCommand(successfulCreationCommandText, connection);

@@ -50,7 +50,7 @@ internal sealed class DeleteSidebarItemCommand : CommandBase {
             item.Snippets.Clear();
             foreach (Snippet snippet in snippets) {
                 AppServices.GetStorage().Update(snippet);
-                ActivityLogger.LogChange(AppServices.GetStorage(), snippet.Key, StringResources.GetString(-1183880281),
+                ActivityLogger.LogChange(AppServices.GetStorage(), snippet.Key, FieldEditActionType.UpdateGroupsCollection,
                     snippet.Groups.Select(g => g.Key).ToArray(), snippet.DateModified);
             }
         } else if (item.Type == SidebarItemTypeEnum.Folder) {

@@ -34,7 +34,7 @@ internal sealed class NewSnippetCommand : MainWindowCommandBase
         AppServices.GetStorage().Add(snippet);
         ActivityLogger.LogChange(AppServices.GetStorage(), snippet);
         if (group != null) {
-            ActivityLogger.LogChange(AppServices.GetStorage(), snippet.Key, StringResources.GetString(-1183880281), snippet.Groups.Select(item => item.Key).ToArray(), snippet.DateModified);
+            ActivityLogger.LogChange(AppServices.GetStorage(), snippet.Key, FieldEditActionType.UpdateGroupsCollection, snippet.Groups.Select(item => item.Key).ToArray(), snippet.DateModified);
         }
 
         SnippetVM viewModel = SnippetVM.CreateFor(snippet);

@@ -37,7 +37,7 @@ internal sealed class RemoveSnippetFromGroupCommand : MainWindowCommandBase
 
                 AppServices.GetStorage().Update(snippet);
                 // The log records the snippet's group keys left after the removal.
-                ActivityLogger.LogChange(AppServices.GetStorage(), snippet.Key, StringResources.GetString(-1183880281), snippet.Groups.Select(item => item.Key).ToArray(),
+                ActivityLogger.LogChange(AppServices.GetStorage(), snippet.Key, FieldEditActionType.UpdateGroupsCollection, snippet.Groups.Select(item => item.Key).ToArray(),
                     snippet.DateModified);
             }
         }

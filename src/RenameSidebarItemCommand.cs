@@ -26,8 +26,7 @@ internal sealed class RenameSidebarItemCommand : CommandBase {
             Title = string.Format(StringResources.GetString(-1183880839), StringConsts.GetTypeName(_item.Type)),
             Text = _item.Name
         };
-        bool? result = dialog.ShowDialog();
-        if (result == true) {
+        if (dialog.ShowDialog() == true) {
             _item.Name = dialog.Text;
         }
     }

@@ -13,7 +13,7 @@ internal sealed class RestoreSnippetsCommand : MainWindowCommandBase
 
   public override bool CanExecute(object param)
   {
-    // Enabled only while the trash node is selected, the reverse of the delete condition.
+    // Enabled only while the trash node is selected, the reverse of the move-to-trash condition.
     return MainViewModel.SelectedSnippets.Count() > 0  &&  MainViewModel.Sidebar.SelectedNode is TrashElementVM;
   }
 

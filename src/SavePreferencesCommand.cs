@@ -28,7 +28,7 @@ internal sealed class SavePreferencesCommand : CommandBase
     settings.Sync_IsEnabled = vm.SyncEnabled;
     settings.UI_TaskbarTrayVisibility = vm.TaskbarTrayVisibility;
     settings.UI_Assistant_MaxRecentItems = vm.MaxRecentItems;
-    settings.UI_Assistant_RootItemKey = vm.AssistantSelectedItem.GetString() ?? "";
+    settings.UI_Assistant_RootItemKey = vm.AssistantSelectedItem.GetKey() ?? "";
     settings.UI_HotKeys_NewSnippet = vm.NewSnippetHotKey;
     settings.UI_HotKeys_PopupSearch = vm.PopupSearchHotKey;
     settings.UI_CodeEditor_FontName = vm.SelectedFont.ToString();

@@ -15,7 +15,7 @@ internal sealed class ShareSnippetCommand : MainWindowCommandBase
 
   public override void Execute(object param)
   {
-    SnippetShareWindow pw = new SnippetShareWindow(MainViewModel.SelectedSnippet);
-    pw.ShowDialog();
+    SnippetShareWindow dialog = new SnippetShareWindow(MainViewModel.SelectedSnippet);
+    dialog.ShowDialog();
   }
 }

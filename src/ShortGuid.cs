@@ -16,7 +16,7 @@ internal static class ShortGuid
         // this should always work with endianness of x86, x64 and ARM
         var guidBytes = guid.ToByteArray();
 
-        var uuidBytes  = Resort(guidBytes);
+        var uuidBytes  = ToUuidByteOrder(guidBytes);
         var uuidString = Convert.ToBase64String(uuidBytes);
 
         // we discard both '=' padding characters, as we know the uuid will always contain exactly 16 bytes
@@ -25,37 +25,37 @@ internal static class ShortGuid
 
     // reverses the byte order of the first three fields of the Guid byte array
 
-    private static Byte[] Resort(Byte[] bigEndian)
+    private static Byte[] ToUuidByteOrder(Byte[] guidBytes)
     {
-        var littleEndian = new Byte[16];
+        var uuidBytes = new Byte[16];
 
         for (var i = 0; i < 16; i++)
         {
             // first 4 bytes in reverse order
             if (i < 4)
             {
-                littleEndian[3 - i] = bigEndian[i];
+                uuidBytes[3 - i] = guidBytes[i];
             }
 
             // byte pair 5&6 in reverse order
             if ((i >= 4) && (i < 6))
             {
-                littleEndian[9 - i] = bigEndian[i];
+                uuidBytes[9 - i] = guidBytes[i];
             }
 
             // byte pair 7&8 in reverse order
             if ((i >= 6) && (i < 8))
             {
-                littleEndian[13 - i] = bigEndian[i];
+                uuidBytes[13 - i] = guidBytes[i];
             }
 
             // last 8 bytes stay the same order
             if (i >= 8)
             {
-                littleEndian[i] = bigEndian[i];
+                uuidBytes[i] = guidBytes[i];
             }
         }
 
-        return littleEndian;
+        return uuidBytes;
     }
 }

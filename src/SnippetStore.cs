@@ -14,7 +14,7 @@ using Snippets.Storage;
 
 #pragma warning disable 1591
 
-internal sealed partial class SnippetStore : IEntityStorage, global::System.IDisposable {
+internal sealed partial class SnippetStore : IEntityStorage, IDisposable {
     
     private string _connectionString;
     
@@ -63,9 +63,9 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
             throw new InvalidStateException(StringResources.GetString(-1183898123));
         }
         DatabaseBootstrapper bootstrapper = new DatabaseBootstrapper(this);
-        _contextConnectionString = bootstrapper.BuildConnectionString();
+        _contextConnectionString = bootstrapper.BuildEntityConnectionString();
         _connectionString = bootstrapper.GetConnectionString();
-        Logger.Configure(new AppDataLocation(bootstrapper.GetCacheDirectory()));
+        Logger.Configure(new AppDataLocation(bootstrapper.GetArchiveDirectory()));
         _context = new SnippetsContext(_contextConnectionString);
         _settings = new SettingsStore(_contextConnectionString);
         _syncQueue = new SyncQueueStore(_contextConnectionString);
@@ -113,13 +113,13 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     public Label FindLabelByName(string name) {
         LabelNameFilter filter = new LabelNameFilter();
         filter.Name = name;
-        return GetFirstLabel(new Func<Label, bool>(filter.Matches));
+        return GetFirstLabel(filter.Matches);
     }
     
     public Label GetLabelByKey(string key) {
         LabelKeyFilter filter = new LabelKeyFilter();
         filter.Key = key;
-        return GetFirstLabel(new Func<Label, bool>(filter.Matches));
+        return GetFirstLabel(filter.Matches);
     }
     
     /// <summary>
@@ -181,7 +181,7 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     public License GetLicenseByKey(string key) {
         LicenseKeyFilter filter = new LicenseKeyFilter();
         filter.Key = key;
-        return GetFirstLicense(new Func<License, bool>(filter.Matches));
+        return GetFirstLicense(filter.Matches);
     }
     
     public void Add(License item) {
@@ -231,7 +231,7 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     public SidebarItem GetSidebarItemByKey(string key) {
         SidebarKeyFilter filter = new SidebarKeyFilter();
         filter.Key = key;
-        return GetFirstSidebarItem(new Func<SidebarItem, bool>(filter.Matches));
+        return GetFirstSidebarItem(filter.Matches);
     }
     
     public void Add(SidebarItem item) {
@@ -270,21 +270,21 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     }
     
     public IEnumerable<Highlight> GetAllHighlights() {
-        return _context.Highlight;
+        return _context.Highlights;
     }
     
     public IEnumerable<Highlight> GetAllHighlights(Func<Highlight, bool> pred) {
-        return _context.Highlight.AsEnumerable().Where(pred);
+        return _context.Highlights.AsEnumerable().Where(pred);
     }
     
     public Highlight GetFirstHighlight(Func<Highlight, bool> pred) {
-        return _context.Highlight.AsEnumerable().FirstOrDefault(pred);
+        return _context.Highlights.AsEnumerable().FirstOrDefault(pred);
     }
     
     public Highlight GetHighlightByKey(string key) {
         HighlightKeyFilter filter = new HighlightKeyFilter();
         filter.Key = key;
-        return GetFirstHighlight(new Func<Highlight, bool>(filter.Matches));
+        return GetFirstHighlight(filter.Matches);
     }
     
     /// <summary>
@@ -293,12 +293,12 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     /// </summary>
     public Highlight GetDefaultHighlight() {
         Highlight highlight = GetFirstHighlight(h => h.IsDefault);
-        return highlight ?? _context.Highlight.First();
+        return highlight ?? _context.Highlights.First();
     }
     
     public void Add(Highlight item) {
         if (item.EntityState == EntityState.Detached) {
-            _context.Highlight.AddObject(item);
+            _context.Highlights.AddObject(item);
         }
         Save();
         OnEntityAdded(item.GetType(), item.Key, item);
@@ -306,7 +306,7 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     
     public void Update(Highlight item) {
         _context.ObjectStateManager.ChangeObjectState(item, EntityState.Modified);
-        _context.Highlight.ApplyCurrentValues(item);
+        _context.Highlights.ApplyCurrentValues(item);
         Save();
         OnEntityChanged(item.GetType(), item.Key, item);
     }
@@ -320,7 +320,7 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
         // At most one highlight stays default. When the source is default, every other highlight
         // is cleared before the single save.
         if (source.IsDefault) {
-            List<Highlight> others = _context.Highlight.Where(h => h.Key != item.Key).ToList();
+            List<Highlight> others = _context.Highlights.Where(h => h.Key != item.Key).ToList();
             foreach (Highlight other in others) {
                 other.IsDefault = false;
             }
@@ -331,7 +331,7 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     
     public void Delete(Highlight item) {
         OnEntityRemoving(item.GetType(), item.Key, item);
-        _context.Highlight.DeleteObject(item);
+        _context.Highlights.DeleteObject(item);
         Save();
     }
     
@@ -362,7 +362,7 @@ internal sealed partial class SnippetStore : IEntityStorage, global::System.IDis
     public Snippet GetSnippetByKey(string key) {
         SnippetKeyFilter filter = new SnippetKeyFilter();
         filter.Key = key;
-        return GetFirstSnippet(new Func<Snippet, bool>(filter.Matches));
+        return GetFirstSnippet(filter.Matches);
     }
     
     public void Add(Snippet item) {

@@ -107,11 +107,7 @@ public sealed class SnippetsContext : ObjectContext
     }
     private ObjectSet<SyncQueue> _SyncQueues;
 
-    /// <summary>
-    /// The property is named Highlight, while the entity set and its backing field use the plural
-    /// Highlights.
-    /// </summary>
-    public ObjectSet<Highlight> Highlight {
+    public ObjectSet<Highlight> Highlights {
         get {
             if ((_Highlights == null)) {
                 _Highlights = base.CreateObjectSet<Highlight>("Highlights");

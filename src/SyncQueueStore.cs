@@ -10,7 +10,7 @@ using Snippets.Storage;
 /// </summary>
 internal sealed class SyncQueueStore : ISyncQueue
 {
-    private readonly String m_FilePath;
+    private readonly String m_ConnectionString;
 
     private readonly Object                          m_Lock              = new Object();
     private          Int64?                          m_CurrentCommandId;
@@ -19,9 +19,9 @@ internal sealed class SyncQueueStore : ISyncQueue
     private static readonly XmlSerializer            m_ChangesSerializer = new XmlSerializer(typeof (ChangesContainer));
     private static readonly XmlSerializerNamespaces  m_EmptySerializerNs = new XmlSerializerNamespaces(new [] { new XmlQualifiedName(String.Empty, String.Empty)} );
 
-    public SyncQueueStore(String communicationDatabaseFilePath)
+    public SyncQueueStore(String connectionString)
     {
-        m_FilePath = communicationDatabaseFilePath;
+        m_ConnectionString = connectionString;
         m_CurrentCommandId = null;
     }
 
@@ -87,7 +87,7 @@ internal sealed class SyncQueueStore : ISyncQueue
 
     public void Enqueue(String key, SyncItemType type, ChangeAction direction, Object data)
     {
-        var context = new SnippetsContext(m_FilePath);
+        var context = new SnippetsContext(m_ConnectionString);
 
         try
         {
@@ -166,7 +166,7 @@ internal sealed class SyncQueueStore : ISyncQueue
 
         try
         {
-            context = new SnippetsContext(m_FilePath);
+            context = new SnippetsContext(m_ConnectionString);
 
             try
             {
@@ -222,7 +222,7 @@ internal sealed class SyncQueueStore : ISyncQueue
         {
             lock (m_Lock)
             {
-                var context = new SnippetsContext(m_FilePath);
+                var context = new SnippetsContext(m_ConnectionString);
                 try
                 {
                     return !context.GetSyncQueues().Any();
@@ -239,7 +239,7 @@ internal sealed class SyncQueueStore : ISyncQueue
     {
         try
         {
-            var context = new SnippetsContext(m_FilePath);
+            var context = new SnippetsContext(m_ConnectionString);
 
             try
             {
@@ -314,11 +314,11 @@ internal sealed class SyncQueueStore : ISyncQueue
 
     // See: https://stackoverflow.com/questions/4123590/serialize-an-object-to-xml
 
-    private static String XmlSerialize(Object control)
+    private static String XmlSerialize(Object data)
     {
         // Null and empty strings are both stored as null, so they come back as null and the two
         // cannot be told apart.
-        if (control == null || (control is String && String.IsNullOrEmpty((String)control)))
+        if (data == null || (data is String && String.IsNullOrEmpty((String)data)))
         {
             return null;
         }
@@ -327,7 +327,7 @@ internal sealed class SyncQueueStore : ISyncQueue
         {
             // Leaving out the namespaces keeps the stored XML free of the default xmlns
             // attributes.
-            m_ChangesSerializer.Serialize(memoryStream, new ChangesContainer { Data = control }, m_EmptySerializerNs);
+            m_ChangesSerializer.Serialize(memoryStream, new ChangesContainer { Data = data }, m_EmptySerializerNs);
             memoryStream.Position = 0;
 
             var reader = new System.IO.StreamReader(memoryStream);

@@ -65,12 +65,12 @@ public class RestOfProgramTests : IDisposable
     {
         PreferencesWindowVM vm = new PreferencesWindowVM();
         Assert.Equal(_store.Settings.UI_Assistant_MaxRecentItems, vm.MaxRecentItems);
-        Assert.Null(vm.AssistantSelectedItem.GetString());
+        Assert.Null(vm.AssistantSelectedItem.GetKey());
 
         SidebarItem group = new SidebarItem { Name = "Tray group", Type = SidebarItemTypeEnum.Group };
         _store.Add(group);
         vm = new PreferencesWindowVM();
-        vm.AssistantSelectedItem = vm.AssistantItems.Single(item => item.GetString() == group.Key);
+        vm.AssistantSelectedItem = vm.AssistantItems.Single(item => item.GetKey() == group.Key);
         vm.MaxRecentItems = 7;
         vm.FontSize = 15.5;
         vm.SelectedFont = "Courier New";

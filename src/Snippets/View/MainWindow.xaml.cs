@@ -179,15 +179,16 @@ namespace Snippets.View
             //Delete the selected snippets or move the selection inside the snippets table
             if(e.Key == Key.Delete)
             {
-                // Remove is tried before Delete; only one of the two runs for a single key press.
-                if(viewModel.RemoveSnippetCommand.CanExecute(null))
+                // Remove from group is tried before Move to trash; only one of the two runs for a single key
+                // press.
+                if(viewModel.RemoveFromGroupCommand.CanExecute(null))
                 {
-                    viewModel.RemoveSnippetCommand.Execute(null);
+                    viewModel.RemoveFromGroupCommand.Execute(null);
                     e.Handled = true;
                 }
-                else if(viewModel.DeleteSnippetCommand.CanExecute(null))
+                else if(viewModel.MoveToTrashCommand.CanExecute(null))
                 {
-                    viewModel.DeleteSnippetCommand.Execute(null);
+                    viewModel.MoveToTrashCommand.Execute(null);
                     e.Handled = true;
                 }
             }

@@ -155,7 +155,7 @@ namespace Snippets.ViewModels
           continue;
         snippet.Groups.Add(group);
         AppServices.GetStorage().Update(snippet);
-        ActivityLogger.LogChange(AppServices.GetStorage(), snippet.Key, StringResources.GetString(-1183880281),
+        ActivityLogger.LogChange(AppServices.GetStorage(), snippet.Key, FieldEditActionType.UpdateGroupsCollection,
           snippet.Groups.Select(item => item.Key).ToArray(), snippet.DateModified);
       }
     }

@@ -47,6 +47,6 @@ namespace Snippets.ViewModels
         /// <summary>
         /// подразумевается, что snippet уже находится в коллекции .Collection
         /// </summary> 
-        void SelectSnippets(IEnumerable<SnippetVM> snippet);
+        void SelectSnippets(IEnumerable<SnippetVM> snippets);
     }
 }

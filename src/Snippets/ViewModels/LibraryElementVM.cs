@@ -27,13 +27,13 @@ namespace Snippets.ViewModels
       var mapKeyToModel = models.ToDictionary(item => item.Key, item => item);
 
       // Preload parents
-      foreach (var smartGroup in models)
+      foreach (var model in models)
       {
-        if (!string.IsNullOrEmpty(smartGroup.ParentToSetKey))
+        if (!string.IsNullOrEmpty(model.ParentToSetKey))
         {
           // ToDictionary above throws if two items share a key, and this indexer throws if a
           // parent key names no loaded item.
-          smartGroup.Parent = mapKeyToModel[smartGroup.ParentToSetKey];
+          model.Parent = mapKeyToModel[model.ParentToSetKey];
         }
       }
       

@@ -24,10 +24,10 @@ namespace Snippets.ViewModels
       NewSnippetCommand = new NewSnippetCommand(this);
       AddLabelCommand = new AddLabelCommand(this);
       RemoveLabelCommand = new RemoveLabelCommand(this);
-      RemoveSnippetCommand = new RemoveSnippetFromGroupCommand(this);
-      DeleteSnippetCommand = new DeleteSnippetsCommand(this);
+      RemoveFromGroupCommand = new RemoveSnippetFromGroupCommand(this);
+      MoveToTrashCommand = new MoveSnippetsToTrashCommand(this);
       RestoreCommand = new RestoreSnippetsCommand(this);
-      TrashCommand = new TrashSnippetsCommand(this);
+      DeleteForGoodCommand = new DeleteSnippetsForGoodCommand(this);
       ApplicationExitCommand = new ApplicationExitCommand();
       ExportCommand = new ExportSnippetCommand(this);
       ShareCommand = new ShareSnippetCommand(this);
@@ -90,19 +90,19 @@ namespace Snippets.ViewModels
 
     public ICommand RemoveLabelCommand { get; private set; }
 
-    public ICommand RemoveSnippetCommand { get; private set; }
+    public ICommand RemoveFromGroupCommand { get; private set; }
 
     /// <summary>
     /// Moves the selected snippets to the trash.
     /// </summary>
-    public ICommand DeleteSnippetCommand { get; private set; }
+    public ICommand MoveToTrashCommand { get; private set; }
 
     public ICommand RestoreCommand { get; private set; }
 
     /// <summary>
     /// Deletes the selected snippets in the trash for good.
     /// </summary>
-    public ICommand TrashCommand { get; private set; }
+    public ICommand DeleteForGoodCommand { get; private set; }
 
     public ICommand ApplicationExitCommand { get; private set; }
 

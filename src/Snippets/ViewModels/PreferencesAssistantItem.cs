@@ -15,7 +15,7 @@ namespace Snippets.ViewModels
 
     public string Name { get; private set; }
 
-    public string GetString()
+    public string GetKey()
     {
       return _key;
     }

@@ -36,7 +36,7 @@ namespace Snippets.ViewModels
         .Concat(AppServices.GetStorage().GetAllSidebarItems(item => item.Type != SidebarItemTypeEnum.SmartGroup)
           .Select(item => new PreferencesAssistantItem(item.Key, item.Name)))
         .ToList();
-      AssistantSelectedItem = AssistantItems.FirstOrDefault(item => item.GetString() == settings.UI_Assistant_RootItemKey) ?? AssistantItems[0];
+      AssistantSelectedItem = AssistantItems.FirstOrDefault(item => item.GetKey() == settings.UI_Assistant_RootItemKey) ?? AssistantItems[0];
 
       Highlights = AppServices.GetStorage().GetAllHighlights()
         .Select(h => new PreferencesHighlightItem { Key = h.Key, Name = h.Name, IsVisible = !h.IsHidden, IsDefault = h.IsDefault })

@@ -3,8 +3,6 @@ namespace Snippets.ViewModels
   using global::Snippets.Base;
   using global::Snippets.Storage;
 
-  using U = global::Snippets.ViewModels.UserSidebarItemVM;
-
   /// <summary>
   /// Names come from StringConsts by key, so the Name setter ignores writes and a system entry can
   /// never be renamed.

@@ -8,8 +8,6 @@ namespace Snippets.ViewModels
   using global::Snippets.Base;
   using global::Snippets.Storage;
 
-  using U = global::Snippets.ViewModels.UserSidebarItemVM;
-
   /// <summary>
   /// Trash entry: keeps a live list of snippets whose IsInTrash is true, updated from storage
   /// added, changed and removing events.

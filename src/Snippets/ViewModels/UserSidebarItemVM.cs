@@ -104,7 +104,7 @@ namespace Snippets.ViewModels
           // is logged.
           AppServices.GetStorage().Update(Model);
 
-          ActivityLogger.LogSidebarItemChange(AppServices.GetStorage(), Model.Key, "Name", (object)Model.Name);
+          ActivityLogger.LogSidebarItemChange(AppServices.GetStorage(), Model.Key, "Name", Model.Name);
         }
         OnPropertyChanged("Name");
       }

@@ -9,9 +9,9 @@ using Snippets.View;
 using Snippets.ViewModels;
 using System.Windows.Controls;
 
-sealed class TrashSnippetsCommand : MainWindowCommandBase
+sealed class DeleteSnippetsForGoodCommand : MainWindowCommandBase
 {
-    public TrashSnippetsCommand(MainWindowVM vm)
+    public DeleteSnippetsForGoodCommand(MainWindowVM vm)
         : base(vm)
     {
     }

@@ -11,9 +11,9 @@ using Snippets.View;
 /// Moves the selected snippets to the trash by stamping DateRemoved; the rows are kept, so
 /// RestoreSnippetsCommand can undo it.
 /// </summary>
-internal sealed class DeleteSnippetsCommand : MainWindowCommandBase
+internal sealed class MoveSnippetsToTrashCommand : MainWindowCommandBase
 {
-  public DeleteSnippetsCommand(MainWindowVM vm): base(vm) { }
+  public MoveSnippetsToTrashCommand(MainWindowVM vm): base(vm) { }
 
   public override bool CanExecute(object param)
   {
