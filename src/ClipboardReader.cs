@@ -11,7 +11,7 @@ static class ClipboardReader {
 	/// <summary>
 	/// Lazy: nothing is read until enumeration starts, so read errors come up then.
 	/// </summary>
-	internal static IEnumerable<string> GetDataFromDataObj(IDataObject dataObject) {
+	internal static IEnumerable<string> GetTexts(IDataObject dataObject) {
 		if (dataObject == null)
 			yield break;
 

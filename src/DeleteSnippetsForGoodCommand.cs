@@ -28,7 +28,7 @@ sealed class DeleteSnippetsForGoodCommand : MainWindowCommandBase
         dlg.OverrideYesText(Localization.CustomDialogs.DELETE);
         dlg.OverrideNoText(Localization.CustomDialogs.NOT_DELETE);
         dlg.Title = Localization.Dialogs.GENERIC_WARNING;
-        dlg.Message = string.Format(Localization.Dialogs.ARE_YOU_SURE_DELETE_FILES, MainViewModel.SelectedSnippets.Count() > 1 ? StringConsts.THOSE_FILES : string.Empty);
+        dlg.Message = string.Format(Localization.Dialogs.ARE_YOU_SURE_DELETE_SNIPPETS, MainViewModel.SelectedSnippets.Count() > 1 ? StringConsts.THOSE_SNIPPETS : string.Empty);
         var isOk = dlg.ShowDialog();
 
         // Closing the dialog returns null, which cancels the same as No.

@@ -21,7 +21,7 @@ sealed class ExportSnippetCommand : MainWindowCommandBase
 		{
 			// The suggested name comes from the snippet. An empty result means the dialog was
 			// cancelled.
-			var file = FileDialogService.Instance.NewSaveFileDialogDefault(MainViewModel.SelectedSnippet.ExportFileName);
+			var file = FileDialogService.Instance.AskSaveFileName(MainViewModel.SelectedSnippet.ExportFileName);
 			if (string.IsNullOrEmpty(file)) return; // user clicked cancel
 
 			SnippetExporter.ExportSnippet(MainViewModel.SelectedSnippet.Model, file);

@@ -11,7 +11,7 @@ internal static class Localization
         public const string RENAME = "Rename";
         public const string DELETE = "Delete";
         public const string REMOVE_HIGHLIGHT = "Remove highlight";
-        public const string LAST_USED_SNIPPET = "Starred snippets";
+        public const string STARRED_SNIPPETS = "Starred snippets";
         public const string RECENT_SNIPPETS = "Recent snippets";
         public const string NEW_SNIPPET = "New snippet";
         public const string EXIT_APP = "Exit";
@@ -48,9 +48,9 @@ internal static class Localization
         public const string GENERIC_ERROR = "Error";
         public const string EXPORTING_FAILED = "The snippet could not be exported.";
         /// <summary>
-        /// {0} is StringConsts.THOSE_FILES for several snippets, empty for one.
+        /// {0} is StringConsts.THOSE_SNIPPETS for several snippets, empty for one.
         /// </summary>
-        public const string ARE_YOU_SURE_DELETE_FILES = "Are you sure you want to delete {0}for good?";
+        public const string ARE_YOU_SURE_DELETE_SNIPPETS = "Are you sure you want to delete {0}for good?";
     }
 
     public static class CustomDialogs

@@ -23,7 +23,7 @@ internal static class ResponseParser
     {
         // Only the prefix is checked; text that starts with the marker but is not valid JSON makes
         // XElement.Load throw in Parse.
-        return data.StartsWith(Constants.PResponseElement);
+        return data.StartsWith(Constants.JsonResponsePrefix);
     }
 
     /// <summary>

@@ -24,37 +24,37 @@ sealed class TrayIconManager : IDisposable
 	/// The last titled foreground window seen while the mouse moved over the icon. Snippets are
 	/// pasted into it.
 	/// </summary>
-	IntPtr _leastRecentWindow;
+	IntPtr _lastForegroundWindow;
 
 	public TrayIconManager()
 	{
 		this.InitNotifyIcon();
 
-		_leastRecentWindow = IntPtr.Zero;
+		_lastForegroundWindow = IntPtr.Zero;
 
 		// Reads MainVM now because the menu binds its commands. It is read again when user details
 		// change.
-		this.TaskbarTrayVisibility_PropertyChanged();
+		this.RefreshMainViewModel();
 		// Applies the stored visibility once. Later changes arrive through PropertyChanged.
-		this.DataModel_TaskbarTrayVisibility_PropertyChanged(AppServices.GetStorage().Settings.UI_TaskbarTrayVisibility);
-		AppServices.CurrentOrNull.GlobalWPFAuthentication_UserDetails_PropertyChanged += this.TaskbarTrayVisibility_PropertyChanged;
-		AppServices.GetStorage().Settings.CustomPropertyValueChanged += new SettingChangedHandler(this.DataModel_TaskbarTrayVisibility_PropertyChanged);
+		this.ApplyTrayIconVisibility(AppServices.GetStorage().Settings.UI_TaskbarTrayVisibility);
+		AppServices.CurrentOrNull.GlobalWPFAuthentication_UserDetails_PropertyChanged += this.RefreshMainViewModel;
+		AppServices.GetStorage().Settings.CustomPropertyValueChanged += new SettingChangedHandler(this.OnSettingChanged);
 	}
 
-	private void TaskbarTrayVisibility_PropertyChanged()
+	private void RefreshMainViewModel()
 	{
 		var mainWin = Application.Current.MainWindow;
 		this.MainVM = mainWin == null ? null : (MainWindowVM)mainWin.DataContext;
 	}
 
-	private void DataModel_TaskbarTrayVisibility_PropertyChanged(SettingKey e, object sender, object args)
+	private void OnSettingChanged(SettingKey key, object oldValue, object newValue)
 	{
-		if (e != SettingKey.UI_TaskbarTrayVisibility) return;
+		if (key != SettingKey.UI_TaskbarTrayVisibility) return;
 
-		DataModel_TaskbarTrayVisibility_PropertyChanged((TaskbarTrayVisibilityEnum)args);
+		ApplyTrayIconVisibility((TaskbarTrayVisibilityEnum)newValue);
 	}
 
-	private void DataModel_TaskbarTrayVisibility_PropertyChanged(TaskbarTrayVisibilityEnum visibility)
+	private void ApplyTrayIconVisibility(TaskbarTrayVisibilityEnum visibility)
 	{
 		_notifyIcon.Visible = visibility == TaskbarTrayVisibilityEnum.TrayOnly
 			|| visibility == TaskbarTrayVisibilityEnum.TrayAndTaskbar;
@@ -82,7 +82,7 @@ sealed class TrayIconManager : IDisposable
 			// Untitled windows are skipped, so the last titled window stays the target.
 			if (!string.IsNullOrEmpty(lastWinTitle))
 			{
-				_leastRecentWindow = lastWin;
+				_lastForegroundWindow = lastWin;
 			}
 		}
 		catch (Exception ex)
@@ -107,14 +107,14 @@ sealed class TrayIconManager : IDisposable
 	private void ShowMenu()
 	{
 		var contextMenu = new ContextMenu();
+		contextMenu.Items.Add(NewNotifyIcon_StarredSnippetsMenu());
 		contextMenu.Items.Add(NewNotifyIcon_RecentSnippetsMenu());
-		contextMenu.Items.Add(NewNotifyIcon_FoldersMenu());
 		contextMenu.Items.Add(new Separator());
 
-		var dynamicFileMenus = GetNewNotifyIcon_FileMenu();
-		if (dynamicFileMenus.Count > 0)
+		var rootItemMenus = GetNewNotifyIcon_RootItemMenus();
+		if (rootItemMenus.Count > 0)
 		{
-			dynamicFileMenus.ForEach(m => contextMenu.Items.Add(m));
+			rootItemMenus.ForEach(m => contextMenu.Items.Add(m));
 			contextMenu.Items.Add(new Separator());
 		}
 
@@ -128,10 +128,10 @@ sealed class TrayIconManager : IDisposable
 	/// <summary>
 	/// Lists starred snippets. The entry is disabled when none are starred.
 	/// </summary>
-	private MenuItem NewNotifyIcon_RecentSnippetsMenu()
+	private MenuItem NewNotifyIcon_StarredSnippetsMenu()
 	{
 		MenuItem row = new MenuItem();
-		row.Header = Localization.Menus.LAST_USED_SNIPPET;
+		row.Header = Localization.Menus.STARRED_SNIPPETS;
 		row.Icon = NewMenuImage(@"/Resources/contextMenu/snippets.png");
 		foreach (var s in AppServices.GetStorage().GetAllSnippets(x => x.IsStarred))
 		{
@@ -145,10 +145,10 @@ sealed class TrayIconManager : IDisposable
 	}
 
 	/// <summary>
-	/// Lists the most recently used snippets first, at most RecentlyEditedCount of them. The entry
+	/// Lists the most recently used snippets first, at most UI_Assistant_MaxRecentItems of them. The entry
 	/// is disabled when none exist.
 	/// </summary>
-	private MenuItem NewNotifyIcon_FoldersMenu()
+	private MenuItem NewNotifyIcon_RecentSnippetsMenu()
 	{
 		MenuItem mi = new MenuItem();
 		mi.Header = Localization.Menus.RECENT_SNIPPETS;
@@ -169,13 +169,13 @@ sealed class TrayIconManager : IDisposable
 	}
 
 	/// <summary>
-	/// If the starred key names a group, its snippets are listed flat. A folder or an unknown key
+	/// If the root item key names a group, its snippets are listed flat. A folder or an unknown key
 	/// builds a tree from that folder or from the top level.
 	/// </summary>
-	private List<MenuItem> GetNewNotifyIcon_FileMenu()
+	private List<MenuItem> GetNewNotifyIcon_RootItemMenus()
 	{
-		var starredFolderId = AppServices.GetStorage().Settings.UI_Assistant_RootItemKey;
-		var sidebarItem = AppServices.GetStorage().GetSidebarItemByKey(starredFolderId);
+		var rootItemKey = AppServices.GetStorage().Settings.UI_Assistant_RootItemKey;
+		var sidebarItem = AppServices.GetStorage().GetSidebarItemByKey(rootItemKey);
 		if (sidebarItem != null && sidebarItem.Type == SidebarItemTypeEnum.Group)
 		{
 			return (from snippet in sidebarItem.Snippets select NewNotifyIcon_Snippet(snippet)).ToList();
@@ -275,9 +275,9 @@ sealed class TrayIconManager : IDisposable
 		var snippet = (Snippet)((MenuItem)sender).Tag;
 		// Brings the remembered window forward before pasting. Without one, Alt+Tab switches back
 		// to the previous window.
-		if (_leastRecentWindow != IntPtr.Zero)
+		if (_lastForegroundWindow != IntPtr.Zero)
 		{
-			NativeWindowHelper.SetForegroundWindow(_leastRecentWindow);
+			NativeWindowHelper.SetForegroundWindow(_lastForegroundWindow);
 		}
 		else
 		{
@@ -317,8 +317,8 @@ sealed class TrayIconManager : IDisposable
 	/// </summary>
 	public void Dispose()
 	{
-		AppServices.GetStorage().Settings.CustomPropertyValueChanged -= new SettingChangedHandler(this.DataModel_TaskbarTrayVisibility_PropertyChanged);
-		AppServices.CurrentOrNull.GlobalWPFAuthentication_UserDetails_PropertyChanged -= this.TaskbarTrayVisibility_PropertyChanged;
+		AppServices.GetStorage().Settings.CustomPropertyValueChanged -= new SettingChangedHandler(this.OnSettingChanged);
+		AppServices.CurrentOrNull.GlobalWPFAuthentication_UserDetails_PropertyChanged -= this.RefreshMainViewModel;
 		_notifyIcon.Visible = false;
 		_notifyIcon.Dispose();
 	}

@@ -10,7 +10,7 @@ namespace Snippets {
 		/// <summary>
 		/// Shows a save dialog proposing the given file name; null when it is cancelled.
 		/// </summary>
-		public string NewSaveFileDialogDefault(string fileName) {
+		public string AskSaveFileName(string fileName) {
 			var dialog = new SaveFileDialog();
 			dialog.FileName = fileName;
 			return dialog.ShowDialog() == true ? dialog.FileName : null;

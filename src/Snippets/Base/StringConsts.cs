@@ -8,7 +8,7 @@ namespace Snippets.Base
     public static class StringConsts
     {
         public const string SystemSidebarItem_TrashKey = "Trash";
-        public const string THOSE_FILES = "those snippets ";
+        public const string THOSE_SNIPPETS = "those snippets ";
         public const string NAMELESS_SNIPPET = "(no name)";
         public const string SYNC_FAILED = "Sync failed";
 

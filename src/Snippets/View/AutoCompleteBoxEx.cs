@@ -48,12 +48,12 @@ namespace Snippets.View
             get { return _selectedItem; }
         }
 
-        public void RegisterPropertyChanged(Action listener)
+        public void RegisterSelectedItemChanged(Action listener)
         {
             _selectedItemChanged += listener;
         }
 
-        public void Unregister(Action listener)
+        public void UnregisterSelectedItemChanged(Action listener)
         {
             _selectedItemChanged -= listener;
         }

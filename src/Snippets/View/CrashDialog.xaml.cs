@@ -40,7 +40,7 @@ namespace Snippets.View
             {
                 // Any failure reading or saving options is swallowed so that closing or sending
                 // still goes ahead.
-                AppServices.GetStorage().Settings.App_SuppressCrashDialog = sendReportCheck.IsChecked.GetValueOrDefault();
+                AppServices.GetStorage().Settings.App_SuppressCrashDialog = suppressDialogCheck.IsChecked.GetValueOrDefault();
             }
             catch {}
         }

@@ -24,8 +24,8 @@ namespace Snippets.View
 		private ViewModels.DragAndDropBehavior	dragAndDrop;
 		private ViewModels.InactiveSelectionBehavior inactiveSelection;
 		private bool							labelTextBox_suppressLostFocus;
-		private int								newActiveIndex; // index of the last active snippet in the snippets list/table view before the list was refreshed/updated
-		private SortAndColumnState				snippetsListViewSorting; //Helper-field for storing the data grid sorting when a new datagrid is generated
+		private int								lastActiveIndex; // index of the last active snippet in the snippets list/table view before the list was refreshed/updated
+		private SortAndColumnState				rememberedSorting; //Helper-field for storing the data grid sorting when a new datagrid is generated
 
 
         //Constructor --------------------------------------------------------------------------------------------------
@@ -367,7 +367,7 @@ namespace Snippets.View
             }
         }
 
-        private void OnRemoveLabel_KeyDown(object sender, KeyEventArgs e)
+        private void OnLabelName_KeyDown(object sender, KeyEventArgs e)
         {
             if(e.Key == Key.Return)
             {
@@ -391,8 +391,8 @@ namespace Snippets.View
         #endregion
 
 
-        #region Details view panel fading handling
-        private void OnPreviewKeyDown(object sender, KeyEventArgs e)
+        #region Details view Return key handling
+        private void OnDetails_KeyDown(object sender, KeyEventArgs e)
         {
             if(e.Key == Key.Return)
             {
@@ -455,7 +455,7 @@ namespace Snippets.View
 
         //Privates -----------------------------------------------------------------------------------------------------
 		#region Settings (GUI) Store and Restore
-		private static double PosSet(double value, double defaultValue)
+		private static double SavedOrDefault(double value, double defaultValue)
 		{
 			// A stored value of 0 is treated as "not saved" and the default is used: 0 gives the
 			// default, 300 gives 300. Negative positions are kept, so windows on a monitor left of
@@ -467,24 +467,24 @@ namespace Snippets.View
 		{
 			ISettingsAccessor currentSettings = AppServices.GetStorage().Settings;
 
-			this.Left					= PosSet(currentSettings.UI_MainWindow_Left,		this.Left);
-			this.Top					= PosSet(currentSettings.UI_MainWindow_Top,		this.Top);
-			this.Width					= PosSet(currentSettings.UI_MainWindow_Width,			this.Width);
-			this.Height					= PosSet(currentSettings.UI_MainWindow_Height,			this.Height);
+			this.Left					= SavedOrDefault(currentSettings.UI_MainWindow_Left,		this.Left);
+			this.Top					= SavedOrDefault(currentSettings.UI_MainWindow_Top,		this.Top);
+			this.Width					= SavedOrDefault(currentSettings.UI_MainWindow_Width,			this.Width);
+			this.Height					= SavedOrDefault(currentSettings.UI_MainWindow_Height,			this.Height);
 			this.WindowState			= (WindowState)currentSettings.UI_MainWindow_WindowState;
 			// The sidebar width falls back to the current column width when nothing was saved.
-			mainGrid.ColumnDefinitions[0].Width = new GridLength(PosSet(currentSettings.UI_Sidebar_Width, mainGrid.ColumnDefinitions[0].Width.Value));
+			mainGrid.ColumnDefinitions[0].Width = new GridLength(SavedOrDefault(currentSettings.UI_Sidebar_Width, mainGrid.ColumnDefinitions[0].Width.Value));
 
 			viewModel.DetailedView		= (ViewModels.DetailedViewEnum)currentSettings.UI_InspectorViewMode;
 			// Preparing the list view stores the table's height, so the stored height goes in first.
-			snippetsTableGrid.RowDefinitions[0].Height		= new GridLength(PosSet(currentSettings.UI_SnippetsTable_Height, 120), GridUnitType.Pixel);
+			snippetsTableGrid.RowDefinitions[0].Height		= new GridLength(SavedOrDefault(currentSettings.UI_SnippetsTable_Height, 120), GridUnitType.Pixel);
 			viewModel.SnippetsView		= (ViewModels.SnippetsViewEnum)currentSettings.UI_SnippetsViewMode;
 
 			if(viewModel.SnippetsView == ViewModels.SnippetsViewEnum.Table)
 			{
 				// Table view: the table row gets the saved height, or 120 pixels when none is
 				// saved, and at least 90 pixels.
-				snippetsTableGrid.RowDefinitions[0].Height		= new GridLength(PosSet(currentSettings.UI_SnippetsTable_Height, 120), GridUnitType.Pixel);
+				snippetsTableGrid.RowDefinitions[0].Height		= new GridLength(SavedOrDefault(currentSettings.UI_SnippetsTable_Height, 120), GridUnitType.Pixel);
 				snippetsTableGrid.RowDefinitions[0].MinHeight	= 90;
 			}
 
@@ -493,7 +493,7 @@ namespace Snippets.View
 			{
 				// List view: the list column gets the saved width, or 240 pixels when none is
 				// saved, and at least 150 pixels.
-				mainGrid.ColumnDefinitions[2].Width		= new GridLength(PosSet(currentSettings.UI_SnippetsList_Width, 240), GridUnitType.Pixel);
+				mainGrid.ColumnDefinitions[2].Width		= new GridLength(SavedOrDefault(currentSettings.UI_SnippetsList_Width, 240), GridUnitType.Pixel);
 				mainGrid.ColumnDefinitions[2].MinWidth	= 150;
 			}
 			
@@ -577,12 +577,12 @@ namespace Snippets.View
             }
 
             //Store the information about column visibilities for every DataGrid column
-            found.LockedColumnVisible     = snippetsTable.Columns[0].Visibility == Visibility.Visible ? true : false;
-            found.StarredColumnVisible    = snippetsTable.Columns[1].Visibility == Visibility.Visible ? true : false;
-            found.NameColumnVisible       = snippetsTable.Columns[2].Visibility == Visibility.Visible ? true : false;
-            found.HighlightColumnVisible  = snippetsTable.Columns[3].Visibility == Visibility.Visible ? true : false;
-            found.DateColumnVisible       = snippetsTable.Columns[4].Visibility == Visibility.Visible ? true : false;
-            found.CodeLengthColumnVisible = snippetsTable.Columns[5].Visibility == Visibility.Visible ? true : false;
+            found.LockedColumnVisible     = snippetsTable.Columns[0].Visibility == Visibility.Visible;
+            found.StarredColumnVisible    = snippetsTable.Columns[1].Visibility == Visibility.Visible;
+            found.NameColumnVisible       = snippetsTable.Columns[2].Visibility == Visibility.Visible;
+            found.HighlightColumnVisible  = snippetsTable.Columns[3].Visibility == Visibility.Visible;
+            found.DateColumnVisible       = snippetsTable.Columns[4].Visibility == Visibility.Visible;
+            found.CodeLengthColumnVisible = snippetsTable.Columns[5].Visibility == Visibility.Visible;
 
 			return found;
 		}
@@ -756,10 +756,10 @@ namespace Snippets.View
 		#region Handling of selection events from subcontrols within this window (needed for MVVM correct data binding)
 		private void OnSnippetsTable_SelectedCellsChanged(object sender, SelectedCellsChangedEventArgs changedEvent)
 		{
-			// An index of -1 (no selection) is ignored, so newActiveIndex keeps the last real
+			// An index of -1 (no selection) is ignored, so lastActiveIndex keeps the last real
 			// position for MoveSelectionToNextSnippet after rows are removed.
 			if(snippetsTable.SelectedIndex != -1)
-				newActiveIndex = snippetsTable.SelectedIndex;
+				lastActiveIndex = snippetsTable.SelectedIndex;
 
 			viewModel.RaiseSelectionChanged();
 		}
@@ -769,7 +769,7 @@ namespace Snippets.View
 			// Same rule as in the table: a cleared selection does not overwrite the remembered
 			// index.
 			if(snippetsList.SelectedIndex != -1)
-				newActiveIndex = snippetsList.SelectedIndex;
+				lastActiveIndex = snippetsList.SelectedIndex;
 
 			viewModel.RaiseSelectionChanged();
 		}
@@ -845,12 +845,12 @@ namespace Snippets.View
         /// </summary>
         public void RememberSortings()
         {
-            snippetsListViewSorting = this.GetCurrentSortings();
+            rememberedSorting = this.GetCurrentSortings();
         }
 
 		public void ApplySortings()
 		{
-            this.ApplySortings(snippetsListViewSorting);
+            this.ApplySortings(rememberedSorting);
 		}
 
 		public void SelectFirstSnippet()
@@ -890,14 +890,14 @@ namespace Snippets.View
 				// list changed. If that index is now past the end, the last row is taken
 				// instead: with 5 rows and index 4 active, removing that row leaves 4 rows, 4 is
 				// not below 4, so row 3 is selected.
-				snippetsTable.SelectedIndex = newActiveIndex < snippetsTable.Items.Count ? newActiveIndex : snippetsTable.Items.Count - 1;
+				snippetsTable.SelectedIndex = lastActiveIndex < snippetsTable.Items.Count ? lastActiveIndex : snippetsTable.Items.Count - 1;
 				// Also moves the current cell to column 0, so keyboard navigation continues from
 				// the newly selected row.
 				snippetsTable.CurrentCell = new DataGridCellInfo(snippetsTable.SelectedItem, snippetsTable.Columns[0]);
 			}
 			else if(viewModel.SnippetsView == ViewModels.SnippetsViewEnum.List && snippetsList.Items.Count > 0)
 			{
-				snippetsList.SelectedIndex = newActiveIndex < snippetsList.Items.Count ? newActiveIndex : snippetsList.Items.Count - 1;
+				snippetsList.SelectedIndex = lastActiveIndex < snippetsList.Items.Count ? lastActiveIndex : snippetsList.Items.Count - 1;
 				// The container can be null when the row has not been generated, for example when
 				// it is virtualized; focus is then left unchanged.
 				ListViewItem item = snippetsList.ItemContainerGenerator.ContainerFromIndex(snippetsList.SelectedIndex) as ListViewItem;
@@ -923,7 +923,7 @@ namespace Snippets.View
 				snippetsTableGrid.RowDefinitions[0].Height									= new GridLength(1, GridUnitType.Auto);
 				snippetsTableGrid.RowDefinitions[0].MinHeight								= 0;
 				// The list column takes the saved width, or 240 pixels, with a minimum of 150.
-				mainGrid.ColumnDefinitions[2].Width											= new GridLength(PosSet(settingsToStore.UI_SnippetsList_Width, 240), GridUnitType.Pixel);
+				mainGrid.ColumnDefinitions[2].Width											= new GridLength(SavedOrDefault(settingsToStore.UI_SnippetsList_Width, 240), GridUnitType.Pixel);
 				mainGrid.ColumnDefinitions[2].MinWidth										= 150;
 			}
 		}
@@ -940,7 +940,7 @@ namespace Snippets.View
 				settingsToStore.UI_SnippetsList_Width = mainGrid.ColumnDefinitions[2].Width.Value;
 				mainGrid.ColumnDefinitions[2].Width											= new GridLength(1, GridUnitType.Auto);
 				mainGrid.ColumnDefinitions[2].MinWidth										= 0;
-				snippetsTableGrid.RowDefinitions[0].Height									= new GridLength(PosSet(settingsToStore.UI_SnippetsTable_Height, 120), GridUnitType.Pixel);
+				snippetsTableGrid.RowDefinitions[0].Height									= new GridLength(SavedOrDefault(settingsToStore.UI_SnippetsTable_Height, 120), GridUnitType.Pixel);
 				snippetsTableGrid.RowDefinitions[0].MinHeight								= 90;
 			}
 		}
@@ -963,13 +963,13 @@ namespace Snippets.View
         {
             if(ClipboardReader.ContainsFileData(e.Data))
             {
-                IEnumerable<string> fileNames = ClipboardReader.GetDataFromDataObj(e.Data);
+                IEnumerable<string> texts = ClipboardReader.GetTexts(e.Data);
 
-                // Each dropped file is passed to NewSnippetCommand one by one, so several files
+                // The text of each dropped file is passed to NewSnippetCommand one by one, so several files
                 // give several snippets.
-                foreach(string fileName in fileNames)
+                foreach(string text in texts)
                 {
-                    viewModel.NewSnippetCommand.Execute(fileName);
+                    viewModel.NewSnippetCommand.Execute(text);
                 }
 
                 e.Effects   = DragDropEffects.Copy;

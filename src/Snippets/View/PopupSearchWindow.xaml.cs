@@ -41,17 +41,17 @@ namespace Snippets.View
             // Filtering is left entirely to SnippetVM.Matches instead of the box's built-in text
             // modes.
             searchBox.ItemFilter = (keyword, model) => ((SnippetVM)model).Matches(keyword);
-            searchBox.RegisterPropertyChanged(OnPropertyChangeListener);
+            searchBox.RegisterSelectedItemChanged(OnSnippetChosen);
         }
 
-        private void OnPropertyChangeListener()
+        private void OnSnippetChosen()
         {
             // The first non-null selection ends the search. Unregistering first keeps selection
             // changes during closing from replacing the chosen snippet.
             if (searchBox.SelectedItem != null)
             {
                 _selectedSnippet = (SnippetVM)searchBox.SelectedItem;
-                searchBox.Unregister(OnPropertyChangeListener);
+                searchBox.UnregisterSelectedItemChanged(OnSnippetChosen);
                 Close();
             }
         }

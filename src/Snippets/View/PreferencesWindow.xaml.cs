@@ -26,7 +26,7 @@ namespace Snippets.View
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
             // Created on load, when the grid exists; disposed in OnClosed.
-            _selectionHighlighter = new InactiveSelectionBehavior(snippetsGrid);
+            _selectionHighlighter = new InactiveSelectionBehavior(highlightsGrid);
 
             // The preview takes its font family from the element named EditorFontFamilyLabel, so
             // it follows that setting.

@@ -4,7 +4,7 @@ namespace Snippets.Core.Utils {
     /// A JSON reply is read as XML under a root element, so the paths are relative to that root.
     /// </summary>
     internal static class Constants {
-        public const string PResponseElement = "{";
+        public const string JsonResponsePrefix = "{";
         public const string PContentTypeElementXPath = "ContentType";
         public const string PContentTypeValue = "ok";
         public const string PContentTypeErrorValue = "error";
