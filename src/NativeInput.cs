@@ -1,51 +1,51 @@
 using System;
 using System.Runtime.InteropServices;
 
-internal struct PackedHeader
+internal struct HARDWAREINPUT
 {
-  public uint Packed;
-  public ushort LowWord;
-  public ushort HighWord;
+  public uint uMsg;
+  public ushort wParamL;
+  public ushort wParamH;
 }
 
-internal struct TaggedPayload
+internal struct INPUT
 {
-  public uint Tag;
-  public OverlayUnion Payload;
+  public uint type;
+  public InputUnion u;
 }
 
-internal struct ShortsAndHandle
+internal struct KEYBDINPUT
 {
-  public ushort Kind;
-  public ushort Flags;
-  public uint Size;
-  public uint Count;
-  public IntPtr Handle;
+  public ushort wVk;
+  public ushort wScan;
+  public uint dwFlags;
+  public uint time;
+  public IntPtr dwExtraInfo;
 }
 
-internal struct IntsAndFlags
+internal struct MOUSEINPUT
 {
-  public int Left;
-  public int Top;
-  public uint Width;
-  public uint Height;
-  public uint Style;
-  public IntPtr Context;
+  public int dx;
+  public int dy;
+  public uint mouseData;
+  public uint dwFlags;
+  public uint time;
+  public IntPtr dwExtraInfo;
 }
 
 /// <summary>
-/// All three views begin at offset 0 and share the same memory, so only the one matching Tag should
+/// All three views begin at offset 0 and share the same memory, so only the one matching type should
 /// be read.
 /// </summary>
 [StructLayout(LayoutKind.Explicit)]
-internal struct OverlayUnion
+internal struct InputUnion
 {
   [FieldOffset(0)]
-  public PackedHeader AsPacked;
+  public HARDWAREINPUT hi;
 
   [FieldOffset(0)]
-  public ShortsAndHandle AsHandle;
+  public KEYBDINPUT ki;
 
   [FieldOffset(0)]
-  public IntsAndFlags AsRect;
+  public MOUSEINPUT mi;
 }

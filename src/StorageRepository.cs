@@ -42,7 +42,7 @@ internal sealed class StorageRepository : ISyncClient
         string signature = SignatureGenerator.Sign(signatureBase, this.signatureMethod, string.Empty);
         string body = RequestSigner.AppendSignature(query, signature);
         WebApiClient client = new WebApiClient(this.settings);
-        string response = client.Send(requestTokenUri, HttpMethod.POST, body).GetSearchText();
+        string response = client.Send(requestTokenUri, HttpMethod.POST, body).GetBody();
         // A JSON body is treated as an error answer and yields null; any other body is read as
         // url-encoded token fields.
         if (!ResponseParser.IsJsonResponse(response))
@@ -69,7 +69,7 @@ internal sealed class StorageRepository : ISyncClient
         string signature = SignatureGenerator.Sign(signatureBase, this.signatureMethod, requestToken.GetTokenSecret());
         string body = RequestSigner.AppendSignature(query, signature);
         WebApiClient client = new WebApiClient(this.settings);
-        string response = client.Send(accessTokenUri, HttpMethod.POST, body).GetSearchText();
+        string response = client.Send(accessTokenUri, HttpMethod.POST, body).GetBody();
         if (!ResponseParser.IsJsonResponse(response))
         {
             Credential credential = new Credential();
@@ -113,7 +113,7 @@ internal sealed class StorageRepository : ISyncClient
         }
     }
 
-    private SearchOptions Get(string url)
+    private HttpReply Get(string url)
     {
         return this.Get(url, new List<RequestParameter>());
     }
@@ -123,7 +123,7 @@ internal sealed class StorageRepository : ISyncClient
     /// signed as a parameter, and parameters are encoded before signing so the signature and the
     /// query string see the same encoded text.
     /// </summary>
-    private SearchOptions Get(string url, List<RequestParameter> parameters)
+    private HttpReply Get(string url, List<RequestParameter> parameters)
     {
         ReplaceIdPlaceholder(ref url, parameters);
         EncodeParameters(parameters);
@@ -150,7 +150,7 @@ internal sealed class StorageRepository : ISyncClient
             // getters see an empty response and return null.
             if (ex.GetApiErrorCode() == Snippets.Sync.ApiErrorEnum.ObjectNotFound)
             {
-                return new SearchOptions();
+                return new HttpReply();
             }
             // For this authentication failure the signature base is logged to help compare what
             // was signed with what the service expected; the exception is still rethrown.
@@ -180,7 +180,7 @@ internal sealed class StorageRepository : ISyncClient
         WebApiClient client = new WebApiClient(this.settings);
         try
         {
-            return client.Send(new Uri(url), HttpMethod.DELETE, null, authorization).GetSearchText();
+            return client.Send(new Uri(url), HttpMethod.DELETE, null, authorization).GetBody();
         }
         catch (ApiErrorException ex)
         {
@@ -209,7 +209,7 @@ internal sealed class StorageRepository : ISyncClient
         WebApiClient client = new WebApiClient(this.settings);
         try
         {
-            return client.Send(new Uri(url), HttpMethod.POST, RequestSigner.BuildQueryString(parameters), authorization).GetSearchText();
+            return client.Send(new Uri(url), HttpMethod.POST, RequestSigner.BuildQueryString(parameters), authorization).GetBody();
         }
         catch (ApiErrorException ex)
         {
@@ -223,7 +223,7 @@ internal sealed class StorageRepository : ISyncClient
 
     public List<Label> GetLabels()
     {
-        string response = this.Get(StringResources.GetString(-1183893160)).GetSearchText();
+        string response = this.Get(StringResources.GetString(-1183893160)).GetBody();
         // A body that does not parse as an item list is logged and reported as an empty list, not
         // an error.
         ItemsResponse<LabelContract> items = ResponseParser.Parse<LabelContract>(response) as ItemsResponse<LabelContract>;
@@ -240,7 +240,7 @@ internal sealed class StorageRepository : ISyncClient
         string url = StringResources.GetString(-1183893242);
         List<RequestParameter> parameters = new List<RequestParameter>();
         parameters.Add(new RequestParameter(StringResources.GetString(-1183893804), id));
-        string response = this.Get(url, parameters).GetSearchText();
+        string response = this.Get(url, parameters).GetBody();
         // An empty body, including the one produced for a missing object, means the item does not
         // exist.
         if (string.IsNullOrEmpty(response))
@@ -282,7 +282,7 @@ internal sealed class StorageRepository : ISyncClient
 
     public List<License> GetLicenses()
     {
-        string response = this.Get(StringResources.GetString(-1183893859)).GetSearchText();
+        string response = this.Get(StringResources.GetString(-1183893859)).GetBody();
         ItemsResponse<LicenseContract> items = ResponseParser.Parse<LicenseContract>(response) as ItemsResponse<LicenseContract>;
         if (items == null)
         {
@@ -297,7 +297,7 @@ internal sealed class StorageRepository : ISyncClient
         string url = StringResources.GetString(-1183893889);
         List<RequestParameter> parameters = new List<RequestParameter>();
         parameters.Add(new RequestParameter(StringResources.GetString(-1183893804), id));
-        string response = this.Get(url, parameters).GetSearchText();
+        string response = this.Get(url, parameters).GetBody();
         if (string.IsNullOrEmpty(response))
         {
             return null;
@@ -318,7 +318,7 @@ internal sealed class StorageRepository : ISyncClient
 
     public List<Snippet> GetSnippets()
     {
-        string response = this.Get(StringResources.GetString(-1183893540)).GetSearchText();
+        string response = this.Get(StringResources.GetString(-1183893540)).GetBody();
         ItemsResponse<SnippetContract> items = ResponseParser.Parse<SnippetContract>(response) as ItemsResponse<SnippetContract>;
         if (items == null)
         {
@@ -333,7 +333,7 @@ internal sealed class StorageRepository : ISyncClient
         string url = StringResources.GetString(-1183893570);
         List<RequestParameter> parameters = new List<RequestParameter>();
         parameters.Add(new RequestParameter(StringResources.GetString(-1183893804), id));
-        string response = this.Get(url, parameters).GetSearchText();
+        string response = this.Get(url, parameters).GetBody();
         if (string.IsNullOrEmpty(response))
         {
             return null;
@@ -372,7 +372,7 @@ internal sealed class StorageRepository : ISyncClient
 
     public List<SidebarItem> GetSidebarItems()
     {
-        string response = this.Get(StringResources.GetString(-1183893741)).GetSearchText();
+        string response = this.Get(StringResources.GetString(-1183893741)).GetBody();
         ItemsResponse<SidebarItemContract> items = ResponseParser.Parse<SidebarItemContract>(response) as ItemsResponse<SidebarItemContract>;
         if (items == null)
         {
@@ -387,7 +387,7 @@ internal sealed class StorageRepository : ISyncClient
         string url = StringResources.GetString(-1183894284);
         List<RequestParameter> parameters = new List<RequestParameter>();
         parameters.Add(new RequestParameter(StringResources.GetString(-1183893804), id));
-        string response = this.Get(url, parameters).GetSearchText();
+        string response = this.Get(url, parameters).GetBody();
         if (string.IsNullOrEmpty(response))
         {
             return null;
@@ -426,7 +426,7 @@ internal sealed class StorageRepository : ISyncClient
 
     public List<Highlight> GetHighlights()
     {
-        string response = this.Get(StringResources.GetString(-1183894464)).GetSearchText();
+        string response = this.Get(StringResources.GetString(-1183894464)).GetBody();
         ItemsResponse<HighlightContract> items = ResponseParser.Parse<HighlightContract>(response) as ItemsResponse<HighlightContract>;
         if (items == null)
         {
@@ -441,7 +441,7 @@ internal sealed class StorageRepository : ISyncClient
         string url = StringResources.GetString(-1183894490);
         List<RequestParameter> parameters = new List<RequestParameter>();
         parameters.Add(new RequestParameter(StringResources.GetString(-1183893804), id));
-        string response = this.Get(url, parameters).GetSearchText();
+        string response = this.Get(url, parameters).GetBody();
         if (string.IsNullOrEmpty(response))
         {
             return null;
@@ -492,7 +492,7 @@ internal sealed class StorageRepository : ISyncClient
     private List<ChangeSetContract> GetChangeSetPage(int? since, out TimeSpan? idleTimeout)
     {
         idleTimeout = null;
-        SearchOptions response;
+        HttpReply response;
         try
         {
             if (since.HasValue)
@@ -519,11 +519,11 @@ internal sealed class StorageRepository : ISyncClient
         }
         // Read before the empty check so an empty page still reports the timeout.
         idleTimeout = response.GetIdleTimeout();
-        if (string.IsNullOrEmpty(response.GetSearchText()))
+        if (string.IsNullOrEmpty(response.GetBody()))
         {
             return new List<ChangeSetContract>();
         }
-        ItemsResponse<ChangeSetContract> items = ResponseParser.Parse<ChangeSetContract>(response.GetSearchText()) as ItemsResponse<ChangeSetContract>;
+        ItemsResponse<ChangeSetContract> items = ResponseParser.Parse<ChangeSetContract>(response.GetBody()) as ItemsResponse<ChangeSetContract>;
         if (items == null)
         {
             LogError(StringResources.GetString(-1183894145));
@@ -534,7 +534,7 @@ internal sealed class StorageRepository : ISyncClient
 
     public UserInfoContract GetUserInfo()
     {
-        string response = this.Get(StringResources.GetString(-1183894264)).GetSearchText();
+        string response = this.Get(StringResources.GetString(-1183894264)).GetBody();
         if (string.IsNullOrEmpty(response))
         {
             return null;
@@ -576,18 +576,18 @@ internal sealed class StorageRepository : ISyncClient
         WebApiClient client = new WebApiClient();
         try
         {
-            SearchOptions response = client.Send(new Uri(StringResources.GetString(-1183894994)), HttpMethod.POST, RequestSigner.BuildQueryString(parameters), null);
-            if (response == null || response.GetSearchText() == null)
+            HttpReply response = client.Send(new Uri(StringResources.GetString(-1183894994)), HttpMethod.POST, RequestSigner.BuildQueryString(parameters), null);
+            if (response == null || response.GetBody() == null)
             {
                 return null;
             }
             // A body with this prefix is logged as an error answer and reported as null.
-            if (response.GetSearchText().StartsWith(StringResources.GetString(-1183894533)))
+            if (response.GetBody().StartsWith(StringResources.GetString(-1183894533)))
             {
-                Logger.Log(response.GetSearchText());
+                Logger.Log(response.GetBody());
                 return null;
             }
-            return response.GetSearchText();
+            return response.GetBody();
         }
         catch (SyncException ex)
         {

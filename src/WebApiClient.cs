@@ -34,7 +34,7 @@ internal sealed class WebApiClient
     /// <param name="method">Тип запроса</param>
     /// <param name="postData">Данные для отправки методом POST</param>
     /// <returns>Объект ответа</returns>
-    public SearchOptions Send(Uri uri, HttpMethod method, string postData)
+    public HttpReply Send(Uri uri, HttpMethod method, string postData)
     {
         // An empty value means no Authorization header is added.
         return Send(uri, method, postData, string.Empty);
@@ -48,7 +48,7 @@ internal sealed class WebApiClient
     /// <param name="postData">Данные для отправки методом POST</param>
     /// <param name="authorization">Токен соединения</param>
     /// <returns>Объект ответа</returns>
-    public SearchOptions Send(Uri uri, HttpMethod method, string postData, string authorization)
+    public HttpReply Send(Uri uri, HttpMethod method, string postData, string authorization)
     {
         // Every failure leaves as HttpApiException, ApiErrorException or SyncException; only a
         // ProtocolError WebException keeps the status code and the reply body.
@@ -94,10 +94,10 @@ internal sealed class WebApiClient
 
             var webResponse = (HttpWebResponse)request.GetResponse();
 
-            var httpData = new SearchOptions();
+            var httpData = new HttpReply();
             // The whole body is read before the cache header, so a failed read throws before any
             // cache time is set.
-            httpData.SetSearchText(ReadHttpResponse(webResponse));
+            httpData.SetBody(ReadHttpResponse(webResponse));
             var cachedHeaderValue = webResponse.Headers[Constants.Api.HttpCacheHeader];
             if (!string.IsNullOrEmpty(cachedHeaderValue))
             {

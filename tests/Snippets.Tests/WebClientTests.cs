@@ -33,7 +33,7 @@ public class WebClientTests
     /// Answers one request on a loopback listener and sends it through the client; the request as
     /// the listener saw it is kept in _received.
     /// </summary>
-    private SearchOptions Send(WebApiClient client, int status, string contentType, string body, string cacheSeconds = null)
+    private HttpReply Send(WebApiClient client, int status, string contentType, string body, string cacheSeconds = null)
     {
         string prefix = "http://127.0.0.1:" + FreePort() + "/";
         using (HttpListener listener = new HttpListener()) {
@@ -69,9 +69,9 @@ public class WebClientTests
     public void OkAnswerGivesTheBodyAndTheIdleTimeout()
     {
         string body = "{\"ContentType\":\"ok\",\"Items\":[]}";
-        SearchOptions answer = Send(new WebApiClient(), 200, "application/json; charset=utf-8", body, "3600");
+        HttpReply answer = Send(new WebApiClient(), 200, "application/json; charset=utf-8", body, "3600");
         Assert.Equal("POST signed a=1", _received);
-        Assert.Equal(body, answer.GetSearchText());
+        Assert.Equal(body, answer.GetBody());
         Assert.Equal(TimeSpan.FromHours(1), answer.GetIdleTimeout());
     }
 

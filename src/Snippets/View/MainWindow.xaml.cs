@@ -965,8 +965,8 @@ namespace Snippets.View
             {
                 IEnumerable<string> texts = ClipboardReader.GetTexts(e.Data);
 
-                // The text of each dropped file is passed to NewSnippetCommand one by one, so several files
-                // give several snippets.
+                // The text of each dropped file is passed to NewSnippetCommand one by one, so several
+                // files give several snippets.
                 foreach(string text in texts)
                 {
                     viewModel.NewSnippetCommand.Execute(text);
